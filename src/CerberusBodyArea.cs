@@ -1,0 +1,43 @@
+using UnityEngine;
+
+/// <summary>
+/// Body zone that shoves the player back out and pins them at a point behind their movement
+/// direction.
+/// </summary>
+public class CerberusBodyArea : MonoBehaviour
+{
+    #region Unity_Callback
+    private Vector2 vPrev = Vector2.zero;
+    void OnTriggerEnter2D(Collider2D collision)
+    {
+        if( collision.CompareTag("HitPoint") )
+        {
+            GameObject _owner = collision.gameObject.GetComponent<HitPoint>().Owner;
+            if( _owner && _owner.CompareTag( "Player" ) )
+            {
+                // With no movement, dir is zero, so there is no force and vPrev is the player's
+                // own position.
+                Vector2 dir = _owner.GetComponent<PlayerCtrl>().info.vMoveDir.normalized;
+                _owner.GetComponent<Rigidbody2D>().AddForce( -dir * 500.0f);
+                // Stores a point 2 units back along the player's movement; OnTriggerStay2D keeps
+                // setting the player there while they overlap.
+                vPrev = (Vector2)_owner.transform.position - dir * 2.0f;
+            }
+                
+        }
+    }
+
+    void OnTriggerStay2D(Collider2D collision)
+    {
+        if (collision.CompareTag("HitPoint"))
+        {
+            GameObject _owner = collision.gameObject.GetComponent<HitPoint>().Owner;
+            if (_owner && _owner.CompareTag("Player"))
+            {
+                _owner.transform.position = vPrev;
+            }
+            
+        }
+    }
+    #endregion
+}

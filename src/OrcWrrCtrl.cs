@@ -1,0 +1,68 @@
+using CodeStage.AntiCheat.ObscuredTypes;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class OrcWrrCtrl : MonsterBase
+{
+    public override void Init()
+    {
+        info.fDefaultModeSpeed = 1.25f;
+        info.fHP = info.fMaxHP = 60;
+
+        base.Init();
+        ComeAnim(StateMachine, CheckWrrState);
+    }
+
+    public override void CancelAllState()
+    {
+        CancelCurrentState();
+        foreach (Coroutine each in liUsedCoroutines) StopCoroutine(each);
+        liUsedCoroutines.Clear();
+    }
+
+    protected override void MakeMonstersSequence()
+    {
+        List<KeyValuePair<MonsterPattern, ObscuredFloat>> currData = new List<KeyValuePair<MonsterPattern, ObscuredFloat>>();
+        currData.Add(new KeyValuePair<MonsterPattern, ObscuredFloat>(TargetHomming, 2.5f));
+        info.liSeq.Add(currData);
+    }
+
+    protected override void ApplyData()
+    {
+    }
+    IEnumerator CheckWrrState()
+    {
+        while (true)
+        {
+            // Detection uses a fixed range of 1.0 rather than info.fDetectRange.
+            if (Target != null)
+                info.bDetected = Vector2.Distance(Target.transform.position, transform.position) <= 1.0f;
+            if (info.bDetected)
+            {
+                info.nState = millti_MonsterState._State.Attack;
+                // The sound is requested on every frame the target stays in range, not once per
+                // attack.
+                SoundManager.Instance.Play("sfx_mon_cut_01");
+            }
+            else
+                info.nState = millti_MonsterState._State.Idle;
+            GetComponent<Animator>().SetBool("att", info.bDetected);
+            yield return null;
+        }
+        
+    }
+    IEnumerator TargetHomming(float _during)
+    {
+        float timer = 0.0f;
+        info.nState = millti_MonsterState._State.Moving;
+
+        while (timer < _during)
+        {
+            transform.position += (Vector3)(info.vDir * info.fRunSpeed * Time.deltaTime);
+            timer += Time.deltaTime;
+            yield return null;
+        }
+        procCurrPattern = null;
+    }
+}
