@@ -1,0 +1,207 @@
+// The host's part of the engine: builds each scene the game loads from the scene table (Scenes/<name>.json, in the
+// form PrefabLoader reads), gives empty inspector fields blank placeholders, and carries out the typed commands.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
+
+public class GameHost
+{
+    static readonly string SceneDir = Path.Combine(AppContext.BaseDirectory, "Scenes");
+    const BindingFlags Members = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+    readonly HashSet<Component> declared = new HashSet<Component>();
+    public bool Quit => EngineLoop.QuitRequested;
+
+    public void Start(string scene = "logo")
+    {
+        EngineLoop.Reset();
+        EngineLoop.SceneBuilder = BuildScene;
+        SceneManager.LoadScene(scene);
+        EngineLoop.Frame();
+    }
+
+    void BuildScene(string name)
+    {
+        string file = Path.Combine(SceneDir, name + ".json");
+        if (!File.Exists(file)) { Debug.LogError("No scene " + name + " in the host's scene table"); return; }
+        string json = File.ReadAllText(file);
+        List<GameObject> roots = PrefabLoader.BuildScene(json);
+        using (var doc = JsonDocument.Parse(json))
+            foreach (var (e, go) in doc.RootElement.EnumerateArray().Zip(roots))
+                if (e.TryGetProperty("persistent", out var p) && p.GetBoolean()) Object.DontDestroyOnLoad(go);
+        declared.RemoveWhere(c => c == null);
+        foreach (var go in roots) foreach (var c in go.GetComponentsInChildren<Component>(true)) declared.Add(c);
+        foreach (var go in roots) Fill(go, 0);
+        foreach (var go in roots) PrefabLoader.Spawn(go);
+    }
+
+    // Blank placeholders for the inspector fields the scene table leaves empty: a new GameObject, with the component
+    // when the field's type is one; a field of a game component that the scene declares once points at that one.
+    void Fill(GameObject go, int depth)
+    {
+        foreach (Transform child in go.transform) Fill(child.gameObject, depth);
+        foreach (var comp in go.GetComponents<MonoBehaviour>())
+        {
+            if (comp.GetType().Namespace?.StartsWith("UnityEngine") == true) continue;
+            foreach (var f in SerializedFields(comp.GetType()))
+            {
+                if (f.FieldType.IsArray && Placeable(f.FieldType.GetElementType()) && f.GetValue(comp) is Array a)
+                {
+                    for (int i = 0; i < a.Length; i++)
+                        if ((a.GetValue(i) as Object) == null) a.SetValue(Placeholder(go, f.Name + i, f.FieldType.GetElementType(), depth), i);
+                }
+                else if (Placeable(f.FieldType) && (f.GetValue(comp) as Object) == null)
+                    f.SetValue(comp, Placeholder(go, f.Name, f.FieldType, depth));
+            }
+        }
+    }
+
+    static bool Placeable(Type t) => t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract);
+
+    object Placeholder(GameObject owner, string name, Type type, int depth)
+    {
+        if (type != typeof(GameObject) && type.Assembly.GetName().Name == "Game")
+        {
+            var known = declared.Where(c => c != null && type.IsInstanceOfType(c)).ToList();
+            if (known.Count == 1) return known[0];
+        }
+        if (depth >= 3) return null;
+        var go = new GameObject(name);
+        go.transform.SetParent(owner.transform, false);
+        object result = go;
+        if (type == typeof(RectTransform)) result = go.AddComponent<RectTransform>();
+        else if (type == typeof(Transform)) result = go.transform;
+        else if (type != typeof(GameObject)) { result = go.AddComponent(type); Fill(go, depth + 1); }
+        return result;
+    }
+
+    static IEnumerable<FieldInfo> SerializedFields(Type t)
+    {
+        for (; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
+                    yield return f;
+    }
+
+    /// <summary>Carries out one typed command and gives back its answer.</summary>
+    public string Command(string line)
+    {
+        string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return null;
+        string rest = words.Length > 1 ? words[1].Trim() : "";
+        try
+        {
+            switch (words[0])
+            {
+                case "wait":
+                    EngineLoop.Run(float.Parse(rest, CultureInfo.InvariantCulture));
+                    return "time " + Time.time.ToString("0.0", CultureInfo.InvariantCulture) + ", scene " + SceneManager.GetActiveScene().name;
+                case "click": return Click(rest);
+                case "set": return Set(rest);
+                case "show": return Show(rest);
+                case "scene":
+                    SceneManager.LoadScene(rest);
+                    EngineLoop.Frame();
+                    return "scene " + SceneManager.GetActiveScene().name;
+                case "quit":
+                    EngineLoop.Quit();
+                    EngineLoop.QuitRequested = true;
+                    return "bye";
+                default: return "unknown command: " + words[0];
+            }
+        }
+        catch (Exception e)
+        {
+            if (e is TargetInvocationException t && t.InnerException != null) e = t.InnerException;
+            return "error: " + e.GetType().Name + ": " + e.Message;
+        }
+    }
+
+    static (string type, string member) Split(string s)
+    {
+        int dot = s.LastIndexOf('.');
+        if (dot < 0) throw new ArgumentException("write Type.member");
+        return (s.Substring(0, dot), s.Substring(dot + 1));
+    }
+
+    static Type GameType(string name) => AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetName().Name == "Game" || a.GetName().Name == "Stubs")
+        .SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.FullName == name || t.Name == name)
+        ?? throw new ArgumentException("no type " + name);
+
+    static Component Active(Type type) =>
+        EngineLoop.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Component>()).FirstOrDefault(type.IsInstanceOfType)
+        ?? EngineLoop.Objects.SelectMany(g => g.GetComponents<Component>()).FirstOrDefault(type.IsInstanceOfType)
+        ?? throw new ArgumentException("no " + type.Name + " in scene " + SceneManager.GetActiveScene().name);
+
+    string Click(string rest)
+    {
+        string[] parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        var (typeName, method) = Split(parts[0]);
+        Type type = GameType(typeName);
+        string[] args = parts.Skip(1).ToArray();
+        MethodInfo m = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+            .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length)
+            ?? throw new ArgumentException("no public " + typeName + "." + method + " with " + args.Length + " arguments");
+        object target = m.IsStatic ? null : Active(type);
+        object[] values = m.GetParameters().Select((p, i) => Parse(args[i], p.ParameterType)).ToArray();
+        object result = m.Invoke(target, values);
+        if (result is System.Collections.IEnumerator en && target is MonoBehaviour mb) mb.StartCoroutine(en);
+        return "clicked " + typeName + "." + method + (m.ReturnType == typeof(void) ? "" : " -> " + Format(result));
+    }
+
+    string Set(string rest)
+    {
+        string[] parts = rest.Split(' ', 2);
+        var (typeName, member) = Split(parts[0]);
+        Type type = GameType(typeName);
+        FieldInfo f = type.GetField(member, Members);
+        PropertyInfo p = f == null ? type.GetProperty(member, Members) : null;
+        if (f == null && p == null) throw new ArgumentException("no member " + member);
+        bool isStatic = f?.IsStatic ?? p.GetMethod.IsStatic;
+        object target = isStatic ? null : Active(type);
+        object value = Parse(parts.Length > 1 ? parts[1] : "", f?.FieldType ?? p.PropertyType);
+        if (f != null) f.SetValue(target, value); else p.SetValue(target, value);
+        return typeName + "." + member + " = " + Format(value);
+    }
+
+    string Show(string rest)
+    {
+        var (typeName, member) = Split(rest);
+        Type type = GameType(typeName);
+        FieldInfo f = type.GetField(member, Members);
+        PropertyInfo p = f == null ? type.GetProperty(member, Members) : null;
+        if (f == null && p == null) throw new ArgumentException("no member " + member);
+        bool isStatic = f?.IsStatic ?? p.GetMethod.IsStatic;
+        object target = isStatic ? null : Active(type);
+        return typeName + "." + member + " = " + Format(f != null ? f.GetValue(target) : p.GetValue(target));
+    }
+
+    static object Parse(string s, Type type)
+    {
+        if (type == typeof(string)) return s;
+        if (type.IsEnum) return Enum.Parse(type, s);
+        if (type.IsPrimitive) return Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
+        var op = type.GetMethods(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(m => m.Name == "op_Implicit" && m.ReturnType == type
+            && (m.GetParameters()[0].ParameterType.IsPrimitive || m.GetParameters()[0].ParameterType == typeof(string)));
+        if (op != null) return op.Invoke(null, new[] { Parse(s, op.GetParameters()[0].ParameterType) });
+        if (typeof(Object).IsAssignableFrom(type)) return s == "null" ? null : Active(type);
+        throw new ArgumentException("cannot read a " + type.Name);
+    }
+
+    static string Format(object v)
+    {
+        if (v == null) return "null";
+        if (v is string s) return s;
+        if (v is System.Collections.IDictionary d)
+            return "{" + string.Join(", ", d.Keys.Cast<object>().Select(k => Format(k) + ": " + Format(d[k]))) + "}";
+        if (v is System.Collections.IEnumerable e) return "[" + string.Join(", ", e.Cast<object>().Select(Format)) + "]";
+        if (v is IFormattable f) return f.ToString(null, CultureInfo.InvariantCulture);
+        return v.ToString();
+    }
+}

@@ -1,0 +1,50 @@
+// Stand-in for the Unity engine: Application (a desktop player), Debug (to standard output) and their enums.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer, LinuxEditor, WebGLPlayer }
+    public enum SystemLanguage { Korean, English, Chinese, ChineseSimplified, ChineseTraditional, Japanese, Unknown }
+    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+
+    public static class Application
+    {
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+        public static string version => "1.0";
+        public static bool isPlaying => true;
+        public static bool isMobilePlatform => false;
+        public static int targetFrameRate { get; set; } = -1;
+        public static bool runInBackground { get; set; }
+        public static string persistentDataPath
+        {
+            get
+            {
+                string dir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
+                if (string.IsNullOrEmpty(dir))
+                    dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "mage-game");
+                Directory.CreateDirectory(dir);
+                return dir;
+            }
+        }
+        public static string dataPath => AppContext.BaseDirectory;
+        public static void Quit() => EngineLoop.QuitRequested = true;
+        public static void OpenURL(string url) => Debug.Log("[open url] " + url);
+    }
+
+    public static class Debug
+    {
+        public static void Log(object message) => Console.WriteLine(message);
+        public static void Log(object message, Object context) => Log(message);
+        public static void LogWarning(object message) => Console.WriteLine("[warning] " + message);
+        public static void LogError(object message) => Console.WriteLine("[error] " + message);
+        public static void LogException(Exception e) => Console.WriteLine("[exception] " + e);
+        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
+        public static void DrawLine(Vector3 a, Vector3 b) { }
+        public static void DrawLine(Vector3 a, Vector3 b, Color c, float d = 0f) { }
+        public static void DrawRay(Vector3 a, Vector3 b) { }
+        public static void DrawRay(Vector3 a, Vector3 b, Color c, float d = 0f) { }
+    }
+}
