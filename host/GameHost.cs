@@ -18,6 +18,8 @@ public class GameHost
     readonly HashSet<Component> declared = new HashSet<Component>();
     public bool Quit => EngineLoop.QuitRequested;
 
+    static GameHost() => Assembly.Load("Game");
+
     public void Start(string scene = "logo")
     {
         EngineLoop.Reset();
@@ -28,9 +30,10 @@ public class GameHost
 
     void BuildScene(string name)
     {
-        string file = Path.Combine(SceneDir, name + ".json");
-        if (!File.Exists(file)) { Debug.LogError("No scene " + name + " in the host's scene table"); return; }
-        string json = File.ReadAllText(file);
+        // A scene's table is Scenes/<name>.json, with any Scenes/<name>.<part>.json beside it.
+        var files = Directory.GetFiles(SceneDir, name + ".json").Concat(Directory.GetFiles(SceneDir, name + ".*.json")).ToList();
+        if (files.Count == 0) { Debug.LogError("No scene " + name + " in the host's scene table"); return; }
+        string json = "[" + string.Join(",", files.Select(f => File.ReadAllText(f).Trim().TrimStart('[').TrimEnd(']'))) + "]";
         List<GameObject> roots = PrefabLoader.BuildScene(json);
         using (var doc = JsonDocument.Parse(json))
             foreach (var (e, go) in doc.RootElement.EnumerateArray().Zip(roots))

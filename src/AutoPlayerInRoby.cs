@@ -74,7 +74,7 @@ public class AutoPlayerInRoby : MonoBehaviour
             // waiting the fire interval.
             if (Target && Target.CompareTag("RobyMob") && Target.GetComponent<RobyGoblinWrrCtrl>().info.fHP > 0)
             {
-                if (playerctrl.info.vDir != Vector2.zero && AppData.eMainMode == AppData.MAIN_MODE.Main_Lobby && AppData.eLobbyState < AppData.FLOBBY_STATE.Lby_Dorker_Start)
+                if (playerctrl.info.vDir != Vector2.zero && AppData.eMainMode == AppData.MAIN_MODE.Main_Lobby && AppData.eLobbyState < AppData.LOBBY_STATE.Lby_Dorker_Start)
                 {
                     playerctrl.baseAttack.Fire();
                 }

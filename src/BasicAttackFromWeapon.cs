@@ -24,7 +24,9 @@ public class BasicAttackFromWeapon : MonoBehaviour
     {
         if(Type.GetType(strBasicAttackSkillName) != null)
         {
-            return (SkillCtrl)Activator.CreateInstance(Type.GetType(strBasicAttackSkillName));
+            SkillCtrl skill = (SkillCtrl)Activator.CreateInstance(Type.GetType(strBasicAttackSkillName));
+            skill.strUsed = strUsing;   // 무기 공격은 Prefabs/Skills/Common/{strUsed} 를 쓴다
+            return skill;
         }
         return null;
     }

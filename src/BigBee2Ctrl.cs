@@ -165,7 +165,7 @@ public class BigBee2Ctrl : MonsterBase
 			// Spins at 360 degrees/s; Flower reads this rotation to aim the petals.
 			bullet.GetComponent<Rigidbody2D>().angularVelocity = 360;
 			bullet.GetComponent<LinearMovable>().velocity = info.vDir * 5.04f;
-			procFlower = StartCoroutine(Flower(bullet));
+			procFlower = StartCoroutine("Flower", bullet); // by name, so BigBeeBullet2Ctrl's StopCoroutine("Flower") reaches it
 		}
 		yield return null;
 

@@ -24,6 +24,8 @@ public class ClearMsgPopup : Popup
 	public GameObject[] Counts;
 	public GameObject[] StarFrames;
 
+	// Result slots: the coins of the run first (ad x2 doubles slot 0), then status points.
+	public enum RESULT_ID { COIN, STATE_POINT }
 	[HideInInspector]
 	public int[] nResultCodes = new int[] { -1, -1, -1, -1 };
 	[HideInInspector]

@@ -1,8 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using UserInventory;
-using PetDB;
+using static UserInventory;
+using static PetDB;
 
 /// <summary>
 /// Collection grid slot: icon, ownership, pet level and stars or upgrade level, and selection for

@@ -1081,6 +1081,12 @@ public class CollectionPopup : Popup
                     }
                 }
             }
+            // The upgrade bonus is kept under nIdx, so it moves with the cell.
+            if (ItemStates.liInven[i].nIdx != j)
+            {
+                ObscuredPrefs.SetFloat(string.Format("etc_upgrade_percent_{0}", j), ObscuredPrefs.GetFloat(string.Format("etc_upgrade_percent_{0}", ItemStates.liInven[i].nIdx), 0.0f));
+                ObscuredPrefs.SetFloat(string.Format("etc_upgrade_percent_{0}", ItemStates.liInven[i].nIdx), 0.0f);
+            }
             ItemStates.liInven[i].nIdx = j;
         }
         //장착아이템들의 인덱스 번호 갱신
@@ -1746,8 +1752,8 @@ public class CollectionPopup : Popup
                         AppData.nRevolutionStone -= nCost;
                         //진화에 사용된 혁명석 갯수
                         ArchiveDatas.dicArchiveParams["usingpetrstone"] += nCost;
-                        // Succeeds when the roll is at or above fRevolutionPercents[nLevel].
-                        if (fPercent <= fResult)//성공
+                        // Succeeds with the chance fRevolutionPercents[nLevel] that RefleshEvolution shows.
+                        if (fResult < fPercent)//성공
                         {
                             bPetEvolutionProc = true;
                             SoundManager.Instance.Play("sfx_reward&achieve_01");

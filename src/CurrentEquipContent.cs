@@ -1,14 +1,17 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using UserInventory;
-using PetDB;
+using static UserInventory;
+using static PetDB;
 
 /// <summary>
 /// Slot showing a currently equipped item; filled by Init rather than Start.
 /// </summary>
 public class CurrentEquipContent : MonoBehaviour {
 		
+	// Slot kinds passed to Init as nType (CollectionPopup).
+	public enum eSlotType { Weapon, Cloth, Pet }
+
 	public GameObject cotent;
 	
 	public int nCode = -1;

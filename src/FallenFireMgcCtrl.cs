@@ -86,7 +86,7 @@ public class FallenFireMgcCtrl : MonsterBase
 
         while (timer < _during)
         {
-            transform.position += info.vDir * info.fRunSpeed * Time.deltaTime;
+            transform.position += (Vector3)(info.vDir * info.fRunSpeed * Time.deltaTime);
             timer += Time.deltaTime;
 
             yield return null;
@@ -106,7 +106,7 @@ public class FallenFireMgcCtrl : MonsterBase
 
             while (timer < _during)
             {
-                transform.position += -info.vDir * info.fRunSpeed * Time.deltaTime;
+                transform.position += (Vector3)(-info.vDir * info.fRunSpeed * Time.deltaTime);
                 timer += Time.deltaTime;
 
                 yield return null;

@@ -77,7 +77,7 @@ public class FallenMgcCtrl : MonsterBase
 
         while (timer < _during)
         {
-            transform.position += info.vDir * info.fRunSpeed * Time.deltaTime;
+            transform.position += (Vector3)(info.vDir * info.fRunSpeed * Time.deltaTime);
             timer += Time.deltaTime;
 
             yield return null;
@@ -97,7 +97,7 @@ public class FallenMgcCtrl : MonsterBase
 
             while (timer < _during)
             {
-                transform.position += -info.vDir * info.fRunSpeed * Time.deltaTime;
+                transform.position += (Vector3)(-info.vDir * info.fRunSpeed * Time.deltaTime);
                 timer += Time.deltaTime;
 
                 yield return null;

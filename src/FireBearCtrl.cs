@@ -76,7 +76,7 @@ public class FireBearCtrl : MonsterBase
 
         while (timer < _during)
         {
-            transform.position += info.vDir * info.fRunSpeed * Time.deltaTime;
+            transform.position += (Vector3)(info.vDir * info.fRunSpeed * Time.deltaTime);
             timer += Time.deltaTime;
 
             yield return null;
@@ -96,7 +96,7 @@ public class FireBearCtrl : MonsterBase
 
             while (timer < _during)
             {
-                transform.position += -info.vDir * info.fRunSpeed * Time.deltaTime;
+                transform.position += (Vector3)(-info.vDir * info.fRunSpeed * Time.deltaTime);
                 timer += Time.deltaTime;
 
                 yield return null;

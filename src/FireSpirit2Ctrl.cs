@@ -94,7 +94,7 @@ public class FireSpirit2Ctrl : MonsterBase
 
         while (timer < _during)
         {
-            transform.position += info.vDir * info.fRunSpeed * Time.deltaTime;
+            transform.position += (Vector3)(info.vDir * info.fRunSpeed * Time.deltaTime);
             timer += Time.deltaTime;
 
             yield return null;
@@ -114,7 +114,7 @@ public class FireSpirit2Ctrl : MonsterBase
 
             while (timer < _during)
             {
-                transform.position += -info.vDir * info.fRunSpeed * Time.deltaTime;
+                transform.position += (Vector3)(-info.vDir * info.fRunSpeed * Time.deltaTime);
                 timer += Time.deltaTime;
 
                 yield return null;

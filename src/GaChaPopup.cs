@@ -800,9 +800,9 @@ public class GaChaPopup : MonoBehaviour
 			nMax = indexs.Count - 1;
 		}
 
-		// The second argument of GetRange is a count, not an end index. For example, (1, 2) takes
-		// entries 1 and 2.
-		var result = ItemStates.Instance.RandomBox(indexs.GetRange(nMin, nMax).ToArray(), Percents.GetRange(nMin, nMax).ToArray());
+		// nMax is the highest rank drawn (cards pass 0..4), capped to the list.
+		int nRanks = Mathf.Min(nMax + 1, indexs.Count) - nMin;
+		var result = ItemStates.Instance.RandomBox(indexs.GetRange(nMin, nRanks).ToArray(), Percents.GetRange(nMin, nRanks).ToArray());
 		switch (result)
 		{
 			case (int)EItemRank.COMMON:
@@ -859,7 +859,8 @@ public class GaChaPopup : MonoBehaviour
 		}
 
 
-		var result = ItemStates.Instance.RandomBox(indexs.GetRange(nMin, nMax).ToArray(), Percents.GetRange(nMin, nMax).ToArray());
+		int nRanks = Mathf.Min(nMax + 1, indexs.Count) - nMin;
+		var result = ItemStates.Instance.RandomBox(indexs.GetRange(nMin, nRanks).ToArray(), Percents.GetRange(nMin, nRanks).ToArray());
 		switch (result)
 		{
 			case (int)EItemRank.COMMON:

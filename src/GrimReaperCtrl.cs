@@ -164,7 +164,7 @@ public class GrimReaperCtrl : MonsterBase
             // still.
             if (Target && info.bHumming)
             {
-                transform.position += info.vDir * (float)info.fRunSpeed * Time.deltaTime;
+                transform.position += (Vector3)(info.vDir * (float)info.fRunSpeed * Time.deltaTime);
             }
             yield return null;
         }

@@ -2,6 +2,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using System;
 using System.Linq;
 using UnityEngine;
+using AppDefine; // ElementDefine
 
 public class HitPoint : MonoBehaviour
 {
@@ -12,7 +13,7 @@ public class HitPoint : MonoBehaviour
     public void ProcessHit(
         GameObject _attacker, 
         float _damage, 
-        Action _after, 
+        Action _after = null, // piercing monster shots pass none
         bool _critical = false)
     {
         if (Owner.CompareTag("Player") && _attacker.CompareTag("Enemy"))
@@ -64,7 +65,7 @@ public class HitPoint : MonoBehaviour
                     Owner.GetComponent<MonsterBase>().PrintDamage(_damage, _critical);
                     // KnockBack
                     if (Owner.GetComponent<MonsterBase>().info.nState != MonsterBase.MonsterInfo.State.STUN &&
-                        _attacker.GetComponent<PlayerCtrl>().info.nCurrentElement == ElementDefine.eElement.Earth)
+                        _attacker.GetComponent<PlayerCtrl>().info.nCurrentElement == (int)ElementDefine.eElement.Earth)
                     {
                         Owner.GetComponent<Rigidbody2D>().drag = 100;
                         Owner.GetComponent<Rigidbody2D>().AddForce(

@@ -22,6 +22,10 @@ public class LocalizedDiscription : MonoBehaviour
 
     public static Local_Type eType = Local_Type.Local_Kor;
 
+    // 빌드 종류 (RobySceneCtrl : 이벤트 버튼은 RELEASE 에서만)
+    public enum SERVER_TYPE { DEV, RELEASE }
+    public static SERVER_TYPE eServerType = SERVER_TYPE.RELEASE;
+
 
     Dictionary<string, List<string>> dicDiscript = new Dictionary<string, List<string>>();
     private static LocalizedDiscription Instance;

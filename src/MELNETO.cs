@@ -226,7 +226,7 @@ public class MELNETO : MonoBehaviour
     {
         // Any missing key, including every key before the fetch finishes, yields "0" rather than
         // null.
-        if (mjJsonData.Contains(key))
+        if (mjJsonData.ContainsKey(key))
         {
             return mjJsonData[key].ToString();
         }

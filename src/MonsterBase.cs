@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.UI;
+using AppDefine; // ElementType
 
 public abstract class MonsterBase : MonoBehaviour
 {
@@ -24,6 +25,13 @@ public abstract class MonsterBase : MonoBehaviour
         public ObscuredString strTypeName = "Monster";
 
         public List<List<KeyValuePair<MonsterPattern, ObscuredFloat>>> liSeq = new List<List<KeyValuePair<MonsterPattern, ObscuredFloat>>>();
+
+        // HitPoint compares these with nState as ints; CyclopsCtrl casts them.
+        public class State
+        {
+            public const int None = (int)MonsterState.NONE, Idle = (int)MonsterState.Idle, Attack = (int)MonsterState.ATTACK;
+            public const int DIE = (int)MonsterState.DIE, STUN = (int)MonsterState.STUN;
+        }
     }
 
     [Serializable]
@@ -83,6 +91,26 @@ public abstract class MonsterBase : MonoBehaviour
     private ObjectPool DFonts;
 
     public delegate IEnumerator MonsterPattern(float during);
+
+    // 몬스터 상태 (info.nState): 0 대기, 1 이동, 2 공격 (ObjectInfo; MonsterAttackPoint/MonsterWeapon hit only in 2).
+    // -1 is set before Init (StageBuilder, DayDungeonSceneCtrl) and during GoblinRoad's warp: out of play, hits skip it.
+    // The other names the monster files use are this one set of values.
+    public enum MonsterState { DIE = -1, Idle = 0, RUN = 1, ATTACK = 2, Hit = 3, STUN = 4, FREEZE = 5, NONE = Idle }
+    public enum eMONN_STATE { IDLE = (int)MonsterState.Idle, RUN = (int)MonsterState.RUN, ATTACK = (int)MonsterState.ATTACK }
+    public enum eMONSTER_STATE { IDLE = (int)MonsterState.Idle, NORMAL = (int)MonsterState.RUN, ATTACK = (int)MonsterState.ATTACK }
+    public enum eState { eIdle = (int)MonsterState.Idle, eAttack = (int)MonsterState.ATTACK }
+    public enum States { Idle = (int)MonsterState.Idle, Attack = (int)MonsterState.ATTACK }
+    public enum State { Idle = (int)MonsterState.Idle, Move = (int)MonsterState.RUN, Attackable = (int)MonsterState.ATTACK }
+    // Boss cinematics: frozen while the lines play, then back in play.
+    public enum Status { Freeze = (int)MonsterState.FREEZE, Still = (int)MonsterState.Idle }
+    public enum EState { Stop = (int)MonsterState.FREEZE, Run = (int)MonsterState.Idle }
+    // Assigned to nState without a cast, so plain ints.
+    public class STATE { public const int IDLE = (int)MonsterState.Idle, RUN = (int)MonsterState.RUN, ATTACK = (int)MonsterState.ATTACK; }
+    public class CurrState { public const int IDLE = (int)MonsterState.Idle, MOVE = (int)MonsterState.RUN, ATTACK = (int)MonsterState.ATTACK, BUSY = ATTACK; }
+    public class millti_MonsterState { public class _State { public const int Idle = (int)MonsterState.Idle, Moving = (int)MonsterState.RUN, Attack = (int)MonsterState.ATTACK; } }
+    protected const int MOVINGSTATE = (int)MonsterState.RUN, ATTACKABLESTATE = (int)MonsterState.ATTACK;
+    // 몬스터 탄속 (the speed most monster bullets fly at)
+    protected const float BULLET_SPEED = 5.04f;
 
     protected abstract void MakeMonstersSequence();
     public abstract void CancelAllState();
@@ -418,7 +446,7 @@ public abstract class MonsterBase : MonoBehaviour
         }
     }
 
-    public void ComeAnim(Func<IEnumerator>[] _procs)
+    public void ComeAnim(params Func<IEnumerator>[] _procs)
     {
         StartCoroutine(ImComming(_procs));
     }

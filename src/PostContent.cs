@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using PostBox;
-using PostBox.PostDatas;
+using static PostBox;
+using static PostBox.PostDatas;
 using System;
 using CodeStage.AntiCheat.ObscuredTypes;
 
@@ -320,9 +320,8 @@ public class PostContent : MonoBehaviour
                 ic.UserID = AppData.strUserID;
                 ic.dtGet = GameTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
                 ItemStates.liInven.Add(ic);
-                AppData.SetItemState(item.strName, 1);
                 // The pet setup and PetDB save run only for ids at or above nPetID, and only while
-                // the pet's state reads 0. SetItemState is called above this check.
+                // the pet's state reads 0, so SetItemState follows this check.
                 if (ic.nID >= ItemData.nPetID)
                 {
                     string petname = item.strName;
@@ -332,6 +331,7 @@ public class PostContent : MonoBehaviour
                         GameObject.Find("PetDB").GetComponent<PetDB>().Save_Bin();
                     }
                 }
+                AppData.SetItemState(item.strName, 1);
 
                 afterrecv();
             }

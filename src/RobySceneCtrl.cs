@@ -8,8 +8,8 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UserInventory;
-using UserInventory.Inventory;
+using static UserInventory;
+using static UserInventory.Inventory;
 
 public class RobySceneCtrl : MonoBehaviour
 {
@@ -74,7 +74,7 @@ public class RobySceneCtrl : MonoBehaviour
             txtTip.gameObject.GetComponent<UIPositionAction>().Play();
         }
 
-        if (LocalizedDiscription.eType != LocalizedDiscription.SERVER_TYPE.RELEASE)
+        if (LocalizedDiscription.eServerType != LocalizedDiscription.SERVER_TYPE.RELEASE)
         {
             EventBtn.transform.parent.gameObject.GetComponent<UIScaleAction>().Stop();
             EventBtn.GetComponent<UIScaleAction>().Stop();
@@ -477,7 +477,7 @@ public class RobySceneCtrl : MonoBehaviour
         //일일이벤트, 초특가, 이벤트 버튼들 효과 ON
         DailyBtn.GetComponent<UIRotateAction>().Play();
         SDailyBtn.GetComponent<UIRotateAction>().Play();
-        if (LocalizedDiscription.eType == LocalizedDiscription.SERVER_TYPE.RELEASE)
+        if (LocalizedDiscription.eServerType == LocalizedDiscription.SERVER_TYPE.RELEASE)
         {
             if (EventBtn.activeSelf)
                 EventBtn.GetComponent<UIScaleAction>().Play();

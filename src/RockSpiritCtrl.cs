@@ -187,10 +187,9 @@ public class RockSpiritCtrl : MonsterBase
             center = transform.position;
         }
 
-        // Stopping by name does not reach a coroutine started from an IEnumerator, so an earlier
-        // Track may keep running.
+        // Started by name so that stopping by name ends the earlier Track.
         StopCoroutine("Track");
-        StartCoroutine(Track());
+        StartCoroutine("Track");
     }
 
     private IEnumerator Track()

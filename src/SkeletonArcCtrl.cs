@@ -77,7 +77,7 @@ public class SkeletonArcCtrl : MonsterBase
 		base.info.nState = 1;
 		while (timer < _during)
 		{
-			base.transform.position += base.info.vDir * base.info.fRunSpeed * Time.deltaTime;
+			base.transform.position += (Vector3)(base.info.vDir * base.info.fRunSpeed * Time.deltaTime);
 			timer += Time.deltaTime;
 			yield return null;
 		}
@@ -93,7 +93,7 @@ public class SkeletonArcCtrl : MonsterBase
 			base.info.nState = 1;
 			while (timer < _during)
 			{
-				base.transform.position += -base.info.vDir * base.info.fRunSpeed * Time.deltaTime;
+				base.transform.position += (Vector3)(-base.info.vDir * base.info.fRunSpeed * Time.deltaTime);
 				timer += Time.deltaTime;
 				yield return null;
 			}

@@ -74,7 +74,7 @@ public class SkeletonMgcCtrl : MonsterBase
 		base.info.nState = 1;
 		while (timer < _during)
 		{
-			base.transform.position += base.info.vDir * base.info.fRunSpeed * Time.deltaTime;
+			base.transform.position += (Vector3)(base.info.vDir * base.info.fRunSpeed * Time.deltaTime);
 			timer += Time.deltaTime;
 			yield return null;
 		}
@@ -90,7 +90,7 @@ public class SkeletonMgcCtrl : MonsterBase
 			base.info.nState = 1;
 			while (timer < _during)
 			{
-				base.transform.position += -base.info.vDir * base.info.fRunSpeed * Time.deltaTime;
+				base.transform.position += (Vector3)(-base.info.vDir * base.info.fRunSpeed * Time.deltaTime);
 				timer += Time.deltaTime;
 				yield return null;
 			}

@@ -75,7 +75,7 @@ public class SkeletonWrrCtrl : MonsterBase
 		base.info.nState = 1;
 		while (timer < _during)
 		{
-			base.transform.position += base.info.vDir * base.info.fRunSpeed * Time.deltaTime;
+			base.transform.position += (Vector3)(base.info.vDir * base.info.fRunSpeed * Time.deltaTime);
 			timer += Time.deltaTime;
 			yield return null;
 		}

@@ -78,17 +78,16 @@ public class SpecialDateCheckPopup : Popup {
 		}
 
 		if (bOnce) {
-			// Once every day is checked, no reward is sent and bOnce stays set.
-			if (nCount_ >= cells.Length) {
+			// Past the last day no reward is sent and bOnce stays set.
+			if (nCount_ > cells.Length) {
 				return;
 			}
 
 			// bOnce is cleared before sending so the day's reward goes out only once.
 			bOnce = false;
 
-			// The reward is picked by the day count; with a count of 2, for example, entry 2 is
-			// used.
-			ObscuredString[] sIDCount = liIDCounts[nCount_];
+			// ProcPopups has already counted today, so day n (a count of n) gets entry n - 1.
+			ObscuredString[] sIDCount = liIDCounts[nCount_ - 1];
 
 			AppData.strSpecialDailyDate = GameTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
 			// The mail body takes the form "id+count/".
@@ -101,8 +100,7 @@ public class SpecialDateCheckPopup : Popup {
 
 	public void CheckDayPresent() {
 		if (bOnce) {
-			// Rewards the last checked day, which is the day before the one RefleshCheck would
-			// pick for the same count.
+			// Rewards the last checked day, the same entry RefleshCheck picks for the same count.
 			int nDate = AppData.liSpecialDayChecks.LastIndexOf((ObscuredInt)1);
 
 			if (nDate > -1) {

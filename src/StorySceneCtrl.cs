@@ -150,7 +150,7 @@ public class StorySceneCtrl : MonoBehaviour {
         UITypewritterAction actWritter = txtDiscript.gameObject.GetComponent<UITypewritterAction>();
 
         // Korean text gets its own typing mode; every other language shares one.
-        if (LocalizedDiscription.eType == LocalizedDiscription.LANGUAGE_KIND.LGK_KOR)
+        if (LocalizedDiscription.eType == LocalizedDiscription.Local_Type.Local_Kor)
         {
             actWritter.eCodeType = UITypewritterAction.CodeType.Code_Kor;
         }

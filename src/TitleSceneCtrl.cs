@@ -263,7 +263,7 @@ public class TitleSceneCtrl : MonoBehaviour {
 
         // The terms popup is shown only to Korean-language players who have not yet accepted.
         // Everyone else goes straight to the login check.
-        if (!AppData.bCheckAccepts && LocalizedDiscription.eType == LocalizedDiscription.LANGUAGE_KIND.LGK_KOR)
+        if (!AppData.bCheckAccepts && LocalizedDiscription.eType == LocalizedDiscription.Local_Type.Local_Kor)
         {
             yield return new WaitForEndOfFrame();
             AcceptPoup.instance.Show();

@@ -26,7 +26,7 @@ namespace UnityEngine
         /// <summary>Set when the game calls Application.Quit.</summary>
         public static bool QuitRequested { get; set; }
 
-        internal static IEnumerable<GameObject> Objects => objects.Where(o => !o.destroyed).ToList();
+        public static IEnumerable<GameObject> Objects => objects.Where(o => !o.destroyed).ToList();
         internal static void Register(GameObject go) { if (!objects.Contains(go)) objects.Add(go); }
 
         static IEnumerable<MonoBehaviour> Behaviours() =>

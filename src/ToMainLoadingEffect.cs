@@ -1,0 +1,63 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// The cover over a scene that has just loaded: Fire fades its Image from the current colour to
+/// clear over During seconds (unscaled time), and OnColor first paints it in the given colour.
+/// IsDone turns true once it is clear.
+/// </summary>
+public class ToMainLoadingEffect : MonoBehaviour
+{
+    public float During = 0.5f;
+
+    public bool IsDone { get; private set; }
+
+    bool bPlay = false;
+    float fTimer = 0f;
+    Color colStart;
+
+    public void Fire()
+    {
+        colStart = GetColor();
+        fTimer = 0f;
+        IsDone = false;
+        bPlay = true;
+    }
+
+    public void OnColor(Color _col)
+    {
+        SetColor(_col);
+        Fire();
+    }
+
+    void Update()
+    {
+        if (!bPlay)
+            return;
+
+        fTimer += Time.unscaledDeltaTime;
+        float t = During > 0f ? Mathf.Min(1f, fTimer / During) : 1f;
+        Color colEnd = colStart;
+        colEnd.a = 0f;
+        SetColor(EaseActions<Color>.EaseLerp(colStart, colEnd, t));
+
+        if (t >= 1f)
+        {
+            bPlay = false;
+            IsDone = true;
+        }
+    }
+
+    Color GetColor()
+    {
+        Graphic g = GetComponent<Graphic>();
+        return g != null ? g.color : Color.black;
+    }
+
+    void SetColor(Color _col)
+    {
+        Graphic g = GetComponent<Graphic>();
+        if (g != null)
+            g.color = _col;
+    }
+}
