@@ -197,13 +197,19 @@ public class GameHost
         throw new ArgumentException("cannot read a " + type.Name);
     }
 
-    static string Format(object v)
+    static string Format(object v) => Format(v, 0);
+    static string Format(object v, int depth)
     {
-        if (v == null) return "null";
+        if (v == null || (v is Object o && o == null)) return "null";
         if (v is string s) return s;
+        if (v is Transform t) return t.name + " at " + t.position;
+        if (v is Object uo) return uo.name;
+        Type type = v.GetType();
+        if (type.IsClass && !(v is System.Collections.IEnumerable) && !(v is Delegate) && depth == 0)
+            return "{" + string.Join(", ", type.GetFields(BindingFlags.Public | BindingFlags.Instance).Select(f => f.Name + ": " + Format(f.GetValue(v), 1))) + "}";
         if (v is System.Collections.IDictionary d)
-            return "{" + string.Join(", ", d.Keys.Cast<object>().Select(k => Format(k) + ": " + Format(d[k]))) + "}";
-        if (v is System.Collections.IEnumerable e) return "[" + string.Join(", ", e.Cast<object>().Select(Format)) + "]";
+            return "{" + string.Join(", ", d.Keys.Cast<object>().Select(k => Format(k, 1) + ": " + Format(d[k], 1))) + "}";
+        if (v is System.Collections.IEnumerable e) return "[" + string.Join(", ", e.Cast<object>().Select(x => Format(x, 1))) + "]";
         if (v is IFormattable f) return f.ToString(null, CultureInfo.InvariantCulture);
         return v.ToString();
     }

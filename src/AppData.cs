@@ -235,6 +235,9 @@ public static class AppData
         bTutorial = ObscuredPrefs.GetBool("Tutorial", true);
         bSFX = ObscuredPrefs.GetBool("SFX", true);
         bBGM = ObscuredPrefs.GetBool("BGM", true);
+        // 로고의 SoundManager 는 저장값을 읽기 전에 볼륨을 정했으므로 다시 맞춘다
+        CustomSoundSource sound = SoundManager.Instance != null ? SoundManager.Instance.GetComponent<CustomSoundSource>() : null;
+        if (sound != null) { sound.RefleshSFXVolum(); sound.RefleshBGMVolum(); }
         bPush = ObscuredPrefs.GetBool("Push", true);
         bMoveVPad = ObscuredPrefs.GetBool("MoveVPad", false);
         bAddSkillSlot2 = ObscuredPrefs.GetBool("AddSkillSlot2", false);

@@ -148,6 +148,7 @@ public class DateCheckPopup : Popup
 			Action openAction = delegate()
 			{
 				this.CheckDayPresent(true);
+				this.nState = 2;	// as OnBtnClose: the lobby waits for it before offline gold
 				this.Close();
 				SecMessagePopup.instance.ShowMsg(LocalizedDiscription.GetDiscript("disc_DoubleReward_Complete"), null, null, true);
 			};

@@ -462,9 +462,7 @@ public class DayDungeonSceneCtrl : MonoBehaviour
         col.enabled = false;
         imgDie.color = new Color(1, 1, 1, 0);
 
-        // This clears procHit, not procDie, so the hit flash reference is reset when a death flash
-        // ends.
-        procHit = null;
+        procDie = null;
     }
     IEnumerator HitUIProc()
     {

@@ -245,12 +245,12 @@ public class RobySceneCtrl : MonoBehaviour
 
     IEnumerator AutoLobbyBoxDispose()
     {
-        // If nothing has been unlocked after AWARD_TIME (5) seconds, the box is freed, a respawn
-        // is scheduled and the area is closed.
+        // If nothing has been unlocked after AWARD_TIME (5) seconds, the boxes are freed as on
+        // closing the popup, a respawn is scheduled and the area is closed.
         yield return new WaitForSeconds(AWARD_TIME);
         if (procUnLockbox == null)
         {
-            boxs.Free(gameObject);
+            boxs.AllFree();
             RobyBoxRevive();
             OffLobbyBoxArea();
         }

@@ -495,6 +495,8 @@ public class ShopContent : MonoBehaviour
                         nAfterFailed_get_pet = (int)ItemData.nPetID + 3;
                     else if (strPetProductName.Equals("Fairy"))
                         nAfterFailed_get_pet = (int)ItemData.nPetID + 6;
+                    else if (strPetProductName.Equals("GoldPig"))
+                        nAfterFailed_get_pet = (int)ItemData.nPetID + 9;
 
                     bool bHave = false;
                     int LoopV = 0;
@@ -606,6 +608,8 @@ public class ShopContent : MonoBehaviour
                             nAfterFailed_get_pet = (int)ItemData.nPetID + 3;
                         else if (strPetProductName.Equals("Fairy"))
                             nAfterFailed_get_pet = (int)ItemData.nPetID + 6;
+                        else if (strPetProductName.Equals("GoldPig"))
+                            nAfterFailed_get_pet = (int)ItemData.nPetID + 9;
 
                         bool bHave = false;
                         int LoopV = 0;

@@ -80,16 +80,17 @@ public class StageStepPopup : Popup {
 		present_counts = new int[] {-1, -1, -1};
 
 		bool bEnableGet = false;
+		// Show calls this before base.Show, while the popup is still hidden, so the label is looked up among inactive children too.
 
 		// The next tier needs (claimed + 1) * 10 stars; with one claimed and 22 stars, the 20
 		// reward can be taken.
 		if ((nGetCount + 1) * 10 <= nCurrStars) {
 			bEnableGet = true;
-			btnGet.GetComponentInChildren<Text>().text = string.Format("{0}  {1}", ((nGetCount + 1) * 10), LocalizedDiscription.GetDiscript("disc_ArcPresent_Get"));
+			btnGet.GetComponentInChildren<Text>(true).text = string.Format("{0}  {1}", ((nGetCount + 1) * 10), LocalizedDiscription.GetDiscript("disc_ArcPresent_Get"));
 		} else {
 			// Without a claimable tier, the label shows the next tier by star count, capped at 30.
 			int nTextNum = Mathf.Clamp(nCurrStars / 10, 0, 2);
-			btnGet.GetComponentInChildren<Text>().text = string.Format("{0}  {1}", ((nTextNum + 1) * 10), LocalizedDiscription.GetDiscript("disc_ArcPresent_Get"));
+			btnGet.GetComponentInChildren<Text>(true).text = string.Format("{0}  {1}", ((nTextNum + 1) * 10), LocalizedDiscription.GetDiscript("disc_ArcPresent_Get"));
 		}
 		
         

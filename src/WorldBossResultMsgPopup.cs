@@ -227,13 +227,14 @@ public class WorldBossResultMsgPopup : Popup
 
     IEnumerator TimeAnim(GameObject _time)
     {
-        MainSceneCtrl ctrl = GameObject.Find("WorldBossScene").GetComponent<MainSceneCtrl>();
+        // The world boss scene's play time is the timer already run down.
+        WorldBossSceneCtrl ctrl = GameObject.Find("WorldBossScene").GetComponent<WorldBossSceneCtrl>();
 
         float timer = 0f;
         float mtimer = 0.15f;
 
         float start = 0;
-        float end = ctrl.fStagePlayTime;
+        float end = ctrl.fMaxTimer - ctrl.fCurrentTimer;
 
         float fPlayM, fPlayS;
         fPlayM = 0;

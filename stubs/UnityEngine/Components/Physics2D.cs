@@ -94,6 +94,25 @@ namespace UnityEngine
             return true;
         }
 
+        /// <summary>How far this shape must move to leave the other (zero for two boxes: not resolved here).</summary>
+        public Vector2 Penetration(Shape2D o)
+        {
+            if (!circle) return o.circle ? -o.Penetration(this) : Vector2.zero;
+            if (o.circle)
+            {
+                Vector2 d = center - o.center;
+                float dist = d.magnitude;
+                return (dist > 0f ? d / dist : Vector2.right) * Math.Max(0f, radius + o.radius - dist);
+            }
+            Vector2 l = o.ToLocal(center), near = new Vector2(Mathf.Clamp(l.x, -o.half.x, o.half.x), Mathf.Clamp(l.y, -o.half.y, o.half.y));
+            Vector2 diff = l - near, local;
+            if (diff != Vector2.zero) local = diff.normalized * Math.Max(0f, radius - diff.magnitude);
+            else if (o.half.x - Math.Abs(l.x) < o.half.y - Math.Abs(l.y)) local = new Vector2(Math.Sign(l.x) * (o.half.x - Math.Abs(l.x) + radius), 0f);
+            else local = new Vector2(0f, Math.Sign(l.y) * (o.half.y - Math.Abs(l.y) + radius));
+            float c = Mathf.Cos(o.angle), s = Mathf.Sin(o.angle);
+            return new Vector2(local.x * c - local.y * s, local.x * s + local.y * c);
+        }
+
         float Extent(Vector2 ax) => Math.Abs(Vector2.Dot(Axis(0), ax)) * half.x + Math.Abs(Vector2.Dot(Axis(1), ax)) * half.y;
 
         /// <summary>Distance along the ray (dir of length 1) at which it enters the shape, 0 from inside; -1 for a miss.</summary>
@@ -225,6 +244,7 @@ namespace UnityEngine
                     bool trigger = a.isTrigger || b.isTrigger;
                     if (!trigger && bodies[i] == null && bodies[j] == null) continue;
                     if (!shapes[i].Overlaps(shapes[j])) continue;
+                    if (!trigger) Separate(shapes[i], shapes[j], bodies[i], bodies[j]);
                     var key = a.GetInstanceID() < b.GetInstanceID() ? (a.GetInstanceID(), b.GetInstanceID()) : (b.GetInstanceID(), a.GetInstanceID());
                     var contact = new Contact { trigger = trigger, a = a, b = b, ra = bodies[i], rb = bodies[j] };
                     now[key] = contact;
@@ -244,6 +264,17 @@ namespace UnityEngine
                 Send(method, c.a, c.ra, c.b, c.rb, c.trigger);
                 Send(method, c.b, c.rb, c.a, c.ra, c.trigger);
             }
+        }
+
+        // Solid pairs with a dynamic body are pushed apart, as Unity's solver keeps them from passing through each other.
+        static void Separate(Shape2D a, Shape2D b, Rigidbody2D ra, Rigidbody2D rb)
+        {
+            bool da = ra != null && ra.bodyType == RigidbodyType2D.Dynamic, db = rb != null && rb.bodyType == RigidbodyType2D.Dynamic;
+            if (!da && !db) return;
+            Vector2 push = a.Penetration(b);
+            float share = da && db ? 0.5f : da ? 1f : 0f;
+            if (da) ra.transform.position += (Vector3)(push * share);
+            if (db) rb.transform.position -= (Vector3)(push * (1f - share));
         }
 
         // To the collider's object and, as Unity does, to the object of its Rigidbody2D when that is another one.

@@ -148,6 +148,7 @@ namespace UnityEngine
         {
             foreach (var go in objects.ToList())
                 if (go.transform.parent == null && !go.dontDestroy) DestroyNow(go);
+            Resources.Reset(); // as Unity unloads the unused assets: a prefab changed at run time loads fresh
         }
 
         /// <summary>Sends OnApplicationQuit to every behaviour and saves the prefs, as the player does on quit.</summary>

@@ -1,0 +1,72 @@
+// Builds a fight as a stage would: the logo scene's managers, a "MainScene" holding MainSceneCtrl (its Start off: no
+// stage builder), the player from Prefabs/Player (AppData.CreatePlayer) and monsters from Prefabs/Monsters, each set up by the game's own
+// Init. The HUD and the magic circles that no prefab ships yet are built here in the layout their classes read.
+using System.Linq;
+using UnityEngine;
+
+public static class CombatRig
+{
+    public static GameRun Run;
+    public static MainSceneCtrl Main;
+    public static PlayerCtrl Player;
+
+    // A fresh engine in the stage mode, with a player at the origin facing right.
+    public static PlayerCtrl Start(int wantKill = 10, params string[] skills)
+    {
+        Run = new GameRun().Start();
+        Object.Destroy(GameObject.Find("LogoScene"));
+        Run.Do("wait 0.04");
+        AppData.eMainMode = AppData.MAIN_MODE.Main_StageMode;
+        AppData.nGoldInStage = 0;
+        AppData.nComboInStage = -1;
+        AppData.prevHitTime = System.DateTime.MinValue;
+        AppData.nCurrentSkillPreset = 0;
+        skills = skills.Concat(Enumerable.Repeat("", 6)).ToArray();   // the slots 1-6, each skill learnt (step 1)
+        AppData.strSkillSlot1 = skills[0]; AppData.strSkillSlot2 = skills[1]; AppData.strSkillSlot3 = skills[2];
+        AppData.strSkillSlot4 = skills[3]; AppData.strSkillSlot5 = skills[4]; AppData.strSkillSlot6 = skills[5];
+        foreach (string s in skills) if (s != "") AppData.SetSkillState(s, 1);
+        Main = Build(MainJson).GetComponent<MainSceneCtrl>();
+        Main.nWantKillCount = wantKill;
+        Main.Coins.Init(3, Resources.Load<GameObject>("Prefabs/Coin"));
+        GameObject go = AppData.CreatePlayer("cloth", false);
+        Main.Player = go;
+        Player = go.GetComponent<PlayerCtrl>();
+        if (Player.MagicCircles == null || Player.MagicCircles.Length < 4)   // not in Prefabs/Player yet: the four element circles
+            Player.MagicCircles = Enumerable.Range(0, 4).Select(i => { var c = Build(CircleJson); c.transform.SetParent(go.transform, false); return c; }).ToArray();
+        Player.Init();
+        Player.info.vMoveDir = Vector2.right;
+        return Player;
+    }
+
+    // A monster as StageBuilder spawns it from Prefabs/Monsters: out of play (-1), its stage data if given, then its Init.
+    public static T Mob<T>(float x, float y = 0f, MonsterBase.InfoFromEditor data = null) where T : MonsterBase
+    {
+        string name = typeof(T).Name.Replace("Ctrl", "");
+        GameObject go = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Monsters/" + name));
+        go.transform.position = new Vector3(x, y, 0f);
+        T mob = go.GetComponent<T>();
+        mob.info.nState = -1;
+        mob.vInitPos = go.transform.position;
+        if (data != null) { data.bDirty = true; mob.LoadData = data; }
+        mob.Init();
+        return mob;
+    }
+
+    public static GameObject Build(string json) => PrefabLoader.Build(json.Replace('\'', '"'), true);
+
+    public static void Wait(float s) => Run.Do("wait " + s.ToString(System.Globalization.CultureInfo.InvariantCulture));
+
+    static readonly string CircleJson = "{ 'name': 'MagicCircle', 'active': false, 'position': [0.5, 0, 0], 'components': [ { 'type': 'SpriteRenderer' }, { 'type': 'MagicCircle' } ] }";
+
+    // The HUD parts that the fight reaches: skill buttons with their "Cool" overlays, the player's speech bubble, the minimap.
+    static readonly string MainJson =
+        "{ 'name': 'MainScene', 'components': [ { 'type': 'MainSceneCtrl', 'enabled': false, 'fields': { 'minimap_s': '#Minimap'," +
+        " 'skillbuttons': [" + string.Join(",", Enumerable.Range(0, 4).Select(i => "'#S" + i + "/B:Button'")) + "], 'PlayerDialog': '#UI/Dialog'," +
+        " 'imgHit': '#UI/Hit:Image', 'Debuff': '#UI/Debuff', 'sprDeBuffIcon': ['res:a', 'res:a', 'res:a', 'res:a', 'res:a', 'res:a'] } } ], 'children': [ { 'name': 'Minimap' }," +
+        " { 'name': 'UI', 'components': [ { 'type': 'RectTransform' } ], 'children': [ { 'name': 'Hit', 'components': [ { 'type': 'Image' }, { 'type': 'UITweenColor', 'enabled': false } ] }," +
+        " { 'name': 'Debuff', 'children': [ { 'name': 'I', 'components': [ { 'type': 'Image' } ] }, { 'name': 'T', 'components': [ { 'type': 'Text' } ] } ] }," +
+        " { 'name': 'Dialog', 'components': [ { 'type': 'RectTransform' }, { 'type': 'CanvasGroup' } ], 'children': [ { 'name': 'T', 'components': [ { 'type': 'Text' } ] } ] } ] }," +
+        string.Join(",", Enumerable.Range(0, 4).Select(i => " { 'name': 'S" + i + "', 'children': [ { 'name': 'B', 'components': [ { 'type': 'Button' } ] }," +
+        " { 'name': 'Cool', 'components': [ { 'type': 'SkillCooltime', 'fields': { 'imgCool': '#S" + i + "/Cool/I:Image', 'txtCool': '#S" + i + "/Cool/T:Text' } } ]," +
+        " 'children': [ { 'name': 'I', 'components': [ { 'type': 'Image' } ] }, { 'name': 'T', 'components': [ { 'type': 'Text' } ] } ] } ] }")) + " ] }";
+}

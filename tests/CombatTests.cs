@@ -1,0 +1,233 @@
+// The fight in a stage (jobs C1-C7): the game's player, monsters, skills, traps and pets on the stand-in engine.
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class CombatTests
+{
+    static MonsterBase.InfoFromEditor Stage1Goblin => new MonsterBase.InfoFromEditor { nHaveCoin = 5, fMaxHP = 1, fMoveSpeed = 0.85f, fAtt = 1 };
+    static int Active(ObjectPool pool) => Enumerable.Range(0, pool.Count).Count(i => pool.Get(i).activeSelf);
+
+    [Fact]
+    public void C1_BasicAttack()
+    {
+        var p = CombatRig.Start();
+        p.info.fCritical = 0f;
+        var mob = CombatRig.Mob<GoblinWrrCtrl>(3f);
+        float hp = mob.info.fHP;
+        p.Attack();                                   // aims at the goblin in range, one shot of ten
+        Assert.Equal(1, AppData.nCurrentBasicAttackCount);
+        CombatRig.Wait(0.3f);
+        Assert.Equal(hp - p.info.fAtt, mob.info.fHP, 3);
+        Assert.Equal(0, (int)AppData.nComboInStage);  // the stage starts the combo at -1
+        Assert.Equal(1, mob.GetComponentsInChildren<DamageFont>().Count(f => f.gameObject.activeSelf));
+        CombatRig.Wait(0.3f);
+        p.Attack();
+        CombatRig.Wait(0.3f);
+        Assert.Equal(hp - 2 * p.info.fAtt, mob.info.fHP, 3);
+        Assert.Equal(1, (int)AppData.nComboInStage);
+
+        AppData.nWeapon = 21;                         // the demon weapon brings its own attack
+        p.Init();
+        Assert.IsType<DemonAttackCtrl>(p.baseAttack);
+        hp = mob.info.fHP;
+        CombatRig.Wait(0.3f);
+        p.Attack();
+        CombatRig.Wait(0.5f);
+        Assert.True(mob.info.fHP < hp);
+    }
+
+    [Fact]
+    public void BasicAttackRules()
+    {
+        var p = CombatRig.Start();
+        p.Attack();                                   // no monster in range: the shot is cancelled, no bullet spent
+        Assert.Equal(0, AppData.nCurrentBasicAttackCount);
+        var mob = CombatRig.Mob<GoblinWrrCtrl>(3f);
+        p.info.fCritical = 1f;                        // every hit critical: x1.5
+        float hp = mob.info.fHP;
+        p.Attack();
+        CombatRig.Wait(0.3f);
+        Assert.Equal(hp - 1.5f * p.info.fAtt, mob.info.fHP, 3);
+        AppData.nCurrentBasicAttackCount = AppData.nMaxBasicAttackCount - 1;
+        CombatRig.Wait(0.5f);
+        p.Attack();                                   // the last bullet: reload for 2 s
+        Assert.True(p.IsReload_AllBullet() && p.bUseAllReload);
+        CombatRig.Wait(2.1f);
+        Assert.False(p.IsReload_AllBullet());
+    }
+
+    [Fact]
+    public void C2_Skills()
+    {
+        var p = CombatRig.Start(10, "FireBolt", "FrostField", "ElectricBlast");
+        for (int i = 0; i < 3; i++)
+        {
+            var mob = CombatRig.Mob<GoblinWrrCtrl>(2.5f);
+            mob.info.fHP = 1000f;
+            var cool = CombatRig.Main.skillbuttons[i].transform.parent.Find("Cool").GetComponent<SkillCooltime>();
+            p.info.nMP = 10;
+            CombatRig.Main.CoolDown(i);               // the skill button
+            Assert.Equal(10 - p.Skills[i].cost, (int)p.info.nMP);
+            Assert.Equal((int)SkillCooltime.STATE.COOL, cool.nState);
+            var sa = mob.GetStatusAilments();         // fire burns, water freezes, lightning shocks
+            var ailment = new[] { sa.infoBurn, sa.infoFreeze, sa.infoElectricShock }[i];
+            for (int f = 0; f < 30 && ailment.nState == 0; f++) CombatRig.Wait(0.04f);
+            Assert.True(ailment.nState != 0, p.Skills[i] + " ailment");
+            Assert.True(mob.info.fHP < 1000f);
+            if (i > 0) Assert.Equal(0f, (float)mob.info.fRunSpeed);
+            mob.gameObject.SetActive(false);
+        }
+        Assert.False(CombatRig.Main.bDontSkill);
+    }
+
+    [Fact]
+    public void SkillRules()
+    {
+        var p = CombatRig.Start(10, "FireBolt");
+        var mob = CombatRig.Mob<GoblinWrrCtrl>(3f);
+        var cool = CombatRig.Main.skillbuttons[0].transform.parent.Find("Cool").GetComponent<SkillCooltime>();
+        p.info.nMP = p.Skills[0].cost - 1;            // MP lacking: the player says so and nothing fires
+        CombatRig.Main.CoolDown(0);
+        Assert.True(CombatRig.Main.PlayerDialog.activeSelf);
+        Assert.Equal(p.Skills[0].cost - 1, (int)p.info.nMP);
+        Assert.Equal((int)SkillCooltime.STATE.RUN, cool.nState);
+        p.info.nMP = 10;
+        CombatRig.Main.CoolDown(0);
+        CombatRig.Main.CoolDown(0);                   // still cooling down: refused
+        Assert.Equal(10 - p.Skills[0].cost, (int)p.info.nMP);
+        p.info.bSkillLock = true;                     // the skill lock trap
+        CombatRig.Wait(p.Skills[0].fCoolTime + 0.1f);
+        Assert.Equal((int)SkillCooltime.STATE.RUN, cool.nState);
+        CombatRig.Main.CoolDown(0);
+        Assert.Equal(10 - p.Skills[0].cost, (int)p.info.nMP);
+        // MP comes back one every fMPRatio seconds
+        p.info.bSkillLock = false;
+        int mp = p.info.nMP;
+        CombatRig.Wait(p.info.fMPRatio + 0.1f);
+        Assert.Equal(mp + 1, (int)p.info.nMP);
+    }
+
+    [Fact]
+    public void C3_MonsterAI()
+    {
+        var p = CombatRig.Start();
+        var mob = CombatRig.Mob<GoblinWrrCtrl>(3f, 0f, Stage1Goblin);   // from stage 1's data, as StageBuilder sets it up
+        Assert.Equal(10f, (float)mob.info.fHP);
+        Assert.False((bool)mob.info.bDetected);
+        float hp = p.info.fHP;
+        CombatRig.Wait(1.5f);
+        Assert.True((bool)mob.info.bDetected);       // within 2 units
+        Assert.Equal(2, (int)mob.info.nState);
+        Assert.True(mob.transform.position.x < 2f);   // chasing
+        CombatRig.Wait(1.5f);
+        Assert.Equal(hp - 1f, (float)p.info.fHP);     // the blade reached the player
+    }
+
+    [Fact]
+    public void C4_Bosses()
+    {
+        var p = CombatRig.Start();
+        var boss = CombatRig.Mob<GoblinRoadCtrl>(0f, 4f, new MonsterBase.InfoFromEditor { fMaxHP = 2, fAtt = 1,
+            liSeq = { "(2단부채꼴:2.5),(코코볼:1),(순간이동:1)," } });
+        Assert.Equal(20f, (float)boss.info.fHP);
+        var seq = boss.info.liSeq.Single();
+        Assert.Equal(new float[] { 2.5f, 1f, 1f }, seq.Select(kv => (float)kv.Value));
+        Assert.Equal("NonePattern", seq[2].Key.Method.Name); // a name the boss does not know
+        CombatRig.Wait(0.2f);
+        Assert.Equal(2, (int)boss.info.nState);       // the fan attack winds up
+        CombatRig.Wait(1.5f);
+        Assert.True(Active(boss.Bullets) + Active(boss.b2) > 0);
+        // bosses ignore ailments
+        boss.SA_Freeze(1);
+        var sa = boss.GetStatusAilments();
+        Assert.Equal(0, (int)sa.infoFreeze.nState);
+    }
+
+    [Fact]
+    public void C5_DeathAndCoins()
+    {
+        var p = CombatRig.Start(wantKill: 2);
+        var mob = CombatRig.Mob<GoblinWrrCtrl>(3f, 0f, Stage1Goblin);
+        mob.transform.Find("HitPoint").GetComponent<HitPoint>().ProcessHit(p.gameObject, 999f, null);
+        Assert.Equal(0f, (float)mob.info.fHP);
+        CombatRig.Wait(0.1f);
+        Assert.False(mob.gameObject.activeSelf);
+        Assert.Equal(1, (int)p.info.nCurrentKillCount);
+        Assert.Equal((int)(5 * p.info.fGoldRatio), AppData.nGoldInStage);
+        Assert.Equal(1, Active(CombatRig.Main.Coins));  // the coin bounces where it died
+        CombatRig.Wait(1f);
+        Assert.Equal(0, Active(CombatRig.Main.Coins));
+    }
+
+    [Fact]
+    public void C6_Traps()
+    {
+        var p = CombatRig.Start();
+        float hp = p.info.fHP = 5f;
+        CombatRig.Build("{ 'name': 'Lava', 'position': [0, 0, 0], 'components': [ { 'type': 'BoxCollider2D', 'fields': { 'isTrigger': true, 'size': [2, 2] } }, { 'type': 'LavaTrap' } ] }");
+        CombatRig.Wait(1.1f);
+        Assert.True((bool)p.info.bInLava && (bool)p.info.bSlow);
+        Assert.Equal(p.info.fSlowModeSpeed, p.info.fRunSpeed);
+        Assert.Equal(hp - 2f, (float)p.info.fHP);      // 1 at once, 1 a second
+        p.transform.position = new Vector3(5f, 0f, 0f);
+        CombatRig.Wait(1.1f);
+        Assert.False((bool)p.info.bInLava);
+        Assert.Equal(p.info.fDefaultModeSpeed, p.info.fRunSpeed);
+        Assert.Equal(hp - 2f, (float)p.info.fHP);
+
+        // a potion heals, a wooden wall breaks after three shots
+        var drink = Object.Instantiate(Resources.Load<GameObject>("Prefabs/instage/Objs/HPDrink"));
+        drink.transform.position = p.transform.position;
+        CombatRig.Wait(0.1f);
+        Assert.True(p.info.fHP > hp - 2f);
+        var walls = new ObjectPool();
+        walls.Init(1, Resources.Load<GameObject>("Prefabs/instage/Objs/WoodWall"));
+        var wall = walls.Alloc();
+        wall.GetComponent<StoneBaseCtrl>().Pool = walls;
+        wall.transform.position = new Vector3(6.5f, 0f, 0f);
+        CombatRig.Mob<GoblinWrrCtrl>(8f);             // the target behind the wall
+        for (int i = 0; i < 3; i++) { p.Attack(); CombatRig.Wait(0.6f); }
+        Assert.False(wall.activeSelf);
+    }
+
+    [Fact]
+    public void C7_Pets()
+    {
+        var p = CombatRig.Start();
+        var mob = CombatRig.Mob<GoblinWrrCtrl>(4f);
+        mob.info.fHP = 1000f;
+        mob.info.fDefaultModeSpeed = mob.info.fRunSpeed = 0f;              // it stays where it is
+        AppData.GetPetInfo("FireDragonLv1Pet").nAddCooldownStep = 10;   // the fireball every 5 s
+        AppData.nPet = 2000;
+        PetBase.CreatePet();
+        var pet = Object.FindObjectsOfType<FireDragonLv1PetCtrl>().Single(x => x.gameObject.activeInHierarchy);
+        CombatRig.Wait(1f);
+        Assert.Equal(1f, Vector2.Distance(pet.transform.position, p.transform.position), 3); // orbits at 1 unit
+        Assert.True(mob.info.fHP < 1000f);                                 // its shot hit
+        float hp = mob.info.fHP;
+        CombatRig.Wait(4.5f);
+        Assert.True(hp - mob.info.fHP >= p.info.fAtt * AppData.GetPetSkillRatio("FireDragonLv1Pet") - 0.001f);
+
+        AppData.GetPetInfo("IceSpiritLv1Pet").nAddCooldownStep = 10;   // the shield every 7 s
+        AppData.nPet = 2003;
+        PetBase.CreatePet();
+        CombatRig.Wait(0.1f);
+        Assert.False(pet);
+        var ice = Object.FindObjectsOfType<IceSpiritLv1PetCtrl>().Single(x => x.gameObject.activeInHierarchy);
+        CombatRig.Wait(7f);
+        Assert.True(ice.Shield.activeSelf);
+        var bullet = CombatRig.Build("{ 'name': 'B', 'tag': 'EnemyBullet', 'components': [ { 'type': 'CircleCollider2D', 'fields': { 'radius': 0.1, 'isTrigger': true } } ] }");
+        bullet.transform.position = ice.Shield.transform.position;
+        CombatRig.Wait(0.1f);
+        Assert.False(ice.Shield.activeSelf);                                // one hit breaks the level 1 shield
+
+        AppData.nPet = 2009;
+        PetBase.CreatePet();
+        CombatRig.Wait(0.1f);
+        var pig = Object.FindObjectsOfType<GoldPigLv1PetCtrl>().Single(x => x.gameObject.activeInHierarchy);
+        var shots = Enumerable.Range(0, pig.Bullets.Count).Select(pig.Bullets.Get).Where(b => b.activeSelf).Select(b => b.GetComponent<LinearMovable>().velocity).ToList();
+        Assert.Equal(3, shots.Count);                                        // three shots, 15 degrees apart
+        Assert.Equal(30f, Vector2.Angle(shots[0], shots[2]), 2);
+    }
+}
