@@ -126,74 +126,92 @@ public class GameHost
         }
     }
 
-    static (string type, string member) Split(string s)
+    // "Type.member.member", or "Type[Object].member" for the component of that type on the object of that name.
+    static (Type type, string obj, string[] chain) Target(string s)
     {
-        int dot = s.LastIndexOf('.');
+        int dot = s.IndexOf('.', Math.Max(0, s.IndexOf(']')));
         if (dot < 0) throw new ArgumentException("write Type.member");
-        return (s.Substring(0, dot), s.Substring(dot + 1));
+        string head = s.Substring(0, dot), obj = null;
+        int br = head.IndexOf('[');
+        if (br >= 0) { obj = head.Substring(br + 1).TrimEnd(']'); head = head.Substring(0, br); }
+        return (GameType(head), obj, s.Substring(dot + 1).Split('.'));
     }
 
     static Type GameType(string name) => AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetName().Name == "Game" || a.GetName().Name == "Stubs")
         .SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.FullName == name || t.Name == name)
         ?? throw new ArgumentException("no type " + name);
 
-    static Component Active(Type type) =>
-        EngineLoop.Objects.Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Component>()).FirstOrDefault(type.IsInstanceOfType)
-        ?? EngineLoop.Objects.SelectMany(g => g.GetComponents<Component>()).FirstOrDefault(type.IsInstanceOfType)
-        ?? throw new ArgumentException("no " + type.Name + " in scene " + SceneManager.GetActiveScene().name);
+    static Component Active(Type type, string obj = null)
+    {
+        var all = EngineLoop.Objects.Where(g => obj == null || g.name == obj).SelectMany(g => g.GetComponents<Component>()).Where(type.IsInstanceOfType).ToList();
+        return all.FirstOrDefault(c => c.gameObject.activeInHierarchy) ?? all.FirstOrDefault()
+            ?? throw new ArgumentException("no " + type.Name + (obj == null ? "" : " on " + obj) + " in scene " + SceneManager.GetActiveScene().name);
+    }
+
+    static MemberInfo Member(Type type, string name) =>
+        (MemberInfo)type.GetField(name, Members) ?? type.GetProperty(name, Members) ?? throw new ArgumentException(type.Name + " has no member " + name);
+
+    static object Get(MemberInfo m, object target) => m is FieldInfo f ? f.GetValue(target) : ((PropertyInfo)m).GetValue(target);
+
+    // The object that holds the chain's last member (null for a static one), and the member's owner type.
+    static (object target, Type type) Owner(Type type, string obj, string[] chain)
+    {
+        MemberInfo first = type.GetField(chain[0], Members) ?? (MemberInfo)type.GetProperty(chain[0], Members) ?? type.GetMethods().FirstOrDefault(m => m.Name == chain[0]);
+        bool isStatic = first is FieldInfo f ? f.IsStatic : first is PropertyInfo p ? p.GetMethod.IsStatic : first is MethodInfo mi && mi.IsStatic;
+        object target = isStatic && obj == null ? null : Active(type, obj);
+        for (int i = 0; i < chain.Length - 1; i++)
+        {
+            target = Get(Member(type, chain[i]), target) ?? throw new ArgumentException(chain[i] + " is null");
+            type = target.GetType();
+        }
+        return (target, type);
+    }
 
     string Click(string rest)
     {
         string[] parts = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        var (typeName, method) = Split(parts[0]);
-        Type type = GameType(typeName);
+        var (type, obj, chain) = Target(parts[0]);
+        var (target, owner) = Owner(type, obj, chain);
+        string method = chain[chain.Length - 1];
         string[] args = parts.Skip(1).ToArray();
-        MethodInfo m = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
+        MethodInfo m = owner.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
             .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length)
-            ?? throw new ArgumentException("no public " + typeName + "." + method + " with " + args.Length + " arguments");
-        object target = m.IsStatic ? null : Active(type);
+            ?? throw new ArgumentException("no public " + owner.Name + "." + method + " with " + args.Length + " arguments");
         object[] values = m.GetParameters().Select((p, i) => Parse(args[i], p.ParameterType)).ToArray();
-        object result = m.Invoke(target, values);
+        object result = m.Invoke(m.IsStatic ? null : target, values);
         if (result is System.Collections.IEnumerator en && target is MonoBehaviour mb) mb.StartCoroutine(en);
-        return "clicked " + typeName + "." + method + (m.ReturnType == typeof(void) ? "" : " -> " + Format(result));
+        return "clicked " + parts[0] + (m.ReturnType == typeof(void) ? "" : " -> " + Format(result));
     }
 
     string Set(string rest)
     {
         string[] parts = rest.Split(' ', 2);
-        var (typeName, member) = Split(parts[0]);
-        Type type = GameType(typeName);
-        FieldInfo f = type.GetField(member, Members);
-        PropertyInfo p = f == null ? type.GetProperty(member, Members) : null;
-        if (f == null && p == null) throw new ArgumentException("no member " + member);
-        bool isStatic = f?.IsStatic ?? p.GetMethod.IsStatic;
-        object target = isStatic ? null : Active(type);
-        object value = Parse(parts.Length > 1 ? parts[1] : "", f?.FieldType ?? p.PropertyType);
-        if (f != null) f.SetValue(target, value); else p.SetValue(target, value);
-        return typeName + "." + member + " = " + Format(value);
+        var (type, obj, chain) = Target(parts[0]);
+        var (target, owner) = Owner(type, obj, chain);
+        MemberInfo m = Member(owner, chain[chain.Length - 1]);
+        object value = Parse(parts.Length > 1 ? parts[1] : "", m is FieldInfo f ? f.FieldType : ((PropertyInfo)m).PropertyType);
+        if (m is FieldInfo fi) fi.SetValue(target, value); else ((PropertyInfo)m).SetValue(target, value);
+        return parts[0] + " = " + Format(value);
     }
 
     string Show(string rest)
     {
-        var (typeName, member) = Split(rest);
-        Type type = GameType(typeName);
-        FieldInfo f = type.GetField(member, Members);
-        PropertyInfo p = f == null ? type.GetProperty(member, Members) : null;
-        if (f == null && p == null) throw new ArgumentException("no member " + member);
-        bool isStatic = f?.IsStatic ?? p.GetMethod.IsStatic;
-        object target = isStatic ? null : Active(type);
-        return typeName + "." + member + " = " + Format(f != null ? f.GetValue(target) : p.GetValue(target));
+        var (type, obj, chain) = Target(rest);
+        var (target, owner) = Owner(type, obj, chain);
+        return rest + " = " + Format(Get(Member(owner, chain[chain.Length - 1]), target));
     }
 
     static object Parse(string s, Type type)
     {
         if (type == typeof(string)) return s;
+        if (s == "null" && !type.IsValueType) return null;
+        if (type == typeof(DateTime)) return DateTime.Parse(s, CultureInfo.InvariantCulture);
         if (type.IsEnum) return Enum.Parse(type, s);
         if (type.IsPrimitive) return Convert.ChangeType(s, type, CultureInfo.InvariantCulture);
         var op = type.GetMethods(BindingFlags.Public | BindingFlags.Static).FirstOrDefault(m => m.Name == "op_Implicit" && m.ReturnType == type
             && (m.GetParameters()[0].ParameterType.IsPrimitive || m.GetParameters()[0].ParameterType == typeof(string)));
         if (op != null) return op.Invoke(null, new[] { Parse(s, op.GetParameters()[0].ParameterType) });
-        if (typeof(Object).IsAssignableFrom(type)) return s == "null" ? null : Active(type);
+        if (typeof(Object).IsAssignableFrom(type)) return Active(type, s);
         throw new ArgumentException("cannot read a " + type.Name);
     }
 
@@ -205,7 +223,8 @@ public class GameHost
         if (v is Transform t) return t.name + " at " + t.position;
         if (v is Object uo) return uo.name;
         Type type = v.GetType();
-        if (type.IsClass && !(v is System.Collections.IEnumerable) && !(v is Delegate) && depth == 0)
+        if (type.IsClass && !(v is System.Collections.IEnumerable) && !(v is Delegate) && depth == 0
+            && type.GetMethod("ToString", Type.EmptyTypes).DeclaringType == typeof(object))
             return "{" + string.Join(", ", type.GetFields(BindingFlags.Public | BindingFlags.Instance).Select(f => f.Name + ": " + Format(f.GetValue(v), 1))) + "}";
         if (v is System.Collections.IDictionary d)
             return "{" + string.Join(", ", d.Keys.Cast<object>().Select(k => Format(k, 1) + ": " + Format(d[k], 1))) + "}";

@@ -80,10 +80,10 @@ public class StageStepPopup : Popup {
 		present_counts = new int[] {-1, -1, -1};
 
 		bool bEnableGet = false;
-		// Show calls this before base.Show, while the popup is still hidden, so the label is looked up among inactive children too.
 
 		// The next tier needs (claimed + 1) * 10 stars; with one claimed and 22 stars, the 20
 		// reward can be taken.
+		// Show calls this while the popup is still hidden, so the label is looked up among inactive children too.
 		if ((nGetCount + 1) * 10 <= nCurrStars) {
 			bEnableGet = true;
 			btnGet.GetComponentInChildren<Text>(true).text = string.Format("{0}  {1}", ((nGetCount + 1) * 10), LocalizedDiscription.GetDiscript("disc_ArcPresent_Get"));
