@@ -178,6 +178,10 @@ public abstract class MonsterBase : MonoBehaviour
         {
             main = GameObject.Find("TutorialScene");
         }
+        else if (AppData.eMainMode == AppData.MAIN_MODE.Main_WorldBoss)
+        {
+            main = GameObject.Find("WorldBossScene");   // for the damage fonts and ailments below
+        }
 
         Target = GameObject.FindGameObjectWithTag("Player");
 

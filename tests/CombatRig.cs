@@ -1,6 +1,6 @@
 // Builds a fight as a stage would: the logo scene's managers, a "MainScene" holding MainSceneCtrl (its Start off: no
 // stage builder), the player from Prefabs/Player (AppData.CreatePlayer) and monsters from Prefabs/Monsters, each set up by the game's own
-// Init. The HUD and the magic circles that no prefab ships yet are built here in the layout their classes read.
+// Init. The HUD is built here in the layout their classes read.
 using System.Linq;
 using UnityEngine;
 
@@ -31,8 +31,6 @@ public static class CombatRig
         GameObject go = AppData.CreatePlayer("cloth", false);
         Main.Player = go;
         Player = go.GetComponent<PlayerCtrl>();
-        if (Player.MagicCircles == null || Player.MagicCircles.Length < 4)   // not in Prefabs/Player yet: the four element circles
-            Player.MagicCircles = Enumerable.Range(0, 4).Select(i => { var c = Build(CircleJson); c.transform.SetParent(go.transform, false); return c; }).ToArray();
         Player.Init();
         Player.info.vMoveDir = Vector2.right;
         return Player;
@@ -56,7 +54,6 @@ public static class CombatRig
 
     public static void Wait(float s) => Run.Do("wait " + s.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
-    static readonly string CircleJson = "{ 'name': 'MagicCircle', 'active': false, 'position': [0.5, 0, 0], 'components': [ { 'type': 'SpriteRenderer' }, { 'type': 'MagicCircle' } ] }";
 
     // The HUD parts that the fight reaches: skill buttons with their "Cool" overlays, the player's speech bubble, the minimap.
     static readonly string MainJson =
