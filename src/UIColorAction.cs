@@ -2,77 +2,13 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Blends the colour of its Image or Text from Start to End over During seconds after Delay.
-/// Unscaled time, so it also runs in popups shown at timeScale 0. bLoop repeats it, and with
-/// bPingPong it goes back and forth; otherwise IsDone turns true at End.
+/// Blends the colour of its Image or Text (see UIAction).
 /// </summary>
-public class UIColorAction : MonoBehaviour
+public class UIColorAction : UIAction<Color>
 {
-    public Color Start;
-    public Color End;
-    public float Delay = 0f;
-    public float During = 1f;
-    public bool bLoop = false;
-    public bool bPingPong = false;
+    protected override Color Ease(Color _start, Color _end, float _t) => EaseActions<Color>.EaseLerp(_start, _end, _t);
 
-    public bool IsDone { get; private set; }
-
-    bool bPlay = false;
-    float fTimer = 0f;
-
-    /// <summary>
-    /// true starts over from Start; without it a stopped action goes on from where it stood.
-    /// </summary>
-    public void Play(bool _bReset = false)
-    {
-        if (_bReset || IsDone)
-            fTimer = 0f;
-
-        IsDone = false;
-        bPlay = true;
-    }
-
-    public void Stop()
-    {
-        bPlay = false;
-    }
-
-    /// <summary>
-    /// 정지 후 시작 값으로 되돌림
-    /// </summary>
-    public void ReSet()
-    {
-        Stop();
-        IsDone = false;
-        fTimer = 0f;
-        SetValue(Start);
-    }
-
-    void Update()
-    {
-        if (!bPlay)
-            return;
-
-        fTimer += Time.unscaledDeltaTime;
-        float t = During > 0f ? Mathf.Max(0f, fTimer - Delay) / During : 1f;
-        if (t >= 1f)
-        {
-            if (!bLoop)
-            {
-                t = 1f;
-                bPlay = false;
-                IsDone = true;
-            }
-            else
-            {
-                t = bPingPong ? 1f - Mathf.Abs(t % 2f - 1f) : t % 1f;
-            }
-        }
-
-        SetValue(EaseActions<Color>.EaseLerp(Start, End, t));
-    }
-
-    void SetValue(Color _val)
+    protected override void SetValue(Color _val)
     {
         Graphic g = GetComponent<Graphic>();
         if (g != null)

@@ -1,61 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// Turns its transform from Start to End (local euler angles, degrees) over During seconds after
-/// Delay. Unscaled time, so it also runs in popups shown at timeScale 0. bLoop repeats it, and with
-/// bPingPong it goes back and forth; otherwise IsDone turns true at End.
+/// Turns its transform (local euler angles, degrees) (see UIAction).
 /// </summary>
-public class UIRotateAction : MonoBehaviour
+public class UIRotateAction : UIAction<Vector3>
 {
-    public Vector3 Start;
-    public Vector3 End;
-    public float Delay = 0f;
-    public float During = 1f;
-    public bool bLoop = false;
-    public bool bPingPong = false;
+    protected override Vector3 Ease(Vector3 _start, Vector3 _end, float _t) => EaseActions<Vector3>.EaseInOutSine(_start, _end, _t);
 
-    public bool IsDone { get; private set; }
-
-    bool bPlay = false;
-    float fTimer = 0f;
-
-    /// <summary>
-    /// true starts over from Start; a finished action always starts over.
-    /// </summary>
-    public void Play(bool _bReset = false)
-    {
-        if (_bReset || IsDone)
-            fTimer = 0f;
-
-        IsDone = false;
-        bPlay = true;
-    }
-
-    void Update()
-    {
-        if (!bPlay)
-            return;
-
-        fTimer += Time.unscaledDeltaTime;
-        float t = During > 0f ? Mathf.Max(0f, fTimer - Delay) / During : 1f;
-        if (t >= 1f)
-        {
-            if (!bLoop)
-            {
-                t = 1f;
-                bPlay = false;
-                IsDone = true;
-            }
-            else
-            {
-                t = bPingPong ? 1f - Mathf.Abs(t % 2f - 1f) : t % 1f;
-            }
-        }
-
-        SetValue(EaseActions<Vector3>.EaseInOutSine(Start, End, t));
-    }
-
-    void SetValue(Vector3 _val)
+    protected override void SetValue(Vector3 _val)
     {
         transform.localEulerAngles = _val;
     }
