@@ -12,7 +12,8 @@ namespace UnityEngine
     {
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+        // No game or config service is reachable from here: the player reports no connection.
+        public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
         public static string version => "1.0";
         public static bool isPlaying => true;
         public static bool isMobilePlatform => false;
