@@ -5,15 +5,6 @@ using Xunit;
 
 public class DungeonTests
 {
-    static GameRun Lobby()
-    {
-        var run = new GameRun().Start();
-        run.WaitFor("story");
-        run.Do("click StorySceneCtrl.NextScene");
-        run.WaitFor("roby");
-        return run;
-    }
-
     // Enters a day dungeon from its popup and fights in auto mode for the given seconds of its timer.
     static void DayRun(GameRun run, string mode, float seconds)
     {
@@ -28,7 +19,7 @@ public class DungeonTests
     [Fact]
     public void F13_DayDungeon()
     {
-        var run = Lobby();
+        var run = GameRun.Lobby();
         int coin = AppData.nCoin;
         DayRun(run, "gold", 15);
         var scene = Object.FindObjectOfType<DayDungeonSceneCtrl>();
@@ -55,7 +46,7 @@ public class DungeonTests
     [Fact]
     public void DayDungeon_EntryRulesAndDeath()
     {
-        var run = Lobby();
+        var run = GameRun.Lobby();
         AppData.nRemainDD = new[] { 0, 0 };
         AppData.nRemainDD_AR = new[] { 1, 0 };
         AppData.nRuby = 40;
@@ -88,7 +79,7 @@ public class DungeonTests
     [Fact]
     public void F14_WorldBoss()
     {
-        var run = Lobby();
+        var run = GameRun.Lobby();
         run.Do("click RobySceneCtrl.OnSelectBattle");
         run.Do("click RobySceneCtrl.OnWorldBoss");
         run.WaitFor("worldboss");
@@ -112,7 +103,7 @@ public class DungeonTests
     [Fact]
     public void F15_Tutorial()
     {
-        var run = Lobby();
+        var run = GameRun.Lobby();
         int cloth = AppData.nCloth, weapon = AppData.nWeapon;
         run.Do("click SettingPoup.GoTutorial");
         run.WaitFor("tutorial");

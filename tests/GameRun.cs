@@ -31,6 +31,19 @@ public sealed class GameRun : IDisposable
         return this;
     }
 
+    /// <summary>A first run goes through the story into the lobby; a later run on the same data goes to the lobby itself.</summary>
+    public static GameRun Lobby(string dataDir = null)
+    {
+        var run = new GameRun(dataDir).Start();
+        if (dataDir == null)
+        {
+            run.WaitFor("story");
+            run.Do("click StorySceneCtrl.NextScene");
+        }
+        run.WaitFor("roby");
+        return run;
+    }
+
     public string Do(string command) => Host.Command(command);
     public string Scene => SceneManager.GetActiveScene().name;
 

@@ -6,22 +6,6 @@ using Xunit;
 
 public class ShopTests
 {
-    // A first run: the story, then the lobby; a later run on the same data goes to the lobby itself.
-    static GameRun Lobby(string dataDir = null)
-    {
-        // The engine is static: what an earlier run left in memory goes, so only the save can bring it back.
-        ItemStates.liInven.Clear();
-        AppData.dicItemState.Clear();
-        var run = new GameRun(dataDir).Start();
-        if (dataDir == null)
-        {
-            run.WaitFor("story");
-            run.Do("click StorySceneCtrl.NextScene");
-        }
-        run.WaitFor("roby");
-        return run;
-    }
-
     // Opens a shop page and confirms a draw on its first slot set up as given (coin x1 unless nUsing says otherwise).
     static void Draw(GameRun run, int page, int nUsing, string confirm = "OnBtnOk")
     {
@@ -40,7 +24,7 @@ public class ShopTests
     [Fact]
     public void L1_Gacha()
     {
-        var run = Lobby();
+        var run = GameRun.Lobby();
         AppData.nCoin = 50000;
         AppData.nWeaponNormalCard = 1;
         Draw(run, 2, 0);
@@ -63,7 +47,7 @@ public class ShopTests
         Assert.All(ItemStates.liInven, c => Assert.Equal(1, AppData.GetItemState(AppData.GetItemData(c.nID).strName)));
         run.Do("quit");
 
-        Lobby(run.DataDir);
+        GameRun.Lobby(run.DataDir);
         Assert.Equal(15, ItemStates.liInven.Count);
         Assert.Equal(37250, (int)AppData.nCoin);
     }
@@ -71,7 +55,7 @@ public class ShopTests
     [Fact]
     public void L2_AdRewards()
     {
-        var run = Lobby();
+        var run = GameRun.Lobby();
         Draw(run, 2, 2, "OnBtnCancel");
         Assert.Single(ItemStates.liInven);
         Assert.Equal(4, CodeStage.AntiCheat.ObscuredTypes.ObscuredPrefs.GetInt("reward_weapon_leave_count"));
@@ -90,7 +74,7 @@ public class ShopTests
     [Fact]
     public void L3_BuyPet()
     {
-        var run = Lobby();
+        var run = GameRun.Lobby();
         AppData.nRuby = 1000;
         Draw(run, 3, 1);
         Assert.Equal(700, (int)AppData.nRuby);
@@ -112,7 +96,7 @@ public class ShopTests
     [Fact]
     public void L4_RubyShop()
     {
-        var run = Lobby();
+        var run = GameRun.Lobby();
         AppData.nRuby = 1000;
         int coin = AppData.nCoin;
         run.Do("click RobySceneCtrl.OnBtnShop");
@@ -134,7 +118,7 @@ public class ShopTests
     [Fact]
     public void L5_RealMoneyPacks()
     {
-        var run = Lobby();
+        var run = GameRun.Lobby();
         int ruby = AppData.nRuby;
         run.Do("click RobySceneCtrl.OnBtnShop");
         run.Do("click ShopPopup.OnBtnPage 1");
@@ -154,7 +138,7 @@ public class ShopTests
     [Fact]
     public void L6_Collection()
     {
-        var run = Lobby();
+        var run = GameRun.Lobby();
         AppData.nCoin = 50000;
         AppData.nRuby = 100;
         Draw(run, 2, 0);
@@ -181,7 +165,7 @@ public class ShopTests
     [Fact]
     public void L7_UpgradeAndCritical()
     {
-        var run = Lobby();
+        var run = GameRun.Lobby();
         AppData.nCoin = 50000;
         AppData.nRuby = 100;
         run.Do("click RobySceneCtrl.OnBtnShop");
@@ -208,7 +192,7 @@ public class ShopTests
     [Fact]
     public void L8_Pets()
     {
-        var run = Lobby();
+        var run = GameRun.Lobby();
         AppData.nRuby = 1000;
         AppData.nRevolutionStone = 200;
         Draw(run, 3, 1);
@@ -233,7 +217,7 @@ public class ShopTests
     [Fact]
     public void Checks_Refused()
     {
-        var run = Lobby();
+        var run = GameRun.Lobby();
         AppData.nCoin = 0;
         Draw(run, 2, 0);
         Assert.Equal(Caution("disc_Coin_Caution"), SecMessagePopup.instance.txtBody.text);

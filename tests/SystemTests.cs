@@ -31,10 +31,7 @@ public class SystemTests
 
     static GameRun ToLobby()
     {
-        var run = new GameRun().Start();
-        run.WaitFor("story");
-        run.Do("click StorySceneCtrl.NextScene");
-        run.WaitFor("roby");
+        var run = GameRun.Lobby();
         run.Do("click RobySceneCtrl.HelpClose");   // the guide closed, the check-ins come
         run.Do("wait 1");
         return run;
@@ -121,12 +118,6 @@ public class SystemTests
         AppData.Save();
         GameObject.Find("postbox").GetComponent<PostBox>().Save_Bin();
         first.Do("quit");
-        // What the process held goes, as on a restart.
-        AppData.nCoin = 0;
-        AppData.SetSkillState("FireBolt", 0);
-        ItemStates.liInven.Clear();
-        AppData.liPosts.Clear();
-        AppData.GetPetInfo("FireDragonLv1Pet").nStep = 1;
 
         var later = new GameRun(first.DataDir).Start();
         later.WaitFor("story");
