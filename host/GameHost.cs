@@ -137,8 +137,9 @@ public class GameHost
         return (GameType(head), obj, s.Substring(dot + 1).Split('.'));
     }
 
+    // The game's types and the engine's; the billing stand-in is not a player's to command.
     static Type GameType(string name) => AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetName().Name == "Game" || a.GetName().Name == "Stubs")
-        .SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.FullName == name || t.Name == name)
+        .SelectMany(a => a.GetTypes()).FirstOrDefault(t => (t.FullName == name || t.Name == name) && t.Namespace != "UnityEngine.Purchasing")
         ?? throw new ArgumentException("no type " + name);
 
     static Component Active(Type type, string obj = null)

@@ -574,6 +574,7 @@ public static class AppData
         if (HiddenStatus.Instance != null) HiddenStatus.Instance.Init(true);
         if (CustomADDateUser.Instance != null) CustomADDateUser.Instance.ReSet();
         SaveLastedTime(DateTime.MinValue);
+        ObscuredPrefs.SetInt("SpecialDayCount", 0);    // 특별 출석 일수는 RobySceneCtrl 이 직접 저장한다
     }
 
     static void StepsToDic()
@@ -850,7 +851,7 @@ public static class AppData
 
     #region 플레이어, 계산 도구
     /// <summary>
-    /// 플레이어 프리팹 "Prefabs/Player" 로 만든다. 옷은 그림뿐이라 이름만 받는다. 로비에서는 자동 이동(AutoPlayerInRoby)을 붙인다.
+    /// 플레이어 프리팹 "Prefabs/Player" 로 만든다. 옷은 그림뿐이라 이름만 받는다. 로비에서는 자동 이동(AutoPlayerInRoby)을 붙인다. 장착한 펫(nPet)도 함께 만든다.
     /// </summary>
     public static GameObject CreatePlayer(string _cloth, bool _lobby)
     {
@@ -858,6 +859,7 @@ public static class AppData
         player.name = "Player";
         if (_lobby)
             player.AddComponent<AutoPlayerInRoby>();
+        PetBase.CreatePet();
         return player;
     }
 

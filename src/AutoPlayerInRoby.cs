@@ -110,10 +110,10 @@ public class AutoPlayerInRoby : MonoBehaviour
                     TargetBox = robyscene.boxs.Get(0);
             }
 
-            // Opens the box area only within 6 units, outside the tutorial, when the area is
-            // closed and a video ad is available; clearing TargetBox lets the next active box be
-            // picked.
-            if (TargetBox && Vector2.Distance(TargetBox.transform.position, this.transform.position) < 6
+            // Opens the box area only at a box still out (a freed one is inactive) within 6 units,
+            // outside the tutorial, when the area is closed and a video ad is available; clearing
+            // TargetBox lets the next active box be picked.
+            if (TargetBox && TargetBox.activeSelf && Vector2.Distance(TargetBox.transform.position, this.transform.position) < 6
                 && !AppData.bTutorial && !robyscene.LobbyBoxArea.activeSelf && ZYAdAggregate.instance.IsVideoAvaliable("视频"))
             {
                 robyscene.OnLobbyBoxArea();

@@ -453,7 +453,7 @@ public class CollectionPopup : Popup
                         }
                     }
 
-                    goEquipButton.GetComponentInChildren<Text>().text = nEqOrUnEq == 0 ? 
+                    goEquipButton.GetComponentInChildren<Text>(true).text = nEqOrUnEq == 0 ? 
                         LocalizedDiscription.GetDiscript("disc_Equip") :
                         LocalizedDiscription.GetDiscript("disc_UnEquip");
                 }
@@ -571,7 +571,7 @@ public class CollectionPopup : Popup
                             }
                         }
                         goButtonRevolutionBG.GetComponent<Button>().interactable = (petdata.nStep >= 10 && petdata.nLevel < 3);
-                        goEquipButton.GetComponentInChildren<Text>().text = nEqOrUnEq == 0 ? LocalizedDiscription.GetDiscript("disc_Equip") : LocalizedDiscription.GetDiscript("disc_UnEquip");
+                        goEquipButton.GetComponentInChildren<Text>(true).text = nEqOrUnEq == 0 ? LocalizedDiscription.GetDiscript("disc_Equip") : LocalizedDiscription.GetDiscript("disc_UnEquip");
                     }
                 }
             }

@@ -30,7 +30,7 @@ public class DetailPackagePopup : Popup
 		txtName.text = strTitle;
 		txtBody.text = strBody;
 		txtList.text = LocalizedDiscription.GetDiscript("disc_Package_Legend_Body");
-		btnBuy.GetComponentInChildren<Text>().text = InAppManager.Instance.GetPrice_String(strProductID);
+		btnBuy.GetComponentInChildren<Text>(true).text = InAppManager.Instance.GetPrice_String(strProductID);
 		if (procBuy != null)
 		{
 			// Old listeners are cleared so one tap buys only once; with no procBuy the previous

@@ -84,13 +84,12 @@ public class DungeonTests
         run.Do("click RobySceneCtrl.OnWorldBoss");
         run.WaitFor("worldboss");
         Assert.Equal("BlackDragon", AppData.strWorldBossName);
-        AppData.prevHitTime = System.DateTime.MinValue;
         run.Do("set WorldBossSceneCtrl.fCurrentTimer 12");
         run.Do("click PlayerCtrl.StartAutoStage");
         run.Do("wait 10");
-        // The player's shots land on the boss (its HP is too large to show a change).
-        Assert.NotNull(Object.FindObjectOfType<BlackDragonCtrl>());
-        Assert.NotEqual(System.DateTime.MinValue, AppData.prevHitTime);
+        // The player's shots land on the boss.
+        var boss = Object.FindObjectOfType<BlackDragonCtrl>();
+        Assert.True(boss.info.fHP < boss.info.fMaxHP);
         run.Do("wait 9");
         // Surviving the timer is the win; the result board shows the time played.
         Assert.True(WorldBossResultMsgPopup.instance.bEnable);

@@ -134,6 +134,8 @@ public class LobbyEntryTests
         Assert.True(AppData.nCoin >= coin + gold);
         Assert.Equal(gem + ruby, (int)AppData.nRuby);
         Assert.False(Shown(box));
+        run.Do("wait 0.5");
+        Assert.False(roby.LobbyBoxArea.activeSelf);   // no box out until one respawns
     }
 
     [Fact]

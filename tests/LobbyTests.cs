@@ -170,9 +170,8 @@ public class LobbyTests
     {
         var run = Lobby();
         AppData.nRuby = 150;
-        run.Do("click RobySceneCtrl.OnBtnShop");
-        run.Do("click ShopPopup.OnBtnPage 5");
-        Find<ShopRubyContent>("Nickname").Buy();
+        run.Do("click RobySceneCtrl.OnBtnUserInfo");
+        run.Do("click UserInfomationPopup.OnBtnChangeNick");     // presses the shop's rename slot (its onClick)
         Ok(run);
         run.Do("wait 0.1");
         Assert.True(NicknameChangePopup.instance.bEnable);

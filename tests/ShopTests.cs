@@ -163,6 +163,30 @@ public class ShopTests
     }
 
     [Fact]
+    public void SellMode_EquippedItem_And_PackDetail()
+    {
+        // The equipped item sold from sell mode leaves the bag (its detail panel is closed then).
+        var run = GameRun.Lobby();
+        AppData.nCoin = 50000;
+        Draw(run, 2, 0);
+        run.Do("click ShopPopup.OnBtnPage 0");
+        run.Do("click ShopLimitedPackageContent.ViewDetail");
+        Assert.True(DetailPackagePopup.instance.gameObject.activeSelf);
+        run.Do("click DetailPackagePopup.Close");
+        run.Do("click ShopPopup.Close");
+        run.Do("click RobySceneCtrl.OnBtnCollection");
+        run.Do("click CollectionContent.OnBtnSelect");
+        run.Do("click CollectionPopup.OnBtnEqOrUnEqInDetail");
+        run.Do("click CollectionPopup.CloseItemDetailPanel");
+        run.Do("click CollectionPopup.OnBtnSellMode");
+        run.Do("click CollectionContent.OnBtnSelect");
+        run.Do("click CollectionPopup.OnBtnSellMode");
+        run.Do("click MessagePopup.OnBtnOk");
+        Assert.Empty(ItemStates.liInven);
+        Assert.Equal(ItemData.nWeaponID, (int)AppData.nWeapon);
+    }
+
+    [Fact]
     public void L7_UpgradeAndCritical()
     {
         var run = GameRun.Lobby();

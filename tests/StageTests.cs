@@ -6,12 +6,13 @@ using Xunit;
 
 public class StageTests
 {
-    static GameRun Stage(int stage, int hpStep = 0)
+    static GameRun Stage(int stage, int hpStep = 0, int pet = -1)
     {
         var run = new GameRun().Start();
         run.WaitFor("loading", 10f);
         AppData.nCurrentStageNum = stage;
         AppData.nStatusHPStep = hpStep; // -74 leaves the player 1 HP (25 + 50 of the cloth - 74)
+        AppData.nPet = pet;
         run.Do("scene main");
         run.Do("wait 0.5");
         return run;
@@ -39,6 +40,17 @@ public class StageTests
         Assert.True(AppData.bAutoMode && Player.bAuto);
         WaitUntil(run, () => Player.info.nCurrentKillCount >= 1, 8f);
         Assert.True(AppData.nGoldInStage >= 4); // a goblin's 5 coins x0.8
+    }
+
+    [Fact]
+    public void ManualPlay_PadsAndEquippedPet()
+    {
+        var run = Stage(1, pet: 2000);
+        run.Do("wait 3");
+        run.Do("click VirtualPad_att.OnPointerDown"); // the attack pad, held
+        run.Do("wait 1");
+        Assert.True(AppData.nCurrentBasicAttackCount > 0);
+        Assert.Contains(Object.FindObjectsOfType<FireDragonLv1PetCtrl>(), p => p.Player == Player.gameObject); // the pet fights along
     }
 
     [Fact]

@@ -132,6 +132,21 @@ public class SystemTests
     }
 
     [Fact]
+    public void F12_QuitInGameSaves()
+    {
+        var first = ToLobby();
+        AppData.nCoin = 777;                           // earned since the last save
+        first.Do("click RobySceneCtrl.OnBtnQuit");
+        first.Do("wait 0.1");
+        first.Do("click MessagePopup.OnBtnOk");        // Application.Quit: the lobby saves on quit
+        var later = GameRun.Lobby(first.DataDir);
+        Assert.Equal(777, (int)AppData.nCoin);
+        // The data reset starts the special check-in over.
+        later.Do("click RobySceneCtrl.OnBtnDataReset");
+        Assert.Equal(0, ObscuredPrefs.GetInt("SpecialDayCount"));
+    }
+
+    [Fact]
     public void S4_HiddenAchievements()
     {
         var run = ToLobby();

@@ -2,10 +2,13 @@
 // builder's products (currency CNY, the price being the first number in the product id, e.g. "...diamond_30" at 30),
 // and calls OnInitialized. Every purchase ends unpaid in OnPurchaseFailed(PaymentDeclined).
 // Test-only switch: StandInStore.PayNextPurchase() makes the next InitiatePurchase paid, so that it ends in
-// ProcessPurchase instead; the switch is used up by that one purchase and cleared when the engine resets.
+// ProcessPurchase instead; the switch is used up by that one purchase and cleared when the engine resets. Only the
+// tests' assembly can reach it, and the host refuses this namespace.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
 
 namespace UnityEngine.Purchasing
 {
@@ -104,7 +107,7 @@ namespace UnityEngine.Purchasing
         readonly IStoreListener listener;
 
         /// <summary>Test-only: the next purchase is paid and goes to ProcessPurchase.</summary>
-        public static void PayNextPurchase() => payNext = true;
+        internal static void PayNextPurchase() => payNext = true;
 
         internal StandInStore(IStoreListener listener, IEnumerable<Product> products)
         {

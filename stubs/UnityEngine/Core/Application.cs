@@ -31,7 +31,8 @@ namespace UnityEngine
             }
         }
         public static string dataPath => AppContext.BaseDirectory;
-        public static void Quit() => EngineLoop.QuitRequested = true;
+        // As the player does: OnApplicationQuit goes out (the lobby saves there), then the loop stops.
+        public static void Quit() { if (!EngineLoop.QuitRequested) EngineLoop.Quit(); EngineLoop.QuitRequested = true; }
         public static void OpenURL(string url) => Debug.Log("[open url] " + url);
     }
 
