@@ -61,6 +61,7 @@ public class WorldBossSceneCtrl : MonoBehaviour
         CautionPopup.SetActive(false);
         imgCnt.gameObject.SetActive(false);
         AppData.nGoldInStage = 0;
+        AppData.nComboInStage = -1;    // as the other stage scenes: the combo starts anew each run
         InitEtc(AppData.strWorldBossName);
 
         if (AppData.bNetMode == false)
