@@ -169,10 +169,10 @@ public class SystemTests
     {
         var csv = new CSVReader();
         Assert.False(csv.Load("Datas/missing"));
-        Assert.True(csv.Load("Datas/BELNEZA_LittleMage_Language - LanguageSheet"));
-        Assert.Equal(4, csv.ColCount);
-        Assert.Equal("Eng", csv.GetString(0, 2));
-        Assert.Equal(0, csv.GetInt(1, 1));
+        Assert.True(csv.Load("Datas/sensitive"));     // one comma-separated line
+        Assert.Equal(12, csv.ColCount);
+        Assert.Equal("shit", csv.GetString(0, 1));
+        Assert.Equal(0, csv.GetInt(0, 0));
 
         string dir = Directory.CreateTempSubdirectory().FullName;
         foreach (var (ext, wb) in new (string, IWorkbook)[] { ("xlsx", new XSSFWorkbook()), ("xls", new HSSFWorkbook()) })
