@@ -35,9 +35,7 @@ public class EnergyBalt : SkillBaseCtrl
 
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        // Only the Enemy tag is matched, yet damage goes through the collider's HitPoint
-        // component.
-        if(collision.CompareTag("Enemy"))
+        if(collision.CompareTag("HitPoint"))
         {
             var dm = AppData.GetPlayerSkillDm(Player, this);
 

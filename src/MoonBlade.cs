@@ -32,7 +32,7 @@ public class MoonBlade : SkillBaseCtrl
 
     private void OnTriggerEnter2D(Collider2D collision)
     {
-        if (collision.CompareTag("Enemy"))
+        if (collision.CompareTag("HitPoint"))
         {
             float dm = AppData.GetPlayerSkillDm(Player, this);
             bool critical = AppData.IsPlayerCriticalAttack(collision.GetComponent<HitPoint>().Owner, Player);

@@ -24,8 +24,8 @@ public class WaterSpirit : SkillBaseCtrl
         pump.SetActive(false);
         // Particles start at double playback speed for a quick burst, and Anim drops them back to
         // normal after 0.15 s.
-        pump.GetComponentsInChildren<ParticleSystem>()[0].playbackSpeed = 2;
-        pump.GetComponentsInChildren<ParticleSystem>()[1].playbackSpeed = 2;
+        pump.GetComponentsInChildren<ParticleSystem>(true)[0].playbackSpeed = 2;
+        pump.GetComponentsInChildren<ParticleSystem>(true)[1].playbackSpeed = 2;
         {
             PlayerCtrl.PlayerInfo info = Player.GetComponent<PlayerCtrl>().info;
             info.nMP -= nCost;

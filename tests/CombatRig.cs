@@ -26,6 +26,8 @@ public static class CombatRig
         AppData.strSkillSlot4 = skills[3]; AppData.strSkillSlot5 = skills[4]; AppData.strSkillSlot6 = skills[5];
         foreach (string s in skills) if (s != "") AppData.SetSkillState(s, 1);
         Main = Build(MainJson).GetComponent<MainSceneCtrl>();
+        string walls = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Scenes", "main.walls.json"));
+        foreach (var w in PrefabLoader.BuildScene(walls)) PrefabLoader.Spawn(w);   // the stage's bounds, from the host's scene table
         Main.nWantKillCount = wantKill;
         Main.Coins.Init(3, Resources.Load<GameObject>("Prefabs/Coin"));
         GameObject go = AppData.CreatePlayer("cloth", false);
