@@ -16,9 +16,7 @@ namespace UnityEngine
         public static NetworkReachability internetReachability => NetworkReachability.NotReachable;
         public static string version => "1.0";
         public static bool isPlaying => true;
-        public static bool isMobilePlatform => false;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static string persistentDataPath
         {
             get
@@ -30,7 +28,6 @@ namespace UnityEngine
                 return dir;
             }
         }
-        public static string dataPath => AppContext.BaseDirectory;
         // As the player does: OnApplicationQuit goes out (the lobby saves there), then the loop stops.
         public static void Quit() { if (!EngineLoop.QuitRequested) EngineLoop.Quit(); EngineLoop.QuitRequested = true; }
         public static void OpenURL(string url) => Debug.Log("[open url] " + url);
@@ -40,13 +37,7 @@ namespace UnityEngine
     {
         public static void Log(object message) => Console.WriteLine(message);
         public static void Log(object message, Object context) => Log(message);
-        public static void LogWarning(object message) => Console.WriteLine("[warning] " + message);
         public static void LogError(object message) => Console.WriteLine("[error] " + message);
         public static void LogException(Exception e) => Console.WriteLine("[exception] " + e);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void DrawLine(Vector3 a, Vector3 b) { }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c, float d = 0f) { }
-        public static void DrawRay(Vector3 a, Vector3 b) { }
-        public static void DrawRay(Vector3 a, Vector3 b, Color c, float d = 0f) { }
     }
 }

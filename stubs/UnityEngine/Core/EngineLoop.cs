@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public static class EngineLoop
     {
-        internal class Invocation { public MonoBehaviour owner; public string method; public float at, repeat; }
+        internal class Invocation { public MonoBehaviour owner; public string method; public float at; }
 
         static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -96,7 +96,7 @@ namespace UnityEngine
             foreach (var i in invokes.Where(i => i.at <= Time.time).ToList())
             {
                 if (i.owner.destroyed) { invokes.Remove(i); continue; }
-                if (i.repeat >= 0) i.at += Mathf.Max(i.repeat, 0.0001f); else invokes.Remove(i);
+                invokes.Remove(i);
                 i.owner.Call(i.method);
             }
         }

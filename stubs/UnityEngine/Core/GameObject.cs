@@ -179,7 +179,6 @@ namespace UnityEngine
             }
             return EngineLoop.Objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => EngineLoop.Objects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
         public static GameObject[] FindGameObjectsWithTag(string tag) => EngineLoop.Objects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
     }

@@ -14,7 +14,6 @@ namespace UnityEngine
         internal bool destroyed;
         string nameField = "";
         public virtual string name { get => nameField; set => nameField = value; }
-        public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() => id;
         public override string ToString() => name + " (" + GetType().Name + ")";
@@ -32,7 +31,6 @@ namespace UnityEngine
             if (t > 0f) { EngineLoop.DestroyAt(obj, Time.time + t); return; }
             EngineLoop.pendingDestroy.Add(obj);
         }
-        public static void DestroyImmediate(Object obj) => EngineLoop.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object obj)
         {
             GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;

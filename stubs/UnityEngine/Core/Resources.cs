@@ -38,13 +38,6 @@ namespace UnityEngine
             asset.name = Path.GetFileName(path);
             return asset;
         }
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            string dir = Path.Combine(Root, path);
-            if (!Directory.Exists(dir)) return new T[0];
-            return Directory.GetFiles(dir).Select(f => Path.GetFileName(f)).Select(f => f.EndsWith(".prefab.json") ? f.Substring(0, f.Length - 12) : Path.GetFileNameWithoutExtension(f))
-                .Distinct().Select(n => Load<T>(path + "/" + n)).Where(o => o != null).ToArray();
-        }
 
         static GameObject LoadPrefab(string path)
         {
@@ -52,7 +45,6 @@ namespace UnityEngine
                 prefabs[path] = go = PrefabLoader.Build(File.ReadAllText(PrefabFile(path)), false);
             return go;
         }
-        public static void UnloadUnusedAssets() { }
         internal static void Reset() => prefabs.Clear();
     }
 }

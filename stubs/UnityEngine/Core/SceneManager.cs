@@ -20,19 +20,14 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
-        public bool isLoaded => name != null;
-        public bool IsValid() => name != null;
     }
 
     public static class SceneManager
     {
-        static Scene active = new Scene { name = "", buildIndex = -1 };
+        static Scene active = new Scene { name = "" };
         static string pending;
         static AsyncOperation pendingOp;
-        static int loads;
 
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static Scene GetActiveScene() => active;
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
@@ -64,13 +59,11 @@ namespace UnityEngine.SceneManagement
         static void Load(string name)
         {
             EngineLoop.UnloadScene();
-            active = new Scene { name = name, buildIndex = ++loads };
-            Time.levelLoadTime = Time.time;
+            active = new Scene { name = name };
             Debug.Log("[scene] " + name);
             EngineLoop.SceneBuilder?.Invoke(name);
-            sceneLoaded?.Invoke(active, LoadSceneMode.Single);
         }
 
-        internal static void Reset() { active = new Scene { name = "", buildIndex = -1 }; pending = null; pendingOp = null; loads = 0; }
+        internal static void Reset() { active = new Scene { name = "" }; pending = null; pendingOp = null; }
     }
 }

@@ -8,17 +8,11 @@ namespace UnityEngine
         static float scaledDelta;
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time - levelLoadTime;
-        internal static float levelLoadTime;
-        public static float fixedTime => time;
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float deltaTime => inFixedStep ? fixedDeltaTime : scaledDelta;
-        public static float smoothDeltaTime => scaledDelta;
         public static float unscaledDeltaTime => FrameTime;
-        public static float maximumDeltaTime { get; set; } = 0.3333f;
 
         internal static void BeginFrame()
         {
@@ -27,6 +21,6 @@ namespace UnityEngine
             time += scaledDelta;
             unscaledTime += FrameTime;
         }
-        internal static void Reset() { time = unscaledTime = levelLoadTime = 0f; frameCount = 0; timeScale = 1f; scaledDelta = 0f; }
+        internal static void Reset() { time = unscaledTime = 0f; frameCount = 0; timeScale = 1f; scaledDelta = 0f; }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's small value types and statics: Rect, Bounds, Random, Screen, SleepTimeout,
-// Input, KeyCode, LayerMask, HideFlags and the inspector attributes.
+// Input, KeyCode, LayerMask and the inspector attributes.
 using System;
 using System.Collections.Generic;
 
@@ -104,13 +104,6 @@ namespace UnityEngine
             if (!layers.TryGetValue(layerName, out int n) && layers.Count < 29) layers[layerName] = n = layers.Count + 3;
             return n;
         }
-    }
-
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8,
-        DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
