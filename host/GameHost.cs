@@ -52,7 +52,7 @@ public class GameHost
         foreach (var comp in go.GetComponents<MonoBehaviour>())
         {
             if (comp.GetType().Namespace?.StartsWith("UnityEngine") == true) continue;
-            foreach (var f in SerializedFields(comp.GetType()))
+            foreach (var f in PrefabLoader.SerializedFields(comp.GetType()))
             {
                 if (f.FieldType.IsArray && Placeable(f.FieldType.GetElementType()) && f.GetValue(comp) is Array a)
                 {
@@ -84,14 +84,6 @@ public class GameHost
         return result;
     }
 
-    static IEnumerable<FieldInfo> SerializedFields(Type t)
-    {
-        for (; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
-                    yield return f;
-    }
-
     /// <summary>Carries out one typed command and gives back its answer.</summary>
     public string Command(string line)
     {
@@ -113,8 +105,7 @@ public class GameHost
                     EngineLoop.Frame();
                     return "scene " + SceneManager.GetActiveScene().name;
                 case "quit":
-                    EngineLoop.Quit();
-                    EngineLoop.QuitRequested = true;
+                    Application.Quit();
                     return "bye";
                 default: return "unknown command: " + words[0];
             }

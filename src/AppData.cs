@@ -477,12 +477,8 @@ public static class AppData
         ObscuredPrefs.SetInt("MaxOffGoldCount", nMaxOffGoldCount);
         ObscuredPrefs.SetString("PrevGamePostCheckDate", strPrevGamePostCheckDate);
 
-        List<string> items = new List<string>();
-        foreach (KeyValuePair<string, int> pair in dicItemState) items.Add(string.Format("{0}:{1}", pair.Key, pair.Value));
-        ObscuredPrefs.SetString("ItemStates", string.Join(",", items));
-        List<string> skills = new List<string>();
-        foreach (KeyValuePair<ObscuredString, ObscuredInt> pair in dicSkillState) skills.Add(string.Format("{0}:{1}", pair.Key.GetDecrypted(), pair.Value.GetDecrypted()));
-        ObscuredPrefs.SetString("SkillStates", string.Join(",", skills));
+        ObscuredPrefs.SetString("ItemStates", PairsToParams(dicItemState));
+        ObscuredPrefs.SetString("SkillStates", PairsToParams(dicSkillState));
 
         SaveArch();
         if (HiddenStatus.Instance != null) HiddenStatus.Instance.Save();
@@ -508,10 +504,7 @@ public static class AppData
         }
         if (ArchiveDatas.dicArchiveParams.Count > 0)
         {
-            List<string> _params = new List<string>();
-            foreach (KeyValuePair<string, int> pair in ArchiveDatas.dicArchiveParams)
-                _params.Add(string.Format("{0}:{1}", pair.Key, pair.Value));
-            strArchiveParams_Local = string.Join(",", _params);
+            strArchiveParams_Local = PairsToParams(ArchiveDatas.dicArchiveParams);
             SaveString("ArchiveParams_Local", strArchiveParams_Local);
         }
     }
@@ -595,7 +588,8 @@ public static class AppData
         for (int i = 0; i < _digits.Length && i < _list.Count; i++) _list[i] = _digits[i] - '0';
     }
 
-    static List<KeyValuePair<string, int>> ParamsToPairs(string _params)
+    // "이름:값,..." 읽기와 쓰기 (아이템 상태, 스킬 레벨, 업적 카운터, CustomFlagUser)
+    public static List<KeyValuePair<string, int>> ParamsToPairs(string _params)
     {
         List<KeyValuePair<string, int>> li = new List<KeyValuePair<string, int>>();
         foreach (string param in _params.Split(','))
@@ -604,6 +598,13 @@ public static class AppData
             if (temp.Length == 2) li.Add(new KeyValuePair<string, int>(temp[0], int.Parse(temp[1])));
         }
         return li;
+    }
+
+    public static string PairsToParams<K, V>(IEnumerable<KeyValuePair<K, V>> _pairs)
+    {
+        List<string> li = new List<string>();
+        foreach (KeyValuePair<K, V> pair in _pairs) li.Add(string.Format("{0}:{1}", pair.Key, pair.Value));
+        return string.Join(",", li);
     }
 
     static void SaveDate(string _key, DateTime _date)

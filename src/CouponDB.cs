@@ -26,7 +26,7 @@ public static class CouponDB
     /// </summary>
     public static bool Compare(string _key, string _input)
     {
-        return liCodes.Contains(_key) && _key.Equals(_input);
+        return Compare(_key) && _key.Equals(_input);
     }
 
     public static int GetState(string _code)

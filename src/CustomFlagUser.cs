@@ -33,12 +33,8 @@ public class CustomFlagUser
     public void Load()
     {
         dicFlags.Clear();
-        foreach (string flag in ObscuredPrefs.GetString("custom_flags", "").Split(','))
-        {
-            string[] temp = flag.Split(':');
-            if (temp.Length == 2)
-                dicFlags[temp[0]] = int.Parse(temp[1]);
-        }
+        foreach (KeyValuePair<string, int> pair in AppData.ParamsToPairs(ObscuredPrefs.GetString("custom_flags", "")))
+            dicFlags[pair.Key] = pair.Value;
     }
 
     public void Counting(string _name)
@@ -68,10 +64,6 @@ public class CustomFlagUser
         int count;
         dicFlags.TryGetValue(_key, out count);
         dicFlags[_key] = count + 1;
-
-        List<string> flags = new List<string>();
-        foreach (KeyValuePair<string, int> pair in dicFlags)
-            flags.Add(string.Format("{0}:{1}", pair.Key, pair.Value));
-        ObscuredPrefs.SetString("custom_flags", string.Join(",", flags));
+        ObscuredPrefs.SetString("custom_flags", AppData.PairsToParams(dicFlags));
     }
 }

@@ -41,14 +41,14 @@ public class StatusAilments : MonoBehaviour
     public float fSlowTime = 3.0f;          // 둔화 : 단계마다 10% 더 느려진다 (최소 20%)
     public float fSlowRatio = 0.6f;
 
-    private GameObject Owner;
+    private MonsterBase mob;
     private ObjectPool Fonts;
     private bool bHold = false;
     private float fSlow = 1.0f;
 
     public void Init(GameObject _owner)
     {
-        Owner = _owner;
+        mob = _owner.GetComponent<MonsterBase>();
         if (Fonts == null)
         {
             Fonts = new ObjectPool();
@@ -98,7 +98,6 @@ public class StatusAilments : MonoBehaviour
 
     void Burn()
     {
-        MonsterBase mob = Owner.GetComponent<MonsterBase>();
         GameObject player = AppData.FindPlayer();
         if (player == null || mob.info.fHP <= 0)
             return;
@@ -112,11 +111,10 @@ public class StatusAilments : MonoBehaviour
 
     void Update()
     {
-        if (Owner == null)
+        if (mob == null)
             return;
 
         // 걸려 있는 동안 이동 속도를 매 프레임 붙잡고, 풀리면 기본 속도로 되돌린다
-        MonsterBase mob = Owner.GetComponent<MonsterBase>();
         float fRatio = 1.0f;
         if (infoFreeze.nState != 0 || infoElectricShock.nState != 0 || infoFaint.nState != 0)
             fRatio = 0.0f;

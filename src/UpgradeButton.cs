@@ -48,20 +48,10 @@ public class UpgradeButton : MonoBehaviour
         Init();
     }
 
+    // dicSteps holds every step under its name (AppData load, the server load and SetStep keep it).
     int GetStep()
     {
-        switch (strStep)
-        {
-            case "RunSpeedStep": return (int)AppData.nUpgradeRunSpeedStep;
-            case "MPRetentionStep": return (int)AppData.nUpgradeMpRetentionStep;
-            case "BlinkCoolStep": return (int)AppData.nUpgradeBlinkCoolStep;
-            case "GoldStep": return (int)AppData.nUpgradeGoldStep;
-            case "RangeStep": return (int)AppData.nUpgradeRangeStep;
-            case "HPPotionStep": return (int)AppData.nUpgradeHPPotionStep;
-            case "ReloadStep": return (int)AppData.nUpgradeReloadStep;
-        }
-
-        return 0;
+        return (int)AppData.dicSteps[strStep];
     }
 
     /// <summary>

@@ -19,7 +19,8 @@ public class VirtualPad_att : MonoBehaviour
 
     void Update()
     {
-        if (bPress && AppData.FindPlayer() != null)
-            AppData.FindPlayer().GetComponent<PlayerCtrl>().Attack();
+        GameObject player = bPress ? AppData.FindPlayer() : null;
+        if (player != null)
+            player.GetComponent<PlayerCtrl>().Attack();
     }
 }

@@ -1,7 +1,5 @@
 // The boot and the loading screen (jobs F1 and F3), run through the host as a player starts the game.
-using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class FlowTests

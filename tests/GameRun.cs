@@ -5,13 +5,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public sealed class GameRun : IDisposable
+public sealed class GameRun
 {
     public readonly GameHost Host = new GameHost();
     public readonly string DataDir;
@@ -24,7 +23,7 @@ public sealed class GameRun : IDisposable
         Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
     }
 
-    /// <summary>Starts at the given scene and runs until it is the active one.</summary>
+    /// <summary>Starts the engine afresh at the given scene (built and run one frame).</summary>
     public GameRun Start(string scene = "logo")
     {
         Host.Start(scene);
@@ -53,8 +52,6 @@ public sealed class GameRun : IDisposable
         for (float t = 0; t < seconds && Scene != scene; t += 0.5f) Host.Command("wait 0.5");
         Assert.Equal(scene, Scene);
     }
-
-    public void Dispose() { }
 }
 
 /// <summary>

@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class LobbyEntryTests

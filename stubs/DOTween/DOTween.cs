@@ -124,8 +124,14 @@ namespace DG.Tweening
         }
     }
 
-    public static partial class ShortcutExtensions
+    public static class ShortcutExtensions
     {
+        public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
+        {
+            float start = 0f;
+            return new Tweener(target, duration, () => start = target.alpha, f => target.alpha = start + (endValue - start) * f);
+        }
+
         public static Tweener DOScale(this Transform target, float endValue, float duration)
         {
             Vector3 start = Vector3.zero, end = new Vector3(endValue, endValue, endValue);

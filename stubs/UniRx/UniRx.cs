@@ -17,9 +17,11 @@ namespace UniRx
 
         internal FrameSubscription(Action onFrame)
         {
+            if (onFrame == null) return;
             // An exception in the game's callback is logged, as UniRx's main-thread dispatcher does.
-            if (onFrame != null) this.onFrame = () => { try { onFrame(); } catch (Exception e) { Debug.LogException(e); } };
-            if (onFrame != null) { EngineLoop.OnUpdate += onFrame; live.Add(this); }
+            this.onFrame = () => { try { onFrame(); } catch (Exception e) { Debug.LogException(e); } };
+            EngineLoop.OnUpdate += this.onFrame;
+            live.Add(this);
         }
 
         // False once the subscription ended, or the object it was added to was destroyed (then it ends).

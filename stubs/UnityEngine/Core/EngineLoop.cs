@@ -32,6 +32,9 @@ namespace UnityEngine
         static IEnumerable<MonoBehaviour> Behaviours() =>
             objects.ToList().Where(o => !o.destroyed && o.activeInHierarchy).SelectMany(o => o.components.ToList()).OfType<MonoBehaviour>();
 
+        // A per-frame message to each started behaviour still live when its turn comes.
+        static void CallStarted(string method) { foreach (var mb in Behaviours()) if (Live(mb) && mb.started) mb.Call(method); }
+
         /// <summary>Runs one frame: 1/30 s of game time times Time.timeScale.</summary>
         public static void Frame()
         {
@@ -41,17 +44,17 @@ namespace UnityEngine
             {
                 fixedAccumulator -= Time.fixedDeltaTime;
                 Time.inFixedStep = true;
-                foreach (var mb in Behaviours()) if (Live(mb) && mb.started) mb.Call("FixedUpdate");
+                CallStarted("FixedUpdate");
                 OnFixedStep?.Invoke();
                 Time.inFixedStep = false;
                 Resume(Coroutine.Phase.Fixed);
             }
             RunStarts();
-            foreach (var mb in Behaviours()) if (Live(mb) && mb.started) mb.Call("Update");
+            CallStarted("Update");
             Resume(Coroutine.Phase.Update);
             RunInvokes();
             OnUpdate?.Invoke();
-            foreach (var mb in Behaviours()) if (Live(mb) && mb.started) mb.Call("LateUpdate");
+            CallStarted("LateUpdate");
             Resume(Coroutine.Phase.EndOfFrame);
             foreach (var t in timedDestroy.Where(t => t.at <= Time.time).ToList()) { timedDestroy.Remove(t); pendingDestroy.Add(t.obj); }
             while (pendingDestroy.Count > 0)
@@ -95,9 +98,8 @@ namespace UnityEngine
         {
             foreach (var i in invokes.Where(i => i.at <= Time.time).ToList())
             {
-                if (i.owner.destroyed) { invokes.Remove(i); continue; }
                 invokes.Remove(i);
-                i.owner.Call(i.method);
+                if (!i.owner.destroyed) i.owner.Call(i.method);
             }
         }
 
@@ -158,16 +160,16 @@ namespace UnityEngine
             PlayerPrefs.Save();
         }
 
-        /// <summary>Sends OnApplicationPause to every behaviour, as the player does when the app goes to the background.</summary>
+        /// <summary>Sends OnApplicationPause to every behaviour, as the player does when the app goes to the background
+        /// (`click EngineLoop.Pause true` from the host).</summary>
         public static void Pause(bool pause)
         {
             foreach (var mb in Behaviours().ToList()) mb.Call("OnApplicationPause", pause);
         }
 
-        /// <summary>Drops every object and timer: a fresh engine, for tests.</summary>
+        /// <summary>Drops every object and timer: a fresh engine, as each host start (and so each test) begins.</summary>
         public static void Reset()
         {
-            foreach (var go in objects.ToList()) { go.dontDestroy = false; }
             foreach (var go in objects.ToList()) if (go.transform.parent == null) DestroyNow(go);
             objects.Clear(); coroutines.Clear(); invokes.Clear(); pendingDestroy.Clear(); timedDestroy.Clear();
             fixedAccumulator = 0f; QuitRequested = false;

@@ -21,7 +21,6 @@ namespace UnityEngine
                      .Where(x => x.Name == name && x.GetParameters().Length <= 1).OrderBy(x => x.GetParameters().Length).FirstOrDefault();
             return methods[(type, name)] = m;
         }
-        internal bool Has(string name) => Find(GetType(), name) != null;
 
         /// <summary>Calls the message method if this behaviour has it; a coroutine method starts as a coroutine.</summary>
         internal object Call(string name, object arg = null)

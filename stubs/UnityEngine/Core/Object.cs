@@ -86,20 +86,11 @@ namespace UnityEngine
             return go;
         }
 
-        internal static IEnumerable<FieldInfo> SerializedFields(Type t)
-        {
-            for (; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
-                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)))
-                        yield return f;
-        }
-
         static void CopyFields(Component from, Component to, Dictionary<object, object> map)
         {
             if (from is Behaviour b) ((Behaviour)to).enabledField = b.enabledField;
-            foreach (var f in SerializedFields(from.GetType()))
+            foreach (var f in PrefabLoader.SerializedFields(from.GetType()))
                 if (Serialized(f.FieldType)) f.SetValue(to, CopyValue(f.GetValue(from), f.FieldType, map));
-            if (from is IStandInState s) s.CopyStateTo(to);
         }
 
         // What Unity's serializer keeps; other fields keep the new instance's own initial value.
@@ -137,7 +128,4 @@ namespace UnityEngine
             return v;
         }
     }
-
-    /// <summary>Stand-in only: a component whose engine-side state (not fields) must follow it through Instantiate.</summary>
-    internal interface IStandInState { void CopyStateTo(Component other); }
 }

@@ -31,8 +31,9 @@ namespace UnityEngine
         {
             if ((type == typeof(GameObject) || type == typeof(Object)) && PrefabFile(path) != null) return LoadPrefab(path);
             if (typeof(Component).IsAssignableFrom(type) && PrefabFile(path) != null) return LoadPrefab(path).GetComponent(type);
-            if ((type == typeof(TextAsset) || type == typeof(Object)) && TextFile(path) != null)
-                return new TextAsset { name = Path.GetFileName(path), bytes = File.ReadAllBytes(TextFile(path)) };
+            string text;
+            if ((type == typeof(TextAsset) || type == typeof(Object)) && (text = TextFile(path)) != null)
+                return new TextAsset { name = Path.GetFileName(path), bytes = File.ReadAllBytes(text) };
             if (type == typeof(Object) || type == typeof(GameObject) || type == typeof(TextAsset) || typeof(Component).IsAssignableFrom(type)) return null;
             var asset = (Object)Activator.CreateInstance(type, true);
             asset.name = Path.GetFileName(path);

@@ -1,7 +1,5 @@
 // Stand-in for the Unity engine: SceneManager, Scene and AsyncOperation. A load destroys the scene's objects but the
 // DontDestroyOnLoad ones at the end of the frame; then EngineLoop.SceneBuilder (the host) builds the named scene.
-using System;
-
 namespace UnityEngine
 {
     public class AsyncOperation : YieldInstruction
