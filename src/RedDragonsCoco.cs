@@ -64,6 +64,11 @@ public class RedDragonsCoco : MonoBehaviour
         bang.GetComponent<ParticleSystem>().Play();
         area.GetComponent<CircleCollider2D>().enabled = true;
         yield return new WaitForSeconds(bang.GetComponent<ParticleSystem>().duration);
+        Land();
+    }
+
+    protected virtual void Land()
+    {
         owner.GetComponent<RedDragonCtrl>().AfterCoco(goal);
         // Frees into the dragon's cocos pool, so owner must be set before Init.
         owner.GetComponent<RedDragonCtrl>().cocos.Free(gameObject);

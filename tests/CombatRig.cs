@@ -41,15 +41,27 @@ public static class CombatRig
     // A monster as StageBuilder spawns it from Prefabs/Monsters: out of play (-1), its stage data if given, then its Init.
     public static T Mob<T>(float x, float y = 0f, MonsterBase.InfoFromEditor data = null) where T : MonsterBase
     {
-        string name = typeof(T).Name.Replace("Ctrl", "");
-        GameObject go = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Monsters/" + name));
-        go.transform.position = new Vector3(x, y, 0f);
-        T mob = go.GetComponent<T>();
+        return (T)Spawn(Resources.Load<GameObject>("Prefabs/Monsters/" + typeof(T).Name.Replace("Ctrl", "")), new Vector2(x, y), data);
+    }
+
+    public static MonsterBase Spawn(GameObject prefab, Vector2 pos, MonsterBase.InfoFromEditor data)
+    {
+        GameObject go = Object.Instantiate(prefab);
+        go.transform.position = pos;
+        MonsterBase mob = go.GetComponent<MonsterBase>();
         mob.info.nState = -1;
         mob.vInitPos = go.transform.position;
         if (data != null) { data.bDirty = true; mob.LoadData = data; }
-        mob.Init();
+        mob.GetType().GetMethod("Init").Invoke(mob, null);   // by reflection on the type, as StageBuilder calls it
         return mob;
+    }
+
+    // The monster prefabs of the stage scene (StageBuilder.liOris in the host's scene table), by their class name.
+    public static System.Collections.Generic.Dictionary<string, GameObject> StageMonsters()
+    {
+        string scene = System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Scenes", "main.json"));
+        var found = System.Text.RegularExpressions.Regex.Matches(scene.Substring(scene.IndexOf("\"liOris\"")).Split(']')[0], "res:([^\"]+)");
+        return found.Select(m => Resources.Load<GameObject>(m.Groups[1].Value)).ToDictionary(o => o.GetComponent<MonsterBase>().GetType().Name);
     }
 
     public static GameObject Build(string json) => PrefabLoader.Build(json.Replace('\'', '"'), true);

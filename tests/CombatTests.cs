@@ -159,12 +159,14 @@ public class CombatTests
     public void C4_Bosses()
     {
         var p = CombatRig.Start();
-        var boss = CombatRig.Mob<GoblinRoadCtrl>(0f, 4f, new MonsterBase.InfoFromEditor { fMaxHP = 2, fAtt = 1,
-            liSeq = { "(2단부채꼴:2.5),(코코볼:1),(순간이동:1)," } });
+        var data = Resources.Load<GameObject>("Prefabs/instage/StageMonsterData/stage_in_mob_10").GetComponent<StageData>().liWaves[5].liDataInWave[0];
+        var boss = CombatRig.Mob<GoblinRoadCtrl>(0f, 4f, data);   // stage 10's boss with its shipped sequence
         Assert.Equal(20f, (float)boss.info.fHP);
         var seq = boss.info.liSeq.Single();
-        Assert.Equal(new float[] { 2.5f, 1f, 1f }, seq.Select(kv => (float)kv.Value));
-        Assert.Equal("NonePattern", seq[2].Key.Method.Name); // a name the boss does not know
+        Assert.Equal(new float[] { 2.5f, 2f }, seq.Select(kv => (float)kv.Value));
+        var other = CombatRig.Mob<GoblinRoadCtrl>(0f, -4f, new MonsterBase.InfoFromEditor { liSeq = { "(순간이동:1)," } });
+        Assert.Equal("NonePattern", other.info.liSeq.Single()[0].Key.Method.Name); // a name the boss does not know keeps its slot
+        other.gameObject.SetActive(false);
         CombatRig.Wait(0.2f);
         Assert.Equal(2, (int)boss.info.nState);       // the fan attack winds up
         CombatRig.Wait(1.5f);
@@ -173,6 +175,65 @@ public class CombatTests
         boss.SA_Freeze(1);
         var sa = boss.GetStatusAilments();
         Assert.Equal(0, (int)sa.infoFreeze.nState);
+    }
+
+    // Every monster class of the shipped stages 1-100 (waves 0-4, or the boss wave), with the data of the first wave
+    // entry that names it, spawned beside the player as StageBuilder spawns it: no exception while its patterns run,
+    // and its attacks reach the player.
+    static System.Collections.Generic.List<(string type, MonsterBase.InfoFromEditor data, Vector2 pos)> Shipped(bool bosses)
+    {
+        var list = new System.Collections.Generic.List<(string, MonsterBase.InfoFromEditor, Vector2)>();
+        for (int stage = 1; stage <= 100; stage++)
+        {
+            var mob = Resources.Load<GameObject>("Prefabs/instage/StageMonsterData/stage_in_mob_" + stage);
+            if (mob == null) continue;
+            var waves = mob.GetComponent<StageData>().liWaves;
+            for (int w = bosses ? 5 : 0; w < (bosses ? 6 : 5); w++)
+                for (int i = 0; waves[w] != null && i < waves[w].liTypes.Count; i++)
+                    if (!list.Any(e => e.Item1 == waves[w].liTypes[i])) list.Add((waves[w].liTypes[i], waves[w].liDataInWave[i], waves[w].liPosInWave[i]));
+        }
+        return list;
+    }
+
+    static void Fights(bool bosses, System.Action<MonsterBase> check)
+    {
+        var log = new System.IO.StringWriter();
+        var console = System.Console.Out;
+        var prefabs = CombatRig.StageMonsters();
+        try
+        {
+            System.Console.SetOut(log);
+            foreach (var (type, data, pos) in Shipped(bosses))
+            {
+                var p = CombatRig.Start();
+                p.info.fMaxHP = p.info.fHP = 100000f;
+                var mob = CombatRig.Spawn(prefabs[type], pos, data);
+                float t = 0f;
+                for (; t < 25f && (p.info.fHP >= 100000f || t < 8f); t += 0.5f) CombatRig.Wait(0.5f);
+                Assert.True(p.info.fHP < 100000f, type + " never hit the player");
+                check(mob);
+                string text = log.ToString();
+                Assert.True(!text.Contains("[exception]"), type + ": " + text.Substring(System.Math.Max(0, text.IndexOf("[exception]"))));
+            }
+        }
+        finally { System.Console.SetOut(console); }
+    }
+
+    [Fact]
+    public void C3_EveryMonsterOfTheStages()
+    {
+        Fights(false, mob => Assert.False(mob.info.bBoss));
+    }
+
+    [Fact]
+    public void C4_EveryBossRunsItsData()
+    {
+        Fights(true, boss =>
+        {
+            Assert.True(boss.info.bBoss);
+            Assert.NotEmpty(boss.info.liSeq);        // its sequence comes from the stage data, each name one it knows
+            Assert.DoesNotContain(boss.info.liSeq.SelectMany(s => s), kv => kv.Key.Method.Name == "NonePattern");
+        });
     }
 
     [Fact]
