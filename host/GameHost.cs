@@ -129,9 +129,20 @@ public class GameHost
     }
 
     // The game's types and the engine's; the billing stand-in is not a player's to command.
-    static Type GameType(string name) => AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetName().Name == "Game" || a.GetName().Name == "Stubs")
-        .SelectMany(a => a.GetTypes()).FirstOrDefault(t => (t.FullName == name || t.Name == name) && t.Namespace != "UnityEngine.Purchasing")
-        ?? throw new ArgumentException("no type " + name);
+    static Type GameType(string name) => Guard(AppDomain.CurrentDomain.GetAssemblies().Where(a => a.GetName().Name == "Game" || a.GetName().Name == "Stubs")
+        .SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.FullName == name || t.Name == name) ?? throw new ArgumentException("no type " + name));
+
+    // A chain walks only through the game's and the engine's objects and their collections, never through a type of
+    // the billing stand-in, a value of one, or a member that takes or gives one (public or not).
+    static Type Guard(Type t)
+    {
+        string home = t.Assembly.GetName().Name;
+        bool walkable = home == "Game" || home == "Stubs" || t.IsPrimitive || t == typeof(string) || t.Namespace?.StartsWith("System.Collections") == true;
+        if (!walkable || Billing(t)) throw new ArgumentException("not a player's to reach: " + t.Name);
+        return t;
+    }
+
+    static bool Billing(Type t) => t.Namespace == "UnityEngine.Purchasing" || (t.HasElementType && Billing(t.GetElementType())) || t.GetGenericArguments().Any(Billing);
 
     static Component Active(Type type, string obj = null)
     {
@@ -140,8 +151,12 @@ public class GameHost
             ?? throw new ArgumentException("no " + type.Name + (obj == null ? "" : " on " + obj) + " in scene " + SceneManager.GetActiveScene().name);
     }
 
-    static MemberInfo Member(Type type, string name) =>
-        (MemberInfo)type.GetField(name, Members) ?? type.GetProperty(name, Members) ?? throw new ArgumentException(type.Name + " has no member " + name);
+    static MemberInfo Member(Type type, string name)
+    {
+        MemberInfo m = (MemberInfo)type.GetField(name, Members) ?? type.GetProperty(name, Members) ?? throw new ArgumentException(type.Name + " has no member " + name);
+        if (Billing(m.DeclaringType) || Billing(m is FieldInfo f ? f.FieldType : ((PropertyInfo)m).PropertyType)) throw new ArgumentException("not a player's to reach: " + name);
+        return m;
+    }
 
     static object Get(MemberInfo m, object target) => m is FieldInfo f ? f.GetValue(target) : ((PropertyInfo)m).GetValue(target);
 
@@ -154,7 +169,7 @@ public class GameHost
         for (int i = 0; i < chain.Length - 1; i++)
         {
             target = Get(Member(type, chain[i]), target) ?? throw new ArgumentException(chain[i] + " is null");
-            type = target.GetType();
+            type = Guard(target.GetType());
         }
         return (target, type);
     }
@@ -169,6 +184,7 @@ public class GameHost
         MethodInfo m = owner.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
             .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length)
             ?? throw new ArgumentException("no public " + owner.Name + "." + method + " with " + args.Length + " arguments");
+        if (m.GetParameters().Any(p => Billing(p.ParameterType)) || Billing(m.ReturnType)) throw new ArgumentException("not a player's to reach: " + method);
         object[] values = m.GetParameters().Select((p, i) => Parse(args[i], p.ParameterType)).ToArray();
         object result = m.Invoke(m.IsStatic ? null : target, values);
         if (result is System.Collections.IEnumerator en && target is MonoBehaviour mb) mb.StartCoroutine(en);
@@ -190,7 +206,9 @@ public class GameHost
     {
         var (type, obj, chain) = Target(rest);
         var (target, owner) = Owner(type, obj, chain);
-        return rest + " = " + Format(Get(Member(owner, chain[chain.Length - 1]), target));
+        object value = Get(Member(owner, chain[chain.Length - 1]), target);
+        if (value != null && Billing(value.GetType())) throw new ArgumentException("not a player's to reach: " + rest);
+        return rest + " = " + Format(value);
     }
 
     static object Parse(string s, Type type)

@@ -1,6 +1,7 @@
 /// <summary>
 /// Item codes the gacha draws from, per grade (GaChaPopup.LetsGaChaBox_Weapon/_Cloth).
-/// Weapons are nWeaponID + 1..25 and clothes nClothID + 1..25, five codes per grade.
+/// Weapons are nWeaponID + 1..25 and clothes nClothID + 1..25, two codes per grade, those the item
+/// table holds.
 /// </summary>
 public class ItemList
 {

@@ -328,10 +328,10 @@ public class MainSceneCtrl : MonoBehaviour
         {
             ArchiveDatas.dicArchiveParams["bosskill"] += 1;
 
-            // This key uses stage/10+1 and stage%10+1, not the display formula. Clearing stage 10
-            // sets "stage2-1", and stage 20 sets "stage3-1".
-            int nRoundNum = (int)AppData.nCurrentStageNum / 10 + 1;
-            int nStageNum = (int)AppData.nCurrentStageNum % 10 + 1;
+            // The key uses the display formula: clearing stage 10 sets "stage1-10", and stage 20
+            // sets "stage2-10".
+            int nRoundNum = ((int)AppData.nCurrentStageNum - 1) / 10 + 1;
+            int nStageNum = ((int)AppData.nCurrentStageNum - 1) % 10 + 1;
             if (HiddenStatus.Instance.GetValue(string.Format("stage{0}-{1}", nRoundNum, nStageNum)) <= 0)
                 HiddenStatus.Instance.AddValue(string.Format("stage{0}-{1}", nRoundNum, nStageNum), 10);
 

@@ -203,9 +203,15 @@ public class PlayerCtrl : MonoBehaviour
 
         skill.Fire();
 
-        // 스킬을 한 번이라도 쓰면 "스킬 없이 클리어" 는 실패
-        if (_idx < 3 && GetMainScene() != null)
-            GetMainScene().bDontSkill = false;
+        // 스킬을 한 번이라도 쓰면 "스킬 없이 클리어" 는 실패 (스테이지와 요일 던전)
+        if (_idx < 3)
+        {
+            if (GetMainScene() != null)
+                GetMainScene().bDontSkill = false;
+            DayDungeonSceneCtrl dungeon = FindObjectOfType<DayDungeonSceneCtrl>();
+            if (dungeon != null)
+                dungeon.bDontSkill = false;
+        }
     }
 
     /* 자동 모드 : 가장 가까운 적에게 다가가며 기본 공격 */

@@ -142,12 +142,25 @@ public class PostContent : MonoBehaviour
 
     /// <summary>
     /// Claims the mail once. bRecv is set before any reward is granted, so a second tap while this
-    /// runs does nothing.
+    /// runs does nothing. A mail whose items find no room in the bag stays unclaimed.
     /// </summary>
     public void CheckThis()
     {
         if (!post.bRecv)
         {
+            // NormalPost's full-bag check, made for all of the mail's items before anything is granted.
+            int nCells = 0;
+            foreach (var spld in liIdCounts)
+            {
+                if (spld.Length > 1 && int.TryParse(spld[0], out int _id) && _id < ItemData.nCoinID && int.TryParse(spld[1], out int _cnt))
+                    nCells += _cnt;
+            }
+            if (nCells > 0 && ItemStates.Instance.GetDivCell_InventoryList(ItemStates.liInven).Count + nCells > AppData.nInventoryCapacity)
+            {
+                MessagePopup.instance.ShowMsg(LocalizedDiscription.GetDiscript("disc_Inventory_Caution"));
+                return;
+            }
+
             post.bRecv = true;
             SoundManager.Instance.Play("sfx_reward&achieve_01");
 
@@ -223,8 +236,8 @@ public class PostContent : MonoBehaviour
                         }
                         else
                         {
-                            // Lower ids become inventory items. NormalPost can refuse when the
-                            // inventory is full, but bRecv is already true by then.
+                            // Lower ids become inventory items; the bag's room was checked
+                            // above.
                             NormalPost(_id, _cnt);
                         }
                     }

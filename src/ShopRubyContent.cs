@@ -61,8 +61,9 @@ public class ShopRubyContent : MonoBehaviour
         }
         else if (nType == ItemData.nStatusPointID)
         {
-            // A stat reset refunds every spent step as points. For example, 3 + 2 + 1 steps give 6
-            // points. With nothing spent it only warns and charges nothing.
+            // A stat reset refunds every spent step as points, on top of the unspent ones. For
+            // example, 3 + 2 + 1 steps give 6 more points. With nothing spent it only warns and
+            // charges nothing.
             var nPoint =  AppData.nStatusAttackPointStep + AppData.nStatusCriticalStep + AppData.nStatusHPStep;
             if (nPoint <= 0)
             {
@@ -71,7 +72,7 @@ public class ShopRubyContent : MonoBehaviour
             else
             {
                 AppData.nRuby -= nCost;
-                AppData.nStatusPoint = nPoint;
+                AppData.nStatusPoint += nPoint;
                 AppData.nStatusAttackPointStep = 0;
                 AppData.nStatusCriticalStep = 0;
                 AppData.nStatusHPStep = 0;

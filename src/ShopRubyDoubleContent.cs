@@ -34,9 +34,9 @@ public class ShopRubyDoubleContent : MonoBehaviour
         }
 
         AppData.nRuby -= nCost;
-        // MinValue means the boost was never bought, so counting starts from now. An existing date
-        // is extended from its stored end.
-        if (AppData.Lobby_Double_Gold_Date.Equals(DateTime.MinValue))
+        // A boost that has run out (MinValue: never bought) counts from now. A running one is
+        // extended from its stored end.
+        if (AppData.Lobby_Double_Gold_Date < GameTime.Now)
         {
             AppData.Lobby_Double_Gold_Date = GameTime.Now;
         }

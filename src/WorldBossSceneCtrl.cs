@@ -298,7 +298,7 @@ public class WorldBossSceneCtrl : MonoBehaviour
     {
         CamReset();
         SoundManager.Instance.Play("sfx_stage_clear_01");
-        HiddenStatus.Instance.Reflesh();
+        AppData.nStatusPoint += HiddenStatus.Instance.Reflesh();
 
         WorldBossResultMsgPopup.instance.Result = 1;
         WorldBossResultMsgPopup.instance.Show();
@@ -308,7 +308,7 @@ public class WorldBossSceneCtrl : MonoBehaviour
     {
         CamReset();
         SoundManager.Instance.Play("sfx_stage_fail_01");
-        HiddenStatus.Instance.Reflesh();
+        AppData.nStatusPoint += HiddenStatus.Instance.Reflesh();
 
         WorldBossResultMsgPopup.instance.Result = 0;
         WorldBossResultMsgPopup.instance.Show();

@@ -66,8 +66,14 @@ public class DungeonTests
         run.Do("click DayDungeonPopup.OnBtnUsedRuby");
         Assert.Equal(10, (int)AppData.nRuby);
         Assert.Equal(new[] { 0, 0 }, AppData.nRemainDD_AR);
+        AppData.strSkillSlot1 = "FireBolt";
+        AppData.SetSkillState("FireBolt", 1);
         run.WaitFor("daydungeon");
         run.Do("wait 1");
+        Assert.True(Object.FindObjectOfType<DayDungeonSceneCtrl>().bDontSkill);
+        run.Do("set PlayerCtrl.info.nMP 10");
+        run.Do("click DayDungeonSceneCtrl.CoolDown 0");         // a skill used: no "gold goblins without skills" here
+        Assert.False(Object.FindObjectOfType<DayDungeonSceneCtrl>().bDontSkill);
         Object.FindObjectOfType<DayDungeonSceneCtrl>().Player.GetComponent<PlayerCtrl>().info.fHP = 0;
         run.Do("wait 2");
         Assert.True(DayDFailMsgPopup.instance.bEnable);
@@ -80,6 +86,8 @@ public class DungeonTests
     public void F14_WorldBoss()
     {
         var run = GameRun.Lobby();
+        HiddenStatus.Instance.SetValue("wb_enter21", 20);      // the 21st entry clears this hidden achievement
+        int points = AppData.nStatusPoint;
         run.Do("click RobySceneCtrl.OnSelectBattle");
         run.Do("click RobySceneCtrl.OnWorldBoss");
         run.WaitFor("worldboss");
@@ -94,6 +102,7 @@ public class DungeonTests
         // Surviving the timer is the win; the result board shows the time played.
         Assert.True(WorldBossResultMsgPopup.instance.bEnable);
         Assert.Equal(1, WorldBossResultMsgPopup.instance.Result);
+        Assert.True(AppData.nStatusPoint > points);
         Assert.True(WorldBossResultMsgPopup.instance.ResultBoard.activeSelf);
         run.Do("click WorldBossResultMsgPopup.GoMain");
         run.WaitFor("roby");

@@ -117,7 +117,7 @@ public class LobbyEntryTests
     {
         var run = ToLobby();
         var roby = UnityEngine.Object.FindObjectOfType<RobySceneCtrl>();
-        for (int i = 0; i < 40 && !roby.LobbyBoxArea.activeSelf; i++) run.Do("wait 0.25");
+        for (int i = 0; i < 480 && !roby.LobbyBoxArea.activeSelf; i++) run.Do("wait 0.25");   // the walk comes by a box
         Assert.True(roby.LobbyBoxArea.activeSelf);
         int video = ObscuredPrefs.GetInt("LobbyBoxVideoCount");
         run.Do("click RobySceneCtrl.UnlockBox");

@@ -125,7 +125,16 @@ public class LobbyTests
         run.Do("wait 0.1");
         Assert.Equal(3, (int)AppData.nRoon);
         Assert.Equal(new[] { "Sword" }, AppData.liPosts.Values.Where(p => !p.bRecv).Select(p => p.strBody));
-        Assert.Single(PostBoxPopup.instance.contents.GetComponentsInChildren<PostContent>());
+        var sword = PostBoxPopup.instance.contents.GetComponentsInChildren<PostContent>().Single();
+        int cells = ItemStates.liInven.Count;
+        AppData.nInventoryCapacity = ItemStates.Instance.GetDivCell_InventoryList(ItemStates.liInven).Count;   // a full bag refuses it
+        sword.CheckThis();
+        Assert.False(sword.post.bRecv);
+        Assert.Equal(cells, ItemStates.liInven.Count);
+        AppData.nInventoryCapacity += 4;
+        sword.CheckThis();
+        Assert.True(sword.post.bRecv);
+        Assert.Contains(ItemStates.liInven, c => c.nID == 1);
     }
 
     [Fact]

@@ -106,11 +106,20 @@ public class ShopTests
         run.Do("click MessagePopup.OnBtnOk");
         Assert.Equal(coin + 10000, (int)AppData.nCoin);
         Assert.Equal(900, (int)AppData.nRuby);
+        AppData.nStatusPoint = 2;                           // the stat reset: 3 + 2 spent steps back beside the 2 unspent
+        AppData.nStatusAttackPointStep = 3;
+        AppData.nStatusHPStep = 2;
+        run.Do("click ShopRubyContent[StatusReset].Buy");
+        run.Do("click MessagePopup.OnBtnOk");
+        Assert.Equal(7, (int)AppData.nStatusPoint);
+        Assert.Equal(0, AppData.nStatusAttackPointStep + AppData.nStatusHPStep);
+        Assert.Equal(800, (int)AppData.nRuby);
+        AppData.Lobby_Double_Gold_Date = GameTime.Now.AddDays(-40);   // an earlier boost that has run out
         run.Do("click ShopPopup.OnBtnPage 5");
         run.Do("click ShopRubyDoubleContent.Buy");
         run.Do("click MessagePopup.OnBtnOk");
         run.Do("click SecMessagePopup.OnBtnOk");
-        Assert.Equal(850, (int)AppData.nRuby);
+        Assert.Equal(750, (int)AppData.nRuby);
         Assert.True(AppData.IsDoubleGold());
         Assert.InRange((AppData.Lobby_Double_Gold_Date - GameTime.Now).TotalHours, 23.9, 24);
     }
@@ -122,6 +131,12 @@ public class ShopTests
         int ruby = AppData.nRuby;
         run.Do("click RobySceneCtrl.OnBtnShop");
         run.Do("click ShopPopup.OnBtnPage 1");
+        run.Do("click ShopIAPContent.Buy");
+        Assert.Equal(ruby, (int)AppData.nRuby);
+        // no command reaches the billing stand-in, by any member chain
+        foreach (string reach in new[] { "set InAppManager.StoreCtrl.payNext true", "set StandInStore.payNext true", "show InAppManager.StoreCtrl",
+                                         "click InAppManager.ProcessPurchase null" })
+            Assert.StartsWith("error", run.Do(reach));
         run.Do("click ShopIAPContent.Buy");
         Assert.Equal(ruby, (int)AppData.nRuby);
         StandInStore.PayNextPurchase();

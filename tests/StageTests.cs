@@ -129,5 +129,7 @@ public class StageTests
         Assert.True(AppData.bBossAction); // first time: the cinematic plays
         WaitUntil(run, () => ClearMsgPopup.instance.bEnable, 60f);
         Assert.Equal(1, (int)ArchiveDatas.dicArchiveParams["bosskill"]);
+        Assert.Equal(10f, HiddenStatus.Instance.GetValue("stage1-10"));   // the hidden keys by the stage as shown: 1-10
+        Assert.Equal(1f, HiddenStatus.Instance.GetValue("boss5kill_1"));
     }
 }

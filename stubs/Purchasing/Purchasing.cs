@@ -3,7 +3,8 @@
 // and calls OnInitialized. Every purchase ends unpaid in OnPurchaseFailed(PaymentDeclined).
 // Test-only switch: StandInStore.PayNextPurchase() makes the next InitiatePurchase paid, so that it ends in
 // ProcessPurchase instead; the switch is used up by that one purchase and cleared when the engine resets. Only the
-// tests' assembly can reach it, and the host refuses this namespace.
+// tests' assembly can reach it: no host command reaches this namespace's types, their values, or a member that takes
+// or gives one, by any member chain, public or not.
 using System;
 using System.Collections.Generic;
 using System.Linq;

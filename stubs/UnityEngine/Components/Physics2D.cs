@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's 2D physics: Collider2D (circle, box, polygon by its bounds), Rigidbody2D,
 // Physics2D.RaycastAll, RaycastHit2D, Collision2D, and the fixed step that moves bodies and sends the trigger and
-// collision messages. Plain: no solver, bodies pass through each other; shapes use Transform.position, rotation
-// and lossyScale.
+// collision messages. Plain: no solver; two solid (non-trigger) colliders that overlap are pushed apart, a dynamic
+// body moving out of the other's way; shapes use Transform.position, rotation and lossyScale.
 using System;
 using System.Collections.Generic;
 using System.Linq;
