@@ -60,7 +60,7 @@ public class CustomADDateUser : MonoBehaviour
 
     private void OnApplicationPause(bool ispause)
     {
-        // Runs on resume, and once at launch: Unity calls it with false when the object starts.
+        // Runs only on resume, not at launch.
         if (ispause)
             return;
 

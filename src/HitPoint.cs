@@ -2,7 +2,6 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using System;
 using System.Linq;
 using UnityEngine;
-using AppDefine; // ElementDefine
 
 public class HitPoint : MonoBehaviour
 {
@@ -65,7 +64,7 @@ public class HitPoint : MonoBehaviour
                     Owner.GetComponent<MonsterBase>().PrintDamage(_damage, _critical);
                     // KnockBack
                     if (Owner.GetComponent<MonsterBase>().info.nState != MonsterBase.MonsterInfo.State.STUN &&
-                        _attacker.GetComponent<PlayerCtrl>().info.nCurrentElement == (int)ElementDefine.eElement.Earth)
+                        _attacker.GetComponent<PlayerCtrl>().info.nCurrentElement == ElementDefine.eElement.Earth)
                     {
                         Owner.GetComponent<Rigidbody2D>().drag = 100;
                         Owner.GetComponent<Rigidbody2D>().AddForce(

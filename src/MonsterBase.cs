@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.UI;
-using AppDefine; // ElementType
 
 public abstract class MonsterBase : MonoBehaviour
 {
@@ -92,8 +91,8 @@ public abstract class MonsterBase : MonoBehaviour
 
     public delegate IEnumerator MonsterPattern(float during);
 
-    // 몬스터 상태 (info.nState): 0 대기, 1 이동, 2 공격 (ObjectInfo; MonsterAttackPoint/MonsterWeapon hit only in 2).
-    // -1 is set before Init (StageBuilder, DayDungeonSceneCtrl) and during GoblinRoad's warp: out of play, hits skip it.
+    // The monster's state (info.nState): 0 idle, 1 moving, 2 attacking (ObjectInfo; MonsterAttackPoint/MonsterWeapon hit
+    // only in 2). -1 is set before Init (StageBuilder, DayDungeonSceneCtrl) and during GoblinRoad's warp: out of play, hits skip it.
     // The other names the monster files use are this one set of values.
     public enum MonsterState { DIE = -1, Idle = 0, RUN = 1, ATTACK = 2, Hit = 3, STUN = 4, FREEZE = 5, NONE = Idle }
     public enum eMONN_STATE { IDLE = (int)MonsterState.Idle, RUN = (int)MonsterState.RUN, ATTACK = (int)MonsterState.ATTACK }
@@ -109,7 +108,7 @@ public abstract class MonsterBase : MonoBehaviour
     public class CurrState { public const int IDLE = (int)MonsterState.Idle, MOVE = (int)MonsterState.RUN, ATTACK = (int)MonsterState.ATTACK, BUSY = ATTACK; }
     public class millti_MonsterState { public class _State { public const int Idle = (int)MonsterState.Idle, Moving = (int)MonsterState.RUN, Attack = (int)MonsterState.ATTACK; } }
     protected const int MOVINGSTATE = (int)MonsterState.RUN, ATTACKABLESTATE = (int)MonsterState.ATTACK;
-    // 몬스터 탄속 (the speed most monster bullets fly at)
+    // The speed most monster bullets fly at.
     protected const float BULLET_SPEED = 5.04f;
 
     protected abstract void MakeMonstersSequence();

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Pops a panel open: Fire scales it from Start to End over During seconds (unscaled time) with a
-/// small overshoot; IsDone turns true at End.
+/// small overshoot.
 /// </summary>
 public class PanelAnim : MonoBehaviour
 {
@@ -10,15 +10,12 @@ public class PanelAnim : MonoBehaviour
     public Vector3 End = Vector3.one;
     public float During = 0.25f;
 
-    public bool IsDone { get; private set; }
-
     bool bPlay = false;
     float fTimer = 0f;
 
     public void Fire()
     {
         fTimer = 0f;
-        IsDone = false;
         bPlay = true;
         transform.localScale = Start;
     }
@@ -33,9 +30,6 @@ public class PanelAnim : MonoBehaviour
         transform.localScale = EaseActions<Vector3>.EaseOutBack(Start, End, t);
 
         if (t >= 1f)
-        {
             bPlay = false;
-            IsDone = true;
-        }
     }
 }

@@ -4,13 +4,10 @@ using UnityEngine.UI;
 /// <summary>
 /// The cover over a scene that has just loaded: Fire fades its Image from the current colour to
 /// clear over During seconds (unscaled time), and OnColor first paints it in the given colour.
-/// IsDone turns true once it is clear.
 /// </summary>
 public class ToMainLoadingEffect : MonoBehaviour
 {
     public float During = 0.5f;
-
-    public bool IsDone { get; private set; }
 
     bool bPlay = false;
     float fTimer = 0f;
@@ -20,7 +17,6 @@ public class ToMainLoadingEffect : MonoBehaviour
     {
         colStart = GetColor();
         fTimer = 0f;
-        IsDone = false;
         bPlay = true;
     }
 
@@ -42,10 +38,7 @@ public class ToMainLoadingEffect : MonoBehaviour
         SetColor(EaseActions<Color>.EaseLerp(colStart, colEnd, t));
 
         if (t >= 1f)
-        {
             bPlay = false;
-            IsDone = true;
-        }
     }
 
     Color GetColor()

@@ -162,8 +162,6 @@ public class TutorialSceneCtrl : MonoBehaviour
             if( procDash != null & !bDash)
                 bDash = true;
         });
-        // The skip button ends the tutorial through GoQuestion.
-        btnSkip.onClick.AddListener(GoQuestion);
         Camera.main.gameObject.GetComponent<CamCtrl>().CheckPlayer();
 
         AddMiniPlayer(Player);

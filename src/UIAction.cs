@@ -2,8 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The UI actions' common run: from Start to End over During seconds after Delay, on unscaled time so it
-/// also runs in popups shown at timeScale 0. bLoop repeats it, and with bPingPong it goes back and forth;
-/// otherwise IsDone turns true at End. Each action eases and applies its own value.
+/// also runs in popups shown at timeScale 0; IsDone turns true at End. Each action eases and applies its own
+/// value.
 /// </summary>
 public abstract class UIAction<T> : MonoBehaviour
 {
@@ -11,8 +11,6 @@ public abstract class UIAction<T> : MonoBehaviour
     public T End;
     public float Delay = 0f;
     public float During = 1f;
-    public bool bLoop = false;
-    public bool bPingPong = false;
 
     public bool IsDone { get; private set; }
 
@@ -56,16 +54,9 @@ public abstract class UIAction<T> : MonoBehaviour
         float t = During > 0f ? Mathf.Max(0f, fTimer - Delay) / During : 1f;
         if (t >= 1f)
         {
-            if (!bLoop)
-            {
-                t = 1f;
-                bPlay = false;
-                IsDone = true;
-            }
-            else
-            {
-                t = bPingPong ? 1f - Mathf.Abs(t % 2f - 1f) : t % 1f;
-            }
+            t = 1f;
+            bPlay = false;
+            IsDone = true;
         }
 
         SetValue(Ease(Start, End, t));

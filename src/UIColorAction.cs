@@ -6,7 +6,10 @@ using UnityEngine.UI;
 /// </summary>
 public class UIColorAction : UIAction<Color>
 {
-    protected override Color Ease(Color _start, Color _end, float _t) => EaseActions<Color>.EaseLerp(_start, _end, _t);
+    protected override Color Ease(Color _start, Color _end, float _t)
+    {
+        return EaseActions<Color>.EaseLerp(_start, _end, _t);
+    }
 
     protected override void SetValue(Color _val)
     {

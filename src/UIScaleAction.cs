@@ -5,7 +5,10 @@ using UnityEngine;
 /// </summary>
 public class UIScaleAction : UIAction<Vector3>
 {
-    protected override Vector3 Ease(Vector3 _start, Vector3 _end, float _t) => EaseActions<Vector3>.EaseOutBack(_start, _end, _t);
+    protected override Vector3 Ease(Vector3 _start, Vector3 _end, float _t)
+    {
+        return EaseActions<Vector3>.EaseOutBack(_start, _end, _t);
+    }
 
     protected override void SetValue(Vector3 _val)
     {

@@ -13,7 +13,7 @@ public class UITypewritterAction : MonoBehaviour
         Code_NoneKor,
     }
 
-    // 한글/그 외 문장 구분. Both kinds are typed a character at a time here.
+    // Korean or other text; both kinds are typed a character at a time here.
     public CodeType eCodeType = CodeType.Code_Kor;
     public string End = "";
     public float fInterval = 0.035f;

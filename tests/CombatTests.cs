@@ -79,34 +79,31 @@ public class CombatTests
             mob.gameObject.SetActive(false);
         }
         Assert.False(CombatRig.Main.bDontSkill);
-    }
 
-    // Every skill of the four lines and the two common ones, slotted and cast from the HUD: MP spent, no exception,
-    // and a monster in front takes damage.
-    [Theory]
-    [InlineData("FireBolt"), InlineData("FireBall"), InlineData("FireArrow"), InlineData("FireWall"), InlineData("FireExplosion"), InlineData("FireBird")]
-    [InlineData("IceBolt"), InlineData("IceArrow"), InlineData("WaterShield"), InlineData("IceStrike"), InlineData("FrostField"), InlineData("WaterSpirit")]
-    [InlineData("LightingBolt"), InlineData("LightingBall"), InlineData("ChainLighting"), InlineData("ElectricShower"), InlineData("ElectricBlast"), InlineData("ThunderCalling")]
-    [InlineData("AirGun"), InlineData("WindBlade"), InlineData("BlowAttack"), InlineData("WindCutter"), InlineData("Accelerate"), InlineData("Tornado")]
-    [InlineData("EnergyBalt"), InlineData("MoonBlade")]
-    public void C2_EverySkillFires(string skill)
-    {
+        // Every skill of the four lines and the two common ones, slotted and cast from the HUD: MP spent, no exception,
+        // and a monster in front takes damage (WaterShield and Accelerate hit nothing by design; FireExplosion lands at
+        // random points of the whole field).
         var log = new System.IO.StringWriter();
         var console = System.Console.Out;
         System.Console.SetOut(log);
         try
         {
-            var p = CombatRig.Start(10, skill);
-            var mob = CombatRig.Mob<GoblinWrrCtrl>(1.5f);
-            mob.info.fHP = 1000f;
-            p.info.nMP = p.info.nMaxMP;
-            UnityEngine.Random.InitState(1);          // IceStrike's shards and ThunderCalling's jumps fall at random
-            CombatRig.Main.CoolDown(0);
-            CombatRig.Wait(0.2f);                     // AirGun pays as it shoots, 0.1 s after the cast
-            Assert.Equal((int)p.info.nMaxMP - p.Skills[0].cost, (int)p.info.nMP);
-            CombatRig.Wait(2.8f);
-            // WaterShield and Accelerate hit nothing by design; FireExplosion lands at random points of the whole field.
-            if (skill != "WaterShield" && skill != "Accelerate" && skill != "FireExplosion") Assert.True(mob.info.fHP < 1000f, skill + " hit nothing");
+            foreach (string skill in new[] { "FireBolt", "FireBall", "FireArrow", "FireWall", "FireExplosion", "FireBird",
+                "IceBolt", "IceArrow", "WaterShield", "IceStrike", "FrostField", "WaterSpirit", "LightingBolt", "LightingBall", "ChainLighting",
+                "ElectricShower", "ElectricBlast", "ThunderCalling", "AirGun", "WindBlade", "BlowAttack", "WindCutter", "Accelerate", "Tornado",
+                "EnergyBalt", "MoonBlade" })
+            {
+                p = CombatRig.Start(10, skill);
+                var mob = CombatRig.Mob<GoblinWrrCtrl>(1.5f);
+                mob.info.fHP = 1000f;
+                p.info.nMP = p.info.nMaxMP;
+                UnityEngine.Random.InitState(1);          // IceStrike's shards and ThunderCalling's jumps fall at random
+                CombatRig.Main.CoolDown(0);
+                CombatRig.Wait(0.2f);                     // AirGun pays as it shoots, 0.1 s after the cast
+                Assert.Equal((int)p.info.nMaxMP - p.Skills[0].cost, (int)p.info.nMP);
+                CombatRig.Wait(2.8f);
+                if (skill != "WaterShield" && skill != "Accelerate" && skill != "FireExplosion") Assert.True(mob.info.fHP < 1000f, skill + " hit nothing");
+            }
         }
         finally { System.Console.SetOut(console); }
         Assert.DoesNotContain("[exception]", log.ToString());

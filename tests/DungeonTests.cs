@@ -147,4 +147,18 @@ public class DungeonTests
         Assert.Equal(weapon, (int)AppData.nWeapon);
         Assert.Equal("", AppData.strSkillSlot1);
     }
+
+    [Fact]
+    public void Tutorial_Skip()
+    {
+        var run = GameRun.Lobby();
+        int weapon = AppData.nWeapon;
+        run.Do("click SettingPoup.GoTutorial");
+        run.WaitFor("tutorial");
+        run.Do("wait 2");
+        run.Do("click Button[btnSkip].onClick.Invoke");      // the skip button ends it at once, the gear given back
+        run.WaitFor("roby", 10f);
+        Assert.Equal(weapon, (int)AppData.nWeapon);
+        Assert.Equal("", AppData.strSkillSlot1);
+    }
 }

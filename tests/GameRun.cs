@@ -17,6 +17,7 @@ public sealed class GameRun
 
     public GameRun(string dataDir = null)
     {
+        UnityEngine.EngineLoop.Reset();   // the last run's objects go first, while its static state still stands
         FreshProcess.Restore();
         DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(DataDir);

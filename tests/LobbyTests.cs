@@ -1,5 +1,6 @@
 // The lobby's popups (jobs L9-L14, L17, L18, S2, S3), run through the host in scene "roby" as a player clicks them.
 using System.Linq;
+using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -218,8 +219,10 @@ public class LobbyTests
         run.Do("click SettingPoup.OnBtnSFX");
         Assert.Equal(0.4f, SoundManager.Instance.GetVolume("sfx_button_basic_01"));
         AppData.nCoin = 500;
+        ObscuredPrefs.SetInt("SpecialDayCount", 3);             // three days of the special check-in
         run.Do("click RobySceneCtrl.OnBtnDataReset");
         Assert.Equal(0, (int)AppData.nCoin);
+        Assert.Equal(0, ObscuredPrefs.GetInt("SpecialDayCount"));   // the special check-in starts over
     }
 
     [Fact]
@@ -244,9 +247,8 @@ public class LobbyTests
         Assert.False(Source("bgm_lobi_01").isPlaying);
         Assert.True(Source("bgm_skillshop_01").isPlaying);
         Assert.Equal(0.7f, SoundManager.Instance.GetVolume("bgm_skillshop_01"));
-        AppData.bBGM = false;
-        SoundManager.Instance.GetComponent<CustomSoundSource>().RefleshBGMVolum();
-        Assert.Equal(0f, SoundManager.Instance.GetVolume("bgm_skillshop_01"));
         Assert.Equal(1f, SoundManager.Instance.GetVolume("sfx_stat_up_01"));
+        SoundManager.Instance.Stop("bgm_skillshop_01");
+        Assert.False(Source("bgm_skillshop_01").isPlaying);
     }
 }

@@ -141,9 +141,6 @@ public class SystemTests
         first.Do("click MessagePopup.OnBtnOk");        // Application.Quit: the lobby saves on quit
         var later = GameRun.Lobby(first.DataDir);
         Assert.Equal(777, (int)AppData.nCoin);
-        // The data reset starts the special check-in over.
-        later.Do("click RobySceneCtrl.OnBtnDataReset");
-        Assert.Equal(0, ObscuredPrefs.GetInt("SpecialDayCount"));
     }
 
     [Fact]

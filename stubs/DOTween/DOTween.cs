@@ -55,7 +55,7 @@ namespace DG.Tweening
                 Goto(FullDuration);
                 this.Kill();
             }
-            catch (Exception) { this.Kill(); return; }
+            catch (Exception e) { Debug.LogException(e); this.Kill(); return; }
             try { onComplete?.Invoke(); } catch (Exception e) { Debug.LogException(e); }
         }
 

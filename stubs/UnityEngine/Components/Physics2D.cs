@@ -147,8 +147,6 @@ namespace UnityEngine
         public Vector2 velocity;
         public float angularVelocity;
         public float drag;
-        public float angularDrag = 0.05f;
-        public float mass = 1f;
         public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
         Vector2 force;
 
@@ -161,10 +159,9 @@ namespace UnityEngine
         internal void Step(float dt)
         {
             if (bodyType == RigidbodyType2D.Static) { force = Vector2.zero; velocity = Vector2.zero; angularVelocity = 0f; return; }
-            if (bodyType == RigidbodyType2D.Dynamic && mass > 0f) velocity += force / mass * dt;
+            if (bodyType == RigidbodyType2D.Dynamic) velocity += force * dt;
             force = Vector2.zero;
             velocity *= 1f / (1f + dt * drag);
-            angularVelocity *= 1f / (1f + dt * angularDrag);
             if (velocity != Vector2.zero) transform.position += (Vector3)(velocity * dt);
             if (angularVelocity != 0f) rotation += angularVelocity * dt;
         }
@@ -182,7 +179,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
-        public Collider2D otherCollider { get; internal set; }
         public Rigidbody2D rigidbody { get; internal set; }
         public GameObject gameObject => rigidbody != null ? rigidbody.gameObject : collider.gameObject;
         public Transform transform => gameObject.transform;
@@ -280,7 +276,7 @@ namespace UnityEngine
         // To the collider's object and, as Unity does, to the object of its Rigidbody2D when that is another one.
         static void Send(string method, Collider2D self, Rigidbody2D body, Collider2D other, Rigidbody2D otherBody, bool trigger)
         {
-            object arg = trigger ? other : new Collision2D { collider = other, otherCollider = self, rigidbody = otherBody };
+            object arg = trigger ? other : new Collision2D { collider = other, rigidbody = otherBody };
             if (!ReferenceEquals(self.gameObject, null) && self.gameObject && self.gameObject.activeInHierarchy)
                 self.gameObject.SendEngineMessage(method, arg);
             if (body != null && body.gameObject != self.gameObject && body.gameObject.activeInHierarchy)
