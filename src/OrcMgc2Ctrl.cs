@@ -60,8 +60,9 @@ public class OrcMgc2Ctrl : MonsterBase
         while (true)
         {
             // Each frame spent detected restarts a coin flip between Fire, allowed only while
-            // walking, and RunAway, allowed only if not already running away.
-            if (info.bDetected)
+            // walking, and RunAway, allowed only if not already running away. A throw (state 2)
+            // is let finish its 1 s wind-up.
+            if (info.bDetected && info.nState != 2)
             {
                 if (procCurrPattern != null)
                 {
