@@ -496,6 +496,7 @@ public class BalrogCtrl : MonsterBase
         GetComponent<Animator>().SetBool("att4", false);
         Swords.AllFree();
         GameObject g = Swords.Alloc();
+        g.GetComponent<BalrogFlameSwordCtrl>().Owner = gameObject;
         g.transform.position = SwordSommonPos.transform.position;
         StartCoroutine(GroundOff(0.5f));
         for (int i = 0; i < 3; ++i) {
