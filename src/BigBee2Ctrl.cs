@@ -67,9 +67,9 @@ public class BigBee2Ctrl : MonsterBase
 	{
 		while (true)
 		{
-			// Every frame while detected, the running pattern is dropped and a new one is picked
-			// at random, so patterns last one frame unless their condition fails.
-			if (info.bDetected)
+			// Every frame while detected, and not already running away or attacking, the running
+			// pattern is dropped and a new one is picked at random.
+			if (info.bDetected && info.bRunAway == false && info.nState != STATE.ATTACK)
 			{
 				if (procCurrPattern != null)
 				{

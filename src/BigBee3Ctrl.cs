@@ -51,14 +51,14 @@ public class BigBee3Ctrl : MonsterBase
     }
 
     /// <summary>
-    /// Runs every frame; while detected, any running pattern is stopped and a new one chosen, so a
-    /// pattern only advances one frame between picks.
+    /// Runs every frame; while detected, and not already running away or attacking, any running
+    /// pattern is stopped and a new one chosen.
     /// </summary>
     IEnumerator CheckArcState()
     {
         while (true)
         {
-            if (info.bDetected)
+            if (info.bDetected && !info.bRunAway && info.nState != (int)BigBeeDrone.eState.ST_ARC_ATTACK)
             {
                 if (procCurrPattern != null)
                 {

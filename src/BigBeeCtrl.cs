@@ -51,14 +51,14 @@ public class BigBeeCtrl : MonsterBase
     }
 
     /// <summary>
-    /// Polled every frame; while detected, the current pattern is cancelled and either Fire or
-    /// RunAway may be started in its place.
+    /// Polled every frame; while detected, and not already running away or attacking, the current
+    /// pattern is cancelled and either Fire or RunAway may be started in its place.
     /// </summary>
     IEnumerator CheckArcState()
     {
         while (true)
         {
-            if (info.bDetected)
+            if (info.bDetected && !info.bRunAway && info.nState != (int)BigBeeDrone.eState.ST_ARC_ATTACK)
             {
                 if (procCurrPattern != null)
                 {

@@ -53,7 +53,8 @@ public class DropBugCtrl : MonsterBase
     {
         while (true)
         {
-            if (info.bDetected)
+            // A Fire under way (attack state) runs to its shots before a new pick.
+            if (info.bDetected && info.nState != (int)BigBeeDrone.eState.ST_ARC_ATTACK)
             {
                 if (procCurrPattern != null)
                 {
