@@ -58,7 +58,8 @@ public class BerserkerZombieCtrl : MonsterBase
     {
         while (true)
         {
-            if (info.bDetected)
+            // A throw under way (bCharged) is left to finish.
+            if (info.bDetected && !info.bCharged)
 			{
 				// A throw starts whenever the zombie is moving and detected; ThrowHook keeps the
 				// state at moving until its active window.
@@ -142,8 +143,8 @@ public class BerserkerZombieCtrl : MonsterBase
         }
         else
 		{
-            // It stays in the moving state during the wind-up, which is why CheckWrrState can
-            // restart the throw.
+            // It stays in the moving state during the wind-up; bCharged keeps CheckWrrState from
+            // restarting the throw.
             info.nState = MOVINGSTATE;
             GameObject hook = transform.Find("Weapon").gameObject;
             info.bCharged = true;

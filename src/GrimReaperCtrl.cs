@@ -69,6 +69,12 @@ public class GrimReaperCtrl : MonsterBase
         info.fDetectRange = 4f;
         base.Init();
 
+        // Found before ComeAnim: a sequence that starts with SickleAtt reaches GroundOn at once.
+        if (SickleArea == null)
+        {
+            SickleArea = transform.Find("GroundArea").gameObject;
+        }
+
         ComeAnim(
            new System.Func<IEnumerator>(StateMachine),
            new System.Func<IEnumerator>(CheckGrimReaperState),
@@ -76,11 +82,6 @@ public class GrimReaperCtrl : MonsterBase
            );
 
         SoundManager.Instance.Play("sfx_boss_06_voice_01");
-
-        if (SickleArea == null)
-        {
-            SickleArea = transform.Find("GroundArea").gameObject;
-        }
     }
 
     public override void CancelAllState()

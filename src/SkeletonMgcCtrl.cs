@@ -41,7 +41,8 @@ public class SkeletonMgcCtrl : MonsterBase
 	{
 		while (true)
 		{
-			if ((bool)base.info.bDetected)
+			// A Fire under way (state 2) is left to finish: it winds up 1 s before it casts.
+			if ((bool)base.info.bDetected && (int)base.info.nState != 2)
 			{
 				if (procCurrPattern != null)
 				{

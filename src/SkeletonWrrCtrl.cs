@@ -51,15 +51,16 @@ public class SkeletonWrrCtrl : MonsterBase
 	{
 		while (true)
 		{
-			if ((bool)base.info.bDetected)
+			// A Fire under way (state 2) is left to finish: it winds up 1 s before it throws.
+			if ((bool)base.info.bDetected && (int)base.info.nState != 2)
 			{
 				if (procCurrPattern != null)
 				{
 					StopCoroutine(procCurrPattern);
 					procCurrPattern = null;
 				}
-				// Fire starts only from state 1, which TargetHomming sets; any running pattern is
-				// stopped each detected frame first.
+				// Fire starts only from state 1, which TargetHomming sets; any other running
+				// pattern is stopped each detected frame first.
 				if ((int)base.info.nState == 1)
 				{
 					procCurrPattern = StartCoroutine(Fire(2.5f));

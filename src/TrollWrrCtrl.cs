@@ -54,7 +54,8 @@ public class TrollWrrCtrl : MonsterBase
     {
         while (true)
         {
-            if (info.bDetected)
+            // An attack under way is left to finish: it winds up 1 s before it throws.
+            if (info.bDetected && info.nState != (int)MonsterState.ATTACK)
             {
                 if (null != procCurrPattern)
                 {
