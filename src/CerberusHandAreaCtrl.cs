@@ -25,7 +25,8 @@ public class CerberusHandAreaCtrl : MonsterBulletBaseCtrl
         // The collider stays off until the area is shown, so the warning phase cannot hurt the
         // player.
         GetComponent<PolygonCollider2D>().enabled = false;
-        area.GetComponentInChildren<ParticleSystem>().Stop();
+        // The area was just hidden, so its particles are looked up among inactive objects too.
+        area.GetComponentInChildren<ParticleSystem>(true).Stop();
 
         StartCoroutine(Before());
     }

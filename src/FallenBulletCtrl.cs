@@ -19,9 +19,8 @@ public class FallenBulletCtrl : MonsterBulletBaseCtrl
         }
         else if (collision.CompareTag("HitPoint"))
         {
-            var goObj = collision.gameObject;
-            // The callback captures goObj, so it still refers to the collided object when HitPoint
-            // invokes it.
+            // The player's hit point is a child; the PlayerCtrl is on its Owner.
+            var goObj = collision.GetComponent<HitPoint>().Owner;
             collision.GetComponent<HitPoint>().ProcessHit(Owner, Owner.GetComponent<MonsterBase>().info.fAtt, () =>
             {
                 // The bInLava check stops a second InLava coroutine from starting while the flag
