@@ -250,37 +250,6 @@ public class CombatTests
     }
 
     [Fact]
-    public void C6_Traps()
-    {
-        var p = CombatRig.Start();
-        float hp = p.info.fHP = 5f;
-        CombatRig.Build("{ 'name': 'Lava', 'position': [0, 0, 0], 'components': [ { 'type': 'BoxCollider2D', 'fields': { 'isTrigger': true, 'size': [2, 2] } }, { 'type': 'LavaTrap' } ] }");
-        CombatRig.Wait(1.1f);
-        Assert.True((bool)p.info.bInLava && (bool)p.info.bSlow);
-        Assert.Equal(p.info.fSlowModeSpeed, p.info.fRunSpeed);
-        Assert.Equal(hp - 2f, (float)p.info.fHP);      // 1 at once, 1 a second
-        p.transform.position = new Vector3(5f, 0f, 0f);
-        CombatRig.Wait(1.1f);
-        Assert.False((bool)p.info.bInLava);
-        Assert.Equal(p.info.fDefaultModeSpeed, p.info.fRunSpeed);
-        Assert.Equal(hp - 2f, (float)p.info.fHP);
-
-        // a potion heals, a wooden wall breaks after three shots
-        var drink = Object.Instantiate(Resources.Load<GameObject>("Prefabs/instage/Objs/HPDrink"));
-        drink.transform.position = p.transform.position;
-        CombatRig.Wait(0.1f);
-        Assert.True(p.info.fHP > hp - 2f);
-        var walls = new ObjectPool();
-        walls.Init(1, Resources.Load<GameObject>("Prefabs/instage/Objs/WoodWall"));
-        var wall = walls.Alloc();
-        wall.GetComponent<StoneBaseCtrl>().Pool = walls;
-        wall.transform.position = new Vector3(6.5f, 0f, 0f);
-        CombatRig.Mob<GoblinWrrCtrl>(8f);             // the target behind the wall
-        for (int i = 0; i < 3; i++) { p.Attack(); CombatRig.Wait(0.6f); }
-        Assert.False(wall.activeSelf);
-    }
-
-    [Fact]
     public void C7_Pets()
     {
         var p = CombatRig.Start();

@@ -231,10 +231,28 @@ public class LobbyTests
         var run = Lobby();
         run.Do("click RobySceneCtrl.OnBtnUserInfo");
         run.Do("wait 0.1");
-        // The system language is English: the sheet's English column, set on the label at Start.
+        // The system language is English: the sheet's English column, set on the labels at Start, in that language's size
         Assert.Equal("Status Point", Find<Text>("txtStatusTitle").text);
+        Assert.Equal("<color=#ffcc00>Critical</color>", Find<Text>("txtCriticalTitle").text);
+        Assert.Equal(18, Find<Text>("txtCriticalTitle").fontSize);
+        Assert.Equal("Attack / Critical / HP", Find<Text>("txtStepsTitle").text);
+        Assert.Equal("userinfo_title_eng", Find<Image>("imgTitle").overrideSprite.name);   // and its own picture, where it stands
+        Assert.Equal(new Vector2(0, 300), Find<RectTransform>("imgTitle").anchoredPosition);
         Assert.Equal("KO Status Point", LocalizedDiscription.GetDiscript("disc_StatusPoint", LocalizedDiscription.Local_Type.Local_Kor));
         Assert.Equal("can't find key", LocalizedDiscription.GetDiscript("disc_NoSuchKey"));
+
+        Application.systemLanguage = SystemLanguage.ChineseSimplified;   // a Chinese system: the ChS column
+        try
+        {
+            run = Lobby();
+            run.Do("click RobySceneCtrl.OnBtnUserInfo");
+            run.Do("wait 0.1");
+            Assert.Equal("ZH Status Point", Find<Text>("txtStatusTitle").text);
+            Assert.Equal("ZH Attack / ZH Critical / ZH HP", Find<Text>("txtStepsTitle").text);
+            Assert.Equal("userinfo_title_chs", Find<Image>("imgTitle").overrideSprite.name);
+            Assert.Equal(new Vector2(0, 310), Find<RectTransform>("imgTitle").anchoredPosition);
+        }
+        finally { Application.systemLanguage = SystemLanguage.English; }
     }
 
     [Fact]

@@ -143,6 +143,10 @@ public class ShopTests
         run.Do("click ShopIAPContent.Buy");
         Assert.Equal(ruby + 60, (int)AppData.nRuby);
         run.Do("click ShopPopup.OnBtnPage 0");
+        run.Do("wait 0.1");
+        var daily = Object.FindObjectOfType<ShopDailyPackageContent>();   // the daily pack's price and tip, each on its label
+        Assert.Equal(InAppManager.Instance.GetPrice_String(daily.strProductID), daily.priceStrText.text);
+        Assert.Equal(LocalizedDiscription.GetDiscript("disc_Package_Daily2"), daily.txtTip.text);
         run.Do("click ShopOpenPackageContent.Buy");
         Assert.Equal(-1, (int)AppData.nOpenPackageState);
         StandInStore.PayNextPurchase();

@@ -121,6 +121,41 @@ public class StageTests
     }
 
     [Fact]
+    public void C6_Traps()
+    {
+        // Stage 2 as its data builds it: lava burns (1 at once, 1 a second) and slows while the player stands in it
+        var run = Stage(2);
+        var p = Player;
+        p.info.fHP = 5f;
+        var lava = Object.FindObjectOfType<LavaTrap>();
+        p.transform.position = lava.transform.position + new Vector3(-0.7f, -0.7f, 0f);   // its corner, clear of the potion
+        run.Do("wait 1.1");
+        Assert.True((bool)p.info.bInLava && (bool)p.info.bSlow);
+        Assert.Equal(p.info.fSlowModeSpeed, p.info.fRunSpeed);
+        Assert.Equal(3f, (float)p.info.fHP);
+        p.transform.position = new Vector3(-3f, -3f, 0f);
+        run.Do("wait 1.1");
+        Assert.False((bool)p.info.bInLava);
+        Assert.Equal(p.info.fDefaultModeSpeed, p.info.fRunSpeed);
+        Assert.Equal(3f, (float)p.info.fHP);
+        p.transform.position = Object.FindObjectOfType<HPDrink>().transform.position;   // the potion beside it heals
+        run.Do("wait 0.1");
+        Assert.True(p.info.fHP > 3f);
+
+        // Stage 5: the wall thorn linked to the wooden wall shoots until three hits break that wall
+        run = Stage(5);
+        var thorn = Object.FindObjectOfType<WallThron>();
+        var wood = Object.FindObjectOfType<WoodWallCtrl>();
+        Assert.Same(wood.gameObject, thorn.ConnectObj);
+        run.Do("wait 1");
+        Assert.Contains(Object.FindObjectsOfType<WallThronBullet>(), b => b.gameObject.activeSelf);
+        for (int i = 0; i < 3; i++) wood.CheckStateAndAction();   // a projectile's hit
+        run.Do("wait 1");
+        Assert.False(wood.gameObject.activeSelf);
+        Assert.False(thorn.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void BossStage_ClearsAfterTheBoss()
     {
         var run = Stage(10);

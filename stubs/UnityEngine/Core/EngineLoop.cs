@@ -39,6 +39,7 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.BeginFrame();
+            RunStarts();   // what came alive since the last frame starts before its first physics step, as in Unity
             fixedAccumulator += Time.deltaTime;
             while (fixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0f)
             {
