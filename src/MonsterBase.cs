@@ -93,8 +93,8 @@ public abstract class MonsterBase : MonoBehaviour
 
     // The monster's state (info.nState): 0 idle, 1 moving, 2 attacking (ObjectInfo; MonsterAttackPoint/MonsterWeapon hit
     // only in 2). -1 is set before Init (StageBuilder, DayDungeonSceneCtrl) and during GoblinRoad's warp: out of play, hits skip it.
-    // The other names the monster files use are this one set of values.
-    public enum MonsterState { DIE = -1, Idle = 0, RUN = 1, ATTACK = 2, Hit = 3, STUN = 4, FREEZE = 5, NONE = Idle }
+    // The other names the monster files use are this one set of values; RockSpiritCtrl reads 4 as "hit".
+    public enum MonsterState { DIE = -1, Idle = 0, RUN = 1, ATTACK = 2, STUN = 3, Hit = 4, FREEZE = 5, NONE = Idle }
     public enum eMONN_STATE { IDLE = (int)MonsterState.Idle, RUN = (int)MonsterState.RUN, ATTACK = (int)MonsterState.ATTACK }
     public enum eMONSTER_STATE { IDLE = (int)MonsterState.Idle, NORMAL = (int)MonsterState.RUN, ATTACK = (int)MonsterState.ATTACK }
     public enum eState { eIdle = (int)MonsterState.Idle, eAttack = (int)MonsterState.ATTACK }

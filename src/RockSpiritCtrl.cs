@@ -57,8 +57,8 @@ public class RockSpiritCtrl : MonsterBase
                 StartCoroutine(CreateCircle());
             }
 
-            // Being hit asks to fire; the state is set to 1 whether or not the ring was full.
-            if (info.nState == (int)MonsterState.Hit)
+            // State 4 asks to fire; it is reset to 1 whether or not the ring was full.
+            if (info.nState == 4)
             {
                 List<GameObject> releaseCheck = liCircle.FindAll(delegate(GameObject obj) { return obj != null; });
 
