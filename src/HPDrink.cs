@@ -45,6 +45,7 @@ public class HPDrink : StageObjBaseCtrl
             // Hidden rather than destroyed, so the respawn coroutine can show it again.
             GetComponent<SpriteRenderer>().enabled = false;
             GetComponent<BoxCollider2D>().enabled = false;
+            StartCoroutine(AutoReSpwanProc());
         }
     }
 

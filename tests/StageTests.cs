@@ -138,9 +138,14 @@ public class StageTests
         Assert.False((bool)p.info.bInLava);
         Assert.Equal(p.info.fDefaultModeSpeed, p.info.fRunSpeed);
         Assert.Equal(3f, (float)p.info.fHP);
-        p.transform.position = Object.FindObjectOfType<HPDrink>().transform.position;   // the potion beside it heals
+        var drink = Object.FindObjectOfType<HPDrink>();
+        p.transform.position = drink.transform.position;   // the potion beside it heals, and is back 10 s later near where it was
         run.Do("wait 0.1");
         Assert.True(p.info.fHP > 3f);
+        Assert.False(drink.GetComponent<BoxCollider2D>().enabled);
+        p.transform.position = new Vector3(-3f, -3f, 0f);
+        run.Do("wait 10");
+        Assert.True(drink.GetComponent<BoxCollider2D>().enabled);
 
         // Stage 5: the wall thorn linked to the wooden wall shoots until three hits break that wall
         run = Stage(5);
