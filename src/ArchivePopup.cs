@@ -180,6 +180,7 @@ public class ArchivePopup : Popup
         // row object can therefore show a different achievement after each tab switch.
         List<int> sorted = liArcs[nTab].OrderByDescending(a => a.GetComponent<ArchiveContent>().arc.nState)
                 .Select(a => a.GetComponent<ArchiveContent>().arc.nID).ToList();
+        int countDisp = 0;
         for (int i = 0; i < nContentCount[nTab]; ++i)
         {
             GameObject gobj = liArcs[nTab][i].gameObject;
@@ -201,6 +202,13 @@ public class ArchivePopup : Popup
             if (aCont.arc.nState == 2)
             {
                 gobj.SetActive(false);
+            }
+
+            if (gobj.activeSelf)
+            {
+                Vector2 first = sorted_poss[nTab][0];
+                gobj.GetComponent<RectTransform>().anchoredPosition = new Vector2(first.x, first.y - countDisp * 109f);
+                countDisp++;
             }
         }
 
