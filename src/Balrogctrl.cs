@@ -220,7 +220,7 @@ public class BalrogCtrl : MonsterBase
         while (true) {
             yield return new WaitForSeconds(2.0f);
             // The ring fires when no pattern is active, or during one once bCross is set. WingAtt
-            // sets it and nothing here clears it.
+            // sets it and clears it again when it ends.
             if (procCurrPattern == null || (procCurrPattern != null && bCross)) {
                 GetComponent<Animator>().SetBool("att1", true);
                 yield return new WaitForSeconds(1.0f);
@@ -321,7 +321,7 @@ public class BalrogCtrl : MonsterBase
         yield return new WaitForSeconds(1.75f + 0.25f);
 
         GetComponent<Animator>().SetBool("att3", false);
-        bCross = true;
+        bCross = false;
         info.bHumming = true;
         info.nState = (int)eState.eIdle;
         procCurrPattern = null;
