@@ -54,13 +54,13 @@ public class Beholder2Ctrl : MonsterBase
 
     /// <summary>
     /// Runs every frame while the player is detected and restarts a pattern each frame, so whatever
-    /// pattern was running is cut off here.
+    /// pattern was running is cut off here, except a running Fire or RunAway, which is left to finish.
     /// </summary>
     System.Collections.IEnumerator CheckMgcState()
     {
         while (true)
         {
-            if (info.bDetected)
+            if (info.bDetected && info.nState != ATTACKABLESTATE && !info.bRunAway)
             {
                 if (procCurrPattern != null)
                 {
