@@ -44,14 +44,14 @@ public class BeholderCtrl : MonsterBase
     }
 
     /// <summary>
-    /// Same loop as the four-way Beholder: while detected, each frame it stops the current pattern
-    /// and picks fire or flee.
+    /// Same loop as the four-way Beholder: while detected and not already firing or fleeing, each
+    /// frame it stops the current pattern and picks fire or flee.
     /// </summary>
     System.Collections.IEnumerator CheckMgcState()
     {
        while(true)
         {
-            if(info.bDetected)
+            if(info.bDetected && info.nState != ATTACKABLESTATE && !info.bRunAway)
             {
                 if(procCurrPattern != null)
                 {
