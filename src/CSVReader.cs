@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -75,7 +76,7 @@ public class CSVReader
     public float GetFloat(int _r, int _c)
     {
         float ret = 0f;
-        if (float.TryParse(Sheet[_r][_c], out ret))
+        if (float.TryParse(Sheet[_r][_c], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out ret))
         {
             return ret;
         }
