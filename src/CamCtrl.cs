@@ -158,6 +158,9 @@ public class CamCtrl : MonoBehaviour
 	public void Wave(Vector2 _dir, float _power = 0.075f ,float _during = 0.1f )
 	{
 		// The _during argument is ignored. Every shake lasts 0.1 s.
+		if(bStop)
+			return;
+
 		Coroutine proc = StartCoroutine(WaveProc(_dir, _power, 0.1f));
 
 		liWave.Add(proc);
