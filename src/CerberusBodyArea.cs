@@ -15,12 +15,14 @@ public class CerberusBodyArea : MonoBehaviour
             GameObject _owner = collision.gameObject.GetComponent<HitPoint>().Owner;
             if( _owner && _owner.CompareTag( "Player" ) )
             {
-                // With no movement, dir is zero, so there is no force and vPrev is the player's
-                // own position.
+                // With no movement, dir points from the player toward the zone, so the force and
+                // vPrev lead back out of the zone.
                 Vector2 dir = _owner.GetComponent<PlayerCtrl>().info.vMoveDir.normalized;
+                if (dir == Vector2.zero)
+                    dir = ((Vector2)transform.position - (Vector2)_owner.transform.position).normalized;
                 _owner.GetComponent<Rigidbody2D>().AddForce( -dir * 500.0f);
                 // Stores a point 2 units back along the player's movement; OnTriggerStay2D keeps
-                // setting the player there while they overlap.
+                // setting the player there while they overlap, moving it further out if still inside.
                 vPrev = (Vector2)_owner.transform.position - dir * 2.0f;
             }
                 
@@ -34,6 +36,9 @@ public class CerberusBodyArea : MonoBehaviour
             GameObject _owner = collision.gameObject.GetComponent<HitPoint>().Owner;
             if (_owner && _owner.CompareTag("Player"))
             {
+                Vector2 pos = _owner.transform.position;
+                if (pos == vPrev)
+                    vPrev += (pos - (Vector2)transform.position).normalized * 2.0f;
                 _owner.transform.position = vPrev;
             }
             
