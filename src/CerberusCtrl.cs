@@ -117,7 +117,7 @@ public class CerberusCtrl : MonsterBase
                     string strTitle = pattern[0].Substring(1, pattern[0].Length - 1);
                     // Reads up to ")"; float.Parse throws if that text is not a number, and
                     // IndexOf returns -1 with no ")", which makes Substring throw.
-                    float slice = float.Parse(pattern[1].Substring(0, pattern[1].IndexOf(')')));
+                    float slice = float.Parse(pattern[1].Substring(0, pattern[1].IndexOf(')')), System.Globalization.CultureInfo.InvariantCulture);
                     if (dicKorPatterns.ContainsKey(strTitle))
                     {
                         liPattern.Add(new KeyValuePair<MonsterPattern, ObscuredFloat>(dicKorPatterns[strTitle], slice));
