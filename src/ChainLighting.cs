@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -28,18 +29,18 @@ public class ChainLighting : SkillBaseCtrl
         transform.rotation = GetSkillRotation();
 
         List<GameObject> enemys = new List<GameObject>(GameObject.FindGameObjectsWithTag("Enemy"));
-        SortedDictionary<float, GameObject> sortMap = new SortedDictionary<float, GameObject>();
+        List<KeyValuePair<float, GameObject>> sortMap = new List<KeyValuePair<float, GameObject>>();
 
         for (int i = 0; i < enemys.Count; i++)
         {
             float dist = Vector2.Distance(enemys[i].transform.position, Player.transform.position);
             if (dist <= 9f)
             {
-                // SortedDictionary.Add throws if two enemies are at exactly the same distance.
-                sortMap.Add(dist, enemys[i]);
+                // Enemies at exactly the same distance are all kept.
+                sortMap.Add(new KeyValuePair<float, GameObject>(dist, enemys[i]));
             }
         }
-        List<GameObject> sortEnemy = new List<GameObject>(sortMap.Values);
+        List<GameObject> sortEnemy = sortMap.OrderBy(pair => pair.Key).Select(pair => pair.Value).ToList();
 
         targets.Clear();
         // The player is the first link, so N targets need N-1 segments, one child per segment.
