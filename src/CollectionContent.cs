@@ -111,7 +111,7 @@ public class CollectionContent : MonoBehaviour {
 				} else {
 					// In upgrade mode, selection is ignored while an upgrade runs or when the
 					// chosen material is the item being upgraded.
-					if (CollectionPopup.instance.cell_UpgradeOri != CollectionPopup.instance.cell_add
+					if (CollectionPopup.instance.cell_UpgradeOri != Cell
 					    && !CollectionPopup.instance.bItemUpgradeProc) {
 						if (!transform.Find ("select").gameObject.activeInHierarchy) {
 							
