@@ -66,6 +66,15 @@ public class ComboView : MonoBehaviour {
             procPump = StartCoroutine(Pump());
     }
 
+    void OnDisable()
+    {
+        // Deactivation stops running coroutines, so settle the pump state here.
+        procPump = null;
+        gameObject.GetComponent<RectTransform>().localScale = Vector3.one;
+        Image[] sprs = gameObject.GetComponentsInChildren<Image>(true);
+        for (int i = 0; i < sprs.Length; ++i) sprs[i].color = new Color(1, 1, 1, 1);
+    }
+
     /// <summary>
     /// Counts decimal digits; the do-while makes 0 count as one digit, e.g. 4096 gives 4.
     /// </summary>
