@@ -89,7 +89,7 @@ public class CyclopsCtrl : MonsterBase
                     // Each entry is expected as "(name:seconds)": the first character of the name
                     // part is dropped and the cool time runs up to the closing parenthesis. An
                     // entry without ':' or ')' throws here.
-                    float pattern_cooltime = float.Parse(data[1].Substring(0, data[1].IndexOf(')')));
+                    float pattern_cooltime = float.Parse(data[1].Substring(0, data[1].IndexOf(')')), System.Globalization.CultureInfo.InvariantCulture);
 
                     if (dicKorPatterns.ContainsKey(pattern_name))
                     {
@@ -256,10 +256,10 @@ public class CyclopsCtrl : MonsterBase
         {
             Quaternion qua = Quaternion.Euler(0, 0, deg);
 
-            rasor.transform.rotation *= qua;
+            if (rasor) rasor.transform.rotation *= qua;
             transform.Find("Head").transform.rotation *= qua;
 
-            rasor.transform.position = transform.Find("Head").Find("rasor").position;
+            if (rasor) rasor.transform.position = transform.Find("Head").Find("rasor").position;
 
 
             yield return null;
@@ -275,8 +275,8 @@ public class CyclopsCtrl : MonsterBase
         // pattern.
         transform.Find("Head").localRotation = Quaternion.Euler(0, 0, 0);
 
-        // rasor may be null if the pool was empty, yet the loop above uses it without a check.
-        Beem.Free(rasor);
+        // rasor may be null if the pool was empty, so each use of it is checked.
+        if (rasor) Beem.Free(rasor);
 
         GetComponent<Animator>().SetBool("att1", false);
         info.bHumming = true;
