@@ -328,6 +328,10 @@ public class DayDungeonSceneCtrl : MonoBehaviour
                 else if (vBarScale.x <= 0.0f  &&  procEmergency != null)
                 {
                     StopCoroutine(procEmergency);
+                    SoundManager.Instance.Loop("sfx_character_heartbeat_01", false);
+                    SoundManager.Instance.Stop("sfx_character_heartbeat_01");
+                    imgHit.GetComponent<UITweenColor>().enabled = false;
+                    imgHit.color = new Color(1, 0, 0, 0);
                 }
 
                 // The MP gauge needs at least nMaxMP children; the first nMP are shown, the rest
