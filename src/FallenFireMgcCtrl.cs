@@ -49,7 +49,7 @@ public class FallenFireMgcCtrl : MonsterBase
     {
         while (true)
         {
-            if (info.bDetected)
+            if (info.bDetected && info.nState != 2 && !info.bRunAway)
             {
                 if (procCurrPattern != null)
                 {
@@ -57,8 +57,8 @@ public class FallenFireMgcCtrl : MonsterBase
                     procCurrPattern = null;
                 }
 
-                // Re-rolled every frame while detected, and any running pattern is stopped first,
-                // so a pattern only survives a frame if the roll restarts it.
+                // Re-rolled every frame while detected and no volley or retreat is in progress.
+                // Any other running pattern is stopped first.
                 switch (UnityEngine.Random.Range(0, 2))
                 {
                     case 0:
