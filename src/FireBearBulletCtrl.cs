@@ -6,9 +6,13 @@ using UnityEngine;
 /// </summary>
 public class FireBearBulletCtrl : MonsterBulletBaseCtrl {
     /// <summary>
-    /// nBound is never reset here, so a pooled instance keeps its old count when reused.
+    /// nBound is reset each time the pool activates the bullet, so a reused instance starts at zero.
     /// </summary>
     private int nBound = 0;
+    private void OnEnable()
+    {
+        nBound = 0;
+    }
     public override void ActionBeforeDispose()
     {
         // Free only after more than four bounces; earlier calls do nothing, so the bullet keeps
