@@ -50,16 +50,14 @@ public class FireBearCtrl : MonsterBase
         {
             if (info.bDetected)
             {
-                if (info.bRunAway == false)
+                if (info.bRunAway == false && info.nState != 2)
                 {
                     if (procCurrPattern != null)
                     {
                         StopCoroutine(procCurrPattern);
                         procCurrPattern = null;
                     }
-                    // Restarted every frame while detected, since bRunAway is never set here; each
-                    // start stops the previous one, so the 0.35 second swipe only finishes if
-                    // detection ends.
+                    // A running swipe (state 2) is left to finish before the next one starts.
                     procCurrPattern = StartCoroutine(Attack(1.5f));
                 }
 
@@ -152,9 +150,9 @@ public class FireBearCtrl : MonsterBase
             SoundManager.Instance.Play("sfx_mon_attack_one_02");
 
             float unit_deg = 15;
-            // Starting at -60 in 15-degree steps gives -60, -45, -30 and -15: the whole fan lies
-            // to one side of the facing direction.
-            float start_deg = -unit_deg * 4;
+            // Starting at -30 in 15-degree steps gives -30, -15, 0 and 15: one shot flies straight
+            // at the player.
+            float start_deg = -unit_deg * 2;
             // Captured after the wind-up, so the fan aims where the player is when the shots
             // leave.
             Vector2 dir = info.vDir;
