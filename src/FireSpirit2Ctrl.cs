@@ -61,7 +61,7 @@ public class FireSpirit2Ctrl : MonsterBase
     {
         while (true)
         {
-            if (info.bDetected)
+            if (info.bDetected && info.nState != 2 && !info.bRunAway)
             {
                 if (procCurrPattern != null)
                 {
