@@ -39,12 +39,13 @@ public class FireSpiritCtrl : MonsterBase {
 	}
 
 	/// <summary>
-	/// Runs every frame; while detected it stops the current pattern and picks fire or run-away at
-	/// random, each gated so a pattern is not restarted over itself.
+	/// Runs every frame; while detected and not already running away or attacking, it stops the
+	/// current pattern and picks fire or run-away at random, each gated so a pattern is not
+	/// restarted over itself.
 	/// </summary>
 	private IEnumerator CheckMcgState() {
 		while(true) {
-			if(info.bDetected) {
+			if(info.bDetected && !info.bRunAway && info.nState != (int)State.Attackable) {
 				if(procCurrPattern != null) {
 					StopCoroutine(procCurrPattern);
 					procCurrPattern = null;
