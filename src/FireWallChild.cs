@@ -8,6 +8,11 @@ using UnityEngine;
 public class FireWallChild : SkillChildBase
 {
     Coroutine procHit;
+    private void OnDisable()
+    {
+        // Disabling stops running coroutines, so the burn slot is free again.
+        procHit = null;
+    }
     private void OnTriggerEnter2D(Collider2D collision)
     {
         if (collision.CompareTag("HitPoint"))
