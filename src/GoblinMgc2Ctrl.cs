@@ -39,9 +39,9 @@ public class GoblinMgc2Ctrl : MonsterBase {
 
     IEnumerator CheckMcgState() {
         while (true) {
-            // Every detected frame the running pattern is stopped and a new one may start, so
-            // chase and flee only last while a roll keeps them.
-            if ((bool)info.bDetected) {
+            // While detected and no shot or flee is running, the running pattern is stopped and a
+            // new one may start.
+            if ((bool)info.bDetected && info.nState != 2 && !info.bRunAway) {
 
                 if (null != procCurrPattern) { StopCoroutine(procCurrPattern); procCurrPattern = null; }
 
