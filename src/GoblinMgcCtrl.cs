@@ -38,9 +38,9 @@ public class GoblinMgcCtrl : MonsterBase {
 
     IEnumerator CheckMcgState() {
         while (true) {
-            // While detected, the current pattern is cancelled each frame and replaced by a random
-            // fire or flee roll.
-            if ((bool)info.bDetected) {
+            // While detected and no shot or flee is running, the current pattern is cancelled and
+            // replaced by a random fire or flee roll.
+            if ((bool)info.bDetected && info.nState != 2 && !info.bRunAway) {
 
                 if (null != procCurrPattern) { StopCoroutine(procCurrPattern); procCurrPattern = null; }
 
