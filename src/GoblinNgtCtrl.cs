@@ -37,14 +37,16 @@ public class GoblinNgtCtrl : MonsterBase {
 
 
     IEnumerator CheckNgtState() {
+        bool _wasDetected = false;
         while (true) {
 
             // With no target, bDetected keeps its last value.
             if (null != Target) { info.bDetected = Vector2.Distance(Target.transform.position, transform.position) <= info.fDetectRange; }
 
-            // The cut sound is played on every detected frame, not once per strike.
-            if ((bool)info.bDetected) { info.nState = 2; SoundManager.Instance.Play("sfx_mon_cut_01"); } // 공격
+            // The cut sound is played once when detection begins, not on every detected frame.
+            if ((bool)info.bDetected) { info.nState = 2; if (!_wasDetected) { SoundManager.Instance.Play("sfx_mon_cut_01"); } } // 공격
             else { info.nState = 0; }
+            _wasDetected = (bool)info.bDetected;
 
             // The animator flag follows detection each frame, so the attack loops while in range.
             GetComponent<Animator>().SetBool("att", (bool)info.bDetected ? true : false);
