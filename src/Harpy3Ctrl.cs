@@ -55,7 +55,7 @@ public class Harpy3Ctrl : MonsterBase
         while (true)
         {
             // 발견하면 랜덤 패턴 수행
-            if (this.info.bDetected)
+            if (this.info.bDetected && this.info.nState != 2 && !this.info.bRunAway)
             {
                 // Stopping the running pattern first keeps only one pattern coroutine alive.
                 if (this.procCurrPattern != null)
