@@ -56,7 +56,7 @@ public class HarpyCtrl : MonsterBase
         while (true)
         {
             // 발견하면 랜덤 패턴 수행
-            if (this.info.bDetected)
+            if (this.info.bDetected && this.info.nState != 2 && !this.info.bRunAway)
             {
                 // Stops the running pattern before a random one is picked.
                 if (this.procCurrPattern != null)
