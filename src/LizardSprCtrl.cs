@@ -49,14 +49,14 @@ public class LizardSprCtrl : MonsterBase
 
     /// <summary>
     /// Every frame while the target is detected and not fleeing, the current pattern is cut off and
-    /// a new one is started; only RunAway sets bRunAway, so an Attack can be restarted on the next
-    /// frame.
+    /// a new one is started; an Attack or Fire in progress (nState 2) is left to finish before the next
+    /// choice.
     /// </summary>
     IEnumerator CheckSprState ()
     {
         while (true)
         {
-            if (info.bDetected && !info.bRunAway)
+            if (info.bDetected && !info.bRunAway && info.nState != 2)
             {
                 // Random.Range with int arguments excludes the maximum, so this is 0 or 1.
                 int ntaction = Random.Range (0, 2);
