@@ -18,6 +18,7 @@ public class LobbyBoxPopup : Popup
     public int[] nCodes = new int[] { -1, -1, -1, -1 };
     public int[] nCounts = new int[4];
     int awardTime = 1;
+    bool bClosing = false;
     public System.Action actClose;
     public Text videoAwardTimeTipText;
 
@@ -31,6 +32,7 @@ public class LobbyBoxPopup : Popup
     public override void Show()
     {
         base.Show();
+        bClosing = false;
 
         // Frames must hold at least four entries, each with "icon" and "count" children.
         for (int i = 0; i < 4; i++)
@@ -92,12 +94,15 @@ public class LobbyBoxPopup : Popup
 
     public override void Close()
     {
+        if (bClosing)
+            return;
+        bClosing = true;
         StartCoroutine(ProcClose());
     }
 
     /// <summary>
     /// Plays the fly animation, waits one second, then pays out; the slots are only reset after
-    /// paying, so a second Close before the wait ends would pay twice.
+    /// paying, so a second Close while one is running is ignored.
     /// </summary>
     IEnumerator ProcClose()
     {
@@ -177,6 +182,7 @@ public class LobbyBoxPopup : Popup
         awardTime = 1;
 
         actClose?.Invoke();
+        bClosing = false;
         base.Close();
     }
 }
