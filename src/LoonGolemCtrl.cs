@@ -2,6 +2,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary> 
@@ -100,7 +101,7 @@ public class LoonGolemCtrl : MonsterBase
 					string sPatternName = sPattern[0].Substring(1, sPattern[0].Length - 1);
 					// Reads the seconds up to ")"; float.Parse throws if that text is not a
 					// number.
-					float fTime = float.Parse(sPattern[1].Substring(0, sPattern[1].IndexOf(')')));
+					float fTime = float.Parse(sPattern[1].Substring(0, sPattern[1].IndexOf(')')), CultureInfo.InvariantCulture);
 					if (dicKorPatterns.ContainsKey(sPatternName))
 					{
 						liKeyMonster.Add(new KeyValuePair<MonsterPattern, ObscuredFloat>(dicKorPatterns[sPatternName], fTime));
