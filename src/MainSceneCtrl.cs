@@ -515,7 +515,7 @@ public class MainSceneCtrl : MonoBehaviour
         if (procHit != null)
             StopCoroutine(procHit);
         if (procEmergency != null)
-            StopCoroutine(procEmergency);
+            StopEmergency();
 
         StartCoroutine(RefleshPlayerInfo());
     }
@@ -629,6 +629,17 @@ public class MainSceneCtrl : MonoBehaviour
         Color color = new Color(1, 0, 0, 0);
         imgHit.color = color;
         procEmergency = null;
+    }
+
+    private void StopEmergency()
+    {
+        if (procEmergency != null)
+        {
+            StopCoroutine(procEmergency);
+            procEmergency = null;
+            SoundManager.Instance.Loop("sfx_character_heartbeat_01", false);
+            SoundManager.Instance.Stop("sfx_character_heartbeat_01");
+        }
     }
 
     IEnumerator YouInTrap(float _during, System.Func<bool> _func)
@@ -895,7 +906,7 @@ public class MainSceneCtrl : MonoBehaviour
 
         // Debuff glows take over imgHit, so any running low-HP glow is stopped first.
         if (procEmergency != null)
-            StopCoroutine(procEmergency);
+            StopEmergency();
         procDebuffGlow = StartCoroutine(YouInTrap(_during, null));
         while (timer < mtimer)
         {
@@ -916,7 +927,7 @@ public class MainSceneCtrl : MonoBehaviour
         float mtimer = _during;
 
         if (procEmergency != null)
-            StopCoroutine(procEmergency);
+            StopEmergency();
         procDebuffGlow = StartCoroutine(YouInTrap(_during, null));
         while (timer < mtimer)
         {
@@ -936,7 +947,7 @@ public class MainSceneCtrl : MonoBehaviour
         float mtimer = _during;
 
         if (procEmergency != null)
-            StopCoroutine(procEmergency);
+            StopEmergency();
         procDebuffGlow = StartCoroutine(YouInTrap(_during, null));
         while (timer < mtimer)
         {
@@ -952,7 +963,7 @@ public class MainSceneCtrl : MonoBehaviour
     IEnumerator ProcCautionDebuff_slow()
     {
         if (procEmergency != null)
-            StopCoroutine(procEmergency);
+            StopEmergency();
         System.Func<bool> func = () => { return !(Player.GetComponent<PlayerCtrl>().info.bSlow); };
         procDebuffGlow = StartCoroutine(YouInTrap(-1.0f, func));
         // This waits on the same predicate as the glow, so the bar and the glow end together when
@@ -967,7 +978,7 @@ public class MainSceneCtrl : MonoBehaviour
     IEnumerator ProcCautionDebuff_flame()
     {
         if (procEmergency != null)
-            StopCoroutine(procEmergency);
+            StopEmergency();
         System.Func<bool> func = () => { return !(Player.GetComponent<PlayerCtrl>().info.bInLava); };
         procDebuffGlow = StartCoroutine(YouInTrap(-1.0f, func));
         yield return new WaitUntil(func);
