@@ -82,7 +82,7 @@ public class MantismanCtrl : MonsterBase
                     string key = proc[0].Substring(1, proc[0].Length - 1);
                     // Reads up to ')' only, so "2.5)" parses as 2.5, and float.Parse throws if the
                     // entry has no ')' or no number.
-                    float during = float.Parse(proc[1].Substring(0, proc[1].IndexOf(')')));
+                    float during = float.Parse(proc[1].Substring(0, proc[1].IndexOf(')')), System.Globalization.CultureInfo.InvariantCulture);
                     if (dicKorPatterns.ContainsKey(key))
                     {
                         liSeqUnit.Add(new KeyValuePair<MonsterPattern, ObscuredFloat>(dicKorPatterns[key], during));
