@@ -43,10 +43,10 @@ public class MermanMgcCtrl : MonsterBase
     {
         while (true)
         {
-            if (info.bDetected)
+            if (info.bDetected && info.nState != CurrState.ATTACK && !info.bRunAway)
             {
-                // Each frame the player is detected, the running pattern is stopped and a new one
-                // picked, so patterns like Fire that yield only rarely reach their end.
+                // Each frame the player is detected and no Fire or RunAway is running, the running
+                // pattern is stopped and a new one picked.
                 if (procCurrPattern != null)
                 {
                     StopCoroutine(procCurrPattern);
