@@ -44,9 +44,9 @@ public class MermanSprCtrl : MonsterBase
     {
         while (true)
         {
-            // While it is running away, a new choice is skipped, so the full 2.5s of running
+            // While it is running away or swinging, a new choice is skipped, so the run or swing
             // finishes.
-            if (info.bDetected && !info.bRunAway)
+            if (info.bDetected && !info.bRunAway && info.nState != CurrState.ATTACK)
             {
                 // Picks 0 or 1 with equal odds: 0 runs away and 1 uses the melee Attack.
                 int randomrange = UnityEngine.Random.Range(0, 2);
