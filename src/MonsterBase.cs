@@ -832,10 +832,12 @@ public abstract class MonsterBase : MonoBehaviour
                     while (cursor < curSeq.Count)
                     {
                         // Any pattern still running is stopped before the next one starts, so only
-                        // one pattern coroutine is stored in procCurrPattern at a time.
+                        // one pattern coroutine is stored in procCurrPattern at a time. A flee cut
+                        // off here would leave bRunAway set, so it is cleared too.
                         if (procCurrPattern != null)
                         {
                             StopCoroutine(procCurrPattern);
+                            info.bRunAway = false;
                         }
 
                         var elem = curSeq[cursor];
@@ -916,7 +918,8 @@ public abstract class MonsterBase : MonoBehaviour
             }
         }
 
-        StartCoroutine(SwitchCurrToPrev(nPrevState));
+        if (nPrevState != (int)MonsterState.Hit)
+            StartCoroutine(SwitchCurrToPrev(nPrevState));
 
         if (nCurrentPlayerWeapon == (int)ElementType.Lgn)
         {
