@@ -89,9 +89,9 @@ public class ObjectPool : IEnumerable, System.IDisposable
         int reminer = _count % _partion;
         gobjOri = _ori;
 
-        for (int j = 0; j < loop; j++)
+        for (int j = 0; j < loop + (reminer > 0 ? 1 : 0); j++)
         {
-            for (int i = 0; i < _partion; i++)
+            for (int i = 0; i < (j < loop ? _partion : reminer); i++)
             {
                 GameObject generated = UnityEngine.Object.Instantiate(gobjOri);
                 generated.SetActive(false);
@@ -247,7 +247,7 @@ public class ObjectPool : IEnumerable, System.IDisposable
     {
         if(liPool.Count <= 0)
         {
-            yield return null;
+            yield break;
         }
 
         for (int i = 0; i < liPool.Count; ++i)
