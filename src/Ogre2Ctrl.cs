@@ -58,14 +58,14 @@ public class Ogre2Ctrl : MonsterBase
     }
 
     /// <summary>
-    /// Runs every frame while detected: cancels the current pattern, then picks Fire or RunAway at
-    /// random.
+    /// Runs every frame while detected and no retreat or attack is in progress: cancels the current
+    /// pattern, then picks Fire or RunAway at random.
     /// </summary>
     IEnumerator                               CheckMcgState()
     {
         while(true)
         {
-            if(info.bDetected)
+            if(info.bDetected && !info.bRunAway && info.nState != (int)eMONN_STATE.ATTACK)
             {
                 if (procCurrPattern != null)
                 {
