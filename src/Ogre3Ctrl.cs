@@ -61,10 +61,11 @@ public class Ogre3Ctrl : MonsterBase
     */
     IEnumerator                               CheckMcgState()
     {
-        // Each detected frame cancels the running pattern and rolls 0 or 1 for Fire or RunAway.
+        // Each detected frame, unless a retreat or attack is running, cancels the running pattern
+        // and rolls 0 or 1 for Fire or RunAway.
         while (true)
         {
-            if (info.bDetected)
+            if (info.bDetected && !info.bRunAway && info.nState != (int)eMONN_STATE.ATTACK)
             {
                 if (procCurrPattern != null)
                 {
