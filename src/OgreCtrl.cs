@@ -54,14 +54,14 @@ public class OgreCtrl : MonsterBase
     }
 
     /// <summary>
-    /// While detected, the current pattern is stopped each frame and Fire or RunAway is chosen at
-    /// random.
+    /// While detected and no retreat or attack is in progress, the current pattern is stopped each
+    /// frame and Fire or RunAway is chosen at random.
     /// </summary>
     IEnumerator                               CheckMcgState()
     {
         while (true)
         {
-            if (info.bDetected)
+            if (info.bDetected && !info.bRunAway && info.nState != (int)eMONN_STATE.ATTACK)
             {
                 if (procCurrPattern != null)
                 {
