@@ -56,13 +56,13 @@ public class OrcArc2Ctrl : MonsterBase
     }
 
     /// <summary>
-    /// Every detected frame cancels the current pattern and rolls Fire or RunAway.
+    /// Every detected frame outside Fire or RunAway cancels the current pattern and rolls Fire or RunAway.
     /// </summary>
     IEnumerator                               CheckArcState()
     {
         while (true)
         {
-            if (info.bDetected)
+            if (info.bDetected && info.nState != (int)eMONN_STATE.ATTACK && !info.bRunAway)
             {
                 if (procCurrPattern != null)
                 {
