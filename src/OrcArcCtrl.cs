@@ -55,13 +55,13 @@ public class OrcArcCtrl : MonsterBase
     }
 
     /// <summary>
-    /// While detected, stops the running pattern each frame and picks Fire or RunAway.
+    /// While detected and no retreat or attack runs, stops the running pattern and picks Fire or RunAway.
     /// </summary>
     IEnumerator                               CheckArcState()
     {
         while (true)
         {
-            if (info.bDetected)
+            if (info.bDetected && !info.bRunAway && info.nState != (int)eMONN_STATE.ATTACK)
             {
                 if (procCurrPattern != null)
                 {
