@@ -37,14 +37,14 @@ public class OrcMgcCtrl : MonsterBase
     }
 
     /// <summary>
-    /// Runs every frame; each detected frame cancels the running pattern and picks a new one at
-    /// random, so a pattern only continues across frames when no new one starts.
+    /// Runs every frame; each detected frame outside a retreat or an attack cancels the running
+    /// pattern and picks a new one at random.
     /// </summary>
     IEnumerator CheckMcgState()
     {
         while (true)
         {
-            if (info.bDetected)
+            if (info.bDetected && !info.bRunAway && info.nState != millti_MonsterState._State.Attack)
             {
                 if (procCurrPattern != null)
                 {
