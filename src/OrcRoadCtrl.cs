@@ -1,6 +1,7 @@
 using CodeStage.AntiCheat.ObscuredTypes;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class OrcRoadCtrl : MonsterBase
@@ -68,7 +69,7 @@ public class OrcRoadCtrl : MonsterBase
                 {
                     string[] tmp = seq[sub].Split(':');
                     string korName = tmp[0].Substring(1, tmp[0].Length - 1);
-                    float delay = float.Parse(tmp[1].Substring(0, tmp[1].IndexOf(')')));
+                    float delay = float.Parse(tmp[1].Substring(0, tmp[1].IndexOf(')')), CultureInfo.InvariantCulture);
 
                     // Unknown names still add an entry with NonePattern so the step count and
                     // delays stay as written.
