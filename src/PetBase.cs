@@ -99,6 +99,8 @@ public abstract class PetBase : MonoBehaviour
         yield return new WaitForSeconds(1.5f);
 
         this.mal.SetActive(false);
+
+        procMal = null;
     }
 
     IEnumerator SelfSpeak()
