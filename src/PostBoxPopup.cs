@@ -76,6 +76,7 @@ public class PostBoxPopup : Popup {
 
         for(int i = 0; i < liForRemove.Count; i++)
         {
+            liForRemove[i].transform.SetParent(null);
             Destroy(liForRemove[i]);
         }
 
@@ -86,7 +87,7 @@ public class PostBoxPopup : Popup {
         // Example: 4 posts give height 600, so the first row sits at y 250 and the next at 125.
         float init_y = contents.GetComponent<RectTransform>().sizeDelta.y / 2 - 50;
         int nCurIndex = 0;
-        // Destroy takes effect at frame end, so this count still includes the old rows.
+        // Old rows were detached above, so this count excludes them.
         int nChildCount = contents.transform.childCount;
 
         foreach (KeyValuePair<DateTime, PostBox.PostDatas.PostData> data in AppData.liPosts)
@@ -94,7 +95,7 @@ public class PostBoxPopup : Popup {
             GameObject obj = null;
             if (!data.Value.bRecv)
             {
-                // Usually true because old rows still count as children, so a fresh row is
+                // True because old rows were detached, so a fresh row is
                 // instantiated per unreceived post.
                 if (AppData.liPosts.Count >= nChildCount)
                 {
