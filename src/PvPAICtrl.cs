@@ -213,7 +213,7 @@ public class PvPAICtrl : MonoBehaviour {
                     GameObject tar = GameObject.FindGameObjectWithTag("Player");
                     Target = tar;
                 } else {
-                    // Only one movement or attack pattern runs at a time through procCurrPattern.
+                    // Only one movement pattern runs at a time through procCurrPattern.
                     // A new wander starts only once the last pattern has cleared it.
                     if (System.Object.ReferenceEquals(procCurrPattern, null)) {
                         procCurrPattern = StartCoroutine(WariGari(1f));
@@ -324,8 +324,6 @@ public class PvPAICtrl : MonoBehaviour {
             yield return new WaitForSeconds((float)playerctrl.info.fAttRatio);
             timer += playerctrl.info.fAttRatio;
         }
-
-        procCurrPattern = null;
     }
 
     /* 일정 주기로 SkillUsing 전략 실시 (스킬 사용) */
@@ -380,8 +378,6 @@ public class PvPAICtrl : MonoBehaviour {
             yield return new WaitForSeconds((float)playerctrl.info.fAttRatio);
             timer += playerctrl.info.fAttRatio;
         }
-
-        procCurrPattern = null;
     }
 
     private IEnumerator MPCharge()
@@ -406,9 +402,9 @@ public class PvPAICtrl : MonoBehaviour {
         // With the defaults the range grows from 3 to 10.5 at step 10.
         fMaxTrackingDistance = fMinTrackingDistance + (7.5f * Iratio);
         fMaxMPCharge = fMinMPCharge + (2.0f * Iratio);
-        // Skills are allowed only while MP has not passed the charge threshold; at or below
-        // fMaxMPCharge they may be used.
-        bSkillUsing = (nMP > fMaxMPCharge) ? false : true;
+        // Skills are allowed only once MP has passed the charge threshold; at or below
+        // fMaxMPCharge they are held while MP recharges.
+        bSkillUsing = (nMP > fMaxMPCharge) ? true : false;
 
         if (Target) {
             // Here the reaction is to a target that is close: the AI spirals away for 3-7 s
@@ -419,8 +415,8 @@ public class PvPAICtrl : MonoBehaviour {
                 if (procCurrPattern != null) {
                     StopCoroutine(procCurrPattern);
                 }
-                // This replaces the stopped movement pattern, and the assignment below then
-                // overwrites procCurrPattern with the attack coroutine.
+                // This replaces the stopped movement pattern; the attack coroutine below runs
+                // beside it and leaves procCurrPattern alone.
                 procCurrPattern = StartCoroutine(RndSpiralRunAway(Random.Range(3.0f, 7.0f)));
             }
             else {
@@ -433,9 +429,9 @@ public class PvPAICtrl : MonoBehaviour {
             float fN = 0.1f + (float)nStrategicStep / 10f;
             float fRnd = Random.value;
             if (0.0f <= fRnd && fRnd < fN) {
-                procCurrPattern = StartCoroutine(NormalAttack(fAttackRatio));
+                StartCoroutine(NormalAttack(fAttackRatio));
             } else {
-                procCurrPattern = StartCoroutine(SkillUsing(fAttackRatio));
+                StartCoroutine(SkillUsing(fAttackRatio));
             }
         }
     }
@@ -451,7 +447,7 @@ public class PvPAICtrl : MonoBehaviour {
         // distance test is always true then.
         fMaxTrackingDistance = fMinTrackingDistance - (7.5f * Iratio);
         fMaxMPCharge = fMinMPCharge + (1.0f * Iratio);
-        bSkillUsing = (nMP > fMaxMPCharge) ? false : true;
+        bSkillUsing = (nMP > fMaxMPCharge) ? true : false;
 
         if (Target) {
             // In this check the AI closes in on a target that is far away, the reverse of
@@ -470,9 +466,9 @@ public class PvPAICtrl : MonoBehaviour {
             float fN = 0.1f + (float)nStrategicStep / 10f;
             float fRnd = Random.value;
             if (0.0f <= fRnd && fRnd < fN) {
-                procCurrPattern = StartCoroutine(SkillUsing(fAttackRatio));
+                StartCoroutine(SkillUsing(fAttackRatio));
             } else {
-                procCurrPattern = StartCoroutine(NormalAttack(fAttackRatio));
+                StartCoroutine(NormalAttack(fAttackRatio));
             }
         }
     }
@@ -600,9 +596,9 @@ public class PvPAICtrl : MonoBehaviour {
 
         Vector3 start = transform.position;
 
-        // A negative distance is passed to the raycast even though the ray points forward; the end
-        // point is then placed backwards, away from the target.
-        var hits = GetHits(playerctrl.info.vDir.normalized, -dist * 1.5f, new List<string> { "Wall", "Stone" });
+        // The raycast points backwards, and the end point is then placed backwards, away from the
+        // target.
+        var hits = GetHits(-playerctrl.info.vDir.normalized, dist * 1.5f, new List<string> { "Wall", "Stone" });
         Vector3 end = start;
 
         if (hits != null && hits.Count > 0) {
