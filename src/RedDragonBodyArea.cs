@@ -15,9 +15,11 @@ public class RedDragonBodyArea : MonoBehaviour
             GameObject pTarget = collision.gameObject.GetComponent<HitPoint>().Owner;
             if (pTarget && pTarget.CompareTag("Player"))
             {
-                // Push against the player's own move direction, and record a point 2.5 units back
-                // along that direction.
+                // Push against the player's own move direction (or away from the body when the
+                // player is standing still), and record a point 2.5 units back along that direction.
                 Vector2 vOut = pTarget.GetComponent<PlayerCtrl>().info.vMoveDir.normalized;
+                if (vOut == Vector2.zero)
+                    vOut = ((Vector2)(transform.position - pTarget.transform.position)).normalized;
                 pTarget.GetComponent<Rigidbody2D>().AddForce(-vOut * 500.0f);
                 vPrev = pTarget.transform.position - ((Vector3)vOut) * 2.5f;
             }
