@@ -126,9 +126,9 @@ public class RedDragonCtrl : MonsterBase
 				{
 					string[] strPtn = liTemp[i].Split(':');
 					string strPattern = strPtn[0].Substring(1, strPtn[0].Length - 1);
-					// float.Parse uses the current culture and throws if the text holds no ')' or
+					// float.Parse uses the invariant culture and throws if the text holds no ')' or
 					// is not a number.
-					float fDuring = float.Parse(strPtn[1].Substring(0, strPtn[1].IndexOf(')')));
+					float fDuring = float.Parse(strPtn[1].Substring(0, strPtn[1].IndexOf(')')), System.Globalization.CultureInfo.InvariantCulture);
 
 					if (dicKorPatterns.ContainsKey(strPattern))
 					{
@@ -422,8 +422,8 @@ public class RedDragonCtrl : MonsterBase
 		SoundManager.Instance.Play("sfx_boss_10_meteo_01");
 		StartCoroutine(FireMeteo());
 		yield return new WaitForSeconds(3.7f);
-		// The meteor pattern ends without resetting state. The arrow pattern below likewise leaves
-		// nState and procCurrPattern unchanged.
+		// The meteor pattern ends without resetting state. The arrow pattern below resets nState
+		// and procCurrPattern itself.
 		GetComponent<Animator>().SetBool("att3", false);
 	}
 
@@ -521,6 +521,8 @@ public class RedDragonCtrl : MonsterBase
 			yield return new WaitForSeconds(1.5f);
 		}
 		GetComponent<Animator>().SetBool("att3", false);
+		info.nState = 1;
+		procCurrPattern = null;
 	}
 
 	IEnumerator ChainAtt(float _during)
