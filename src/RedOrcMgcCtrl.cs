@@ -55,14 +55,14 @@ public class RedOrcMgcCtrl : MonsterBase
     }
 
     /// <summary>
-    /// Each frame while the target is detected, the current pattern is dropped and a random action
-    /// is chosen.
+    /// Each frame while the target is detected and no retreat or fire is under way, the current
+    /// pattern is dropped and a random action is chosen.
     /// </summary>
     private IEnumerator CheckMcgState()
     {
         while (true)
         {
-            if (info.bDetected)
+            if (info.bDetected && !info.bRunAway && info.nState != 2)
             {
                 if (procCurrPattern != null)
                 {
