@@ -21,8 +21,8 @@ public class RedOrcWrrBulletCtrl : MonsterBulletBaseCtrl
     IEnumerator Shock()
     {
         var vecA = transform.position;
-        var vecB = Quaternion.Euler(0, 0, 5) * target;
-        var vecC = Quaternion.Euler(0, 0, -5) * target;
+        var vecB = vecA + Quaternion.Euler(0, 0, 5) * (target - vecA);
+        var vecC = vecA + Quaternion.Euler(0, 0, -5) * (target - vecA);
         var vecD = transform.position;
 
         Vector2 vec2 = (vecB - vecA).normalized;
