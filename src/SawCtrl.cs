@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
 
@@ -70,7 +71,7 @@ public class SawCtrl : MonsterBase {
                 if(liContents[i].Length > 0) {
                     string[] substr = liContents[i].Split(':');
                     string name = substr[0].Substring(1, substr[0].Length - 1);
-                    float dur = float.Parse(substr[1].Substring(0, substr[1].IndexOf(')')));
+                    float dur = float.Parse(substr[1].Substring(0, substr[1].IndexOf(')')), CultureInfo.InvariantCulture);
 
                     // Unknown pattern names still take up their slot, using NonePattern, so the
                     // durations stay in order.
