@@ -58,26 +58,28 @@ public class SecMessagePopup : Popup {
     }
 
     /// <summary>
-    /// The callback runs before Close, so a callback that calls ShowMsg again has its popup closed
-    /// straight after.
+    /// The callback runs after Close, so a callback that calls ShowMsg again keeps its popup
+    /// open.
     /// </summary>
     public void OnBtnOk()
     {
-        if (procOk != null)
-        {
-            procOk();
-        }
-
+        Action ok = procOk;
         Close();
+
+        if (ok != null)
+        {
+            ok();
+        }
     }
 
     public void OnBtnCancel()
     {
-        if(procCancel != null)
-        {
-            procCancel();
-        }
+        Action cancel = procCancel;
         Close();
+        if(cancel != null)
+        {
+            cancel();
+        }
     }
 
     /// <summary>
@@ -85,11 +87,12 @@ public class SecMessagePopup : Popup {
     /// </summary>
     public void OnBtnClose()
     {
-        if (procCancel != null)
-        {
-            procCancel();
-        }
+        Action cancel = procCancel;
         Close();
+        if (cancel != null)
+        {
+            cancel();
+        }
     }
     
 }
