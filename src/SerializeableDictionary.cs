@@ -90,9 +90,8 @@ public class SerializeableDictionary : IEnumerable
 
     public IEnumerator GetEnumerator()
     {
-        // An empty table still yields a single null, so a foreach over an empty dictionary runs
-        // once with null.
-        if (Table.Count <= 0) yield return null;
+        // An empty table yields nothing, so a foreach over an empty dictionary does not run.
+        if (Table.Count <= 0) yield break;
         for (int i = 0; i < Table.Count; i++)
             yield return Table[i].key;
     }
