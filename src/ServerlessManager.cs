@@ -1132,12 +1132,12 @@ public class ServerlessManager : MonoBehaviour {
                 Update_To_Server_UserArchiveParams(() => {
                     Update_To_Server_NormalStageClear(() => {
                         Update_To_Server_UserSkillState(() => {
-                            Update_To_Server_DailyState(_after, null);
-                        }, null);
-                    }, null);
+                            Update_To_Server_DailyState(_after, _failed);
+                        }, _failed);
+                    }, _failed);
 
-                }, null);
-            }, null);
+                }, _failed);
+            }, _failed);
         }, () =>
         {
             if (_failed != null)
@@ -3181,6 +3181,11 @@ public class ServerlessManager : MonoBehaviour {
 
         Dictionary<string, object>[] json = JsonFx.Json.JsonReader.Deserialize<Dictionary<string, object>[]>(_str);
 
+        if (json.Length == 0)
+        {
+            return;
+        }
+
         Dictionary<string, object> currJson = json[UnityEngine.Random.Range(0, json.Length)];
 
 
@@ -3257,12 +3262,13 @@ public class ServerlessManager : MonoBehaviour {
         string _state = Convert.ToString(json[0]["State"]);
         string _star = Convert.ToString(json[0]["Stars"]);
         string _present = Convert.ToString(json[0]["PresentCounts"]);
+        int _presentIdx = 0;
 
         for (int i = 0; i < (int)AppData.nMaxStageNum; i++)
         {
             string _substate = _state[i].ToString();
             string _substar = _star[i].ToString();
-            string _subpresent = _star[i].ToString();
+            string _subpresent = (i + 1 >= 10 && ((i + 1) / 10) % 10 == 0 && _presentIdx < _present.Length) ? _present[_presentIdx++].ToString() : "";
 
             int _nstate = 0;
             int _nstar = 0;
@@ -3905,7 +3911,7 @@ public class ServerlessManager : MonoBehaviour {
         AppData.nWeaponNormalCard = Convert.ToInt32(json["WeaponNormalCard"]);
         AppData.nDailyPackOffset = Convert.ToInt32(json["DailyPackOffset"]);
         AppData.nOpenPackageState = Convert.ToInt32(json["OpenPackageState"]);
-        AppData.Lobby_Double_Gold_Date = Convert.ToDateTime(json["LobbyDoubleGoldDate"]);
+        AppData.Lobby_Double_Gold_Date = Convert.ToDateTime(json["LobbyDoubleGoldDate"]).AddHours(-9);
         AppData.strDailyPackState = Convert.ToString(json["DailyPackState"]);
         AppData.strDailyPackPrevGetDate = Convert.ToString(json["DailyPackPrevGetDate"]);
         AppData.nCurrOffGoldCount = Convert.ToInt32(json["CurrOffGoldCount"]);
