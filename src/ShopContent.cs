@@ -455,6 +455,8 @@ public class ShopContent : MonoBehaviour
                 }
 
                 // Card draws always use the full grade range, whatever the slot was set up with.
+                int nSlotMin = nMinType;
+                int nSlotMax = nMaxType;
                 nMinType = 0;
                 nMaxType = 4;
                 GaChaPopup.instance.bCard = true;
@@ -513,6 +515,8 @@ public class ShopContent : MonoBehaviour
                     if (bHave)
                     {
                         MessagePopup.instance.ShowMsg(LocalizedDiscription.GetDiscript("disc_HavePet"));
+                        nMinType = nSlotMin;
+                        nMaxType = nSlotMax;
                         return;
                     }
 
@@ -525,6 +529,8 @@ public class ShopContent : MonoBehaviour
                     GameObject.Find("PetDB").GetComponent<PetDB>().Save_Bin();
                     AfterFailedGet_1();
                 }
+                nMinType = nSlotMin;
+                nMaxType = nSlotMax;
             } else
             {
                 SecMessagePopup.instance.ShowMsg(LocalizedDiscription.GetDiscript("disc_Summon_Caution"));
