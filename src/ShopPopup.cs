@@ -282,6 +282,7 @@ public class ShopPopup : Popup
             GameObject subtaps  = bodys[nPage].transform.GetComponent<RectTransform>().Find("subtaps").gameObject;
             
             
+            RectTransform prevContent = bodys[nPage].GetComponent<ScrollRect>().content;
             if ( subtaps.transform.childCount > 1 )
                 nTab    = _tab;
             else
@@ -293,11 +294,12 @@ public class ShopPopup : Popup
             
             bodys[nPage].GetComponent<ScrollRect>().content.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
         
-            // An empty tab resets nTab to 0 and shows a "coming soon" message. The content set
-            // above still points to the empty child, and the tab visuals are left as they were.
+            // An empty tab shows a "coming soon" message. The content and nTab go back to the tab
+            // that was shown, and the tab visuals are left as they were.
             if ( bodys[nPage].GetComponent<ScrollRect>().content.childCount <= 0 )
             {
-                nTab    = 0;
+                bodys[nPage].GetComponent<ScrollRect>().content     = prevContent;
+                nTab    = prevContent != null ? prevContent.GetSiblingIndex() : 0;
                 MessagePopup.instance.ShowMsg("准备中!");
             }
             else

@@ -19,6 +19,7 @@ namespace UnityEngine
         public Transform root { get { var t = this; while (t.parentField != null) t = t.parentField; return t; } }
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
+        public int GetSiblingIndex() => parentField == null ? 0 : parentField.children.IndexOf(this);
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
 
         internal void SetParentRaw(Transform p)
