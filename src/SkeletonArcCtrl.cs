@@ -41,15 +41,15 @@ public class SkeletonArcCtrl : MonsterBase
 	{
 		while (true)
 		{
-			if ((bool)base.info.bDetected)
+			if ((bool)base.info.bDetected && !base.info.bRunAway && (int)base.info.nState != 2)
 			{
 				if (procCurrPattern != null)
 				{
 					StopCoroutine(procCurrPattern);
 					procCurrPattern = null;
 				}
-				// Each frame while detected, any running pattern is stopped first, so a new Fire
-				// or RunAway only survives until the next frame's roll.
+				// Outside a retreat or a volley, the running pattern is stopped first; a started
+				// Fire or RunAway runs to its end.
 				switch (Random.Range(0, 2))
 				{
 				case 0:
