@@ -37,7 +37,7 @@ public abstract class SkillBaseCtrl : MonoBehaviour
 		if (Ctrl != null)
 			Ctrl.pool.Free(gameObject);
 		// Element 4 skills leave the attack flag as it is; all others clear it on dispose.
-		if (nElem != 4)
+		if (nElem != 4 && Ctrl != null)
 			Ctrl.Player.GetComponent<PlayerCtrl>().info.bAtt = (ObscuredBool)false;
 	}
 
