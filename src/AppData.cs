@@ -207,7 +207,7 @@ public static class AppData
     }
 
     /// <summary>
-    /// 스킬 체인은 레벨표가 비어 있을 때만 만들어지므로 (SkillStates.Init) 레벨을 읽기 전에 한다.
+    /// 스킬 체인이 비어 있으면 레벨표를 비우고 SkillStates.Init 으로 둘 다 새로 만든다. 레벨을 읽기 전에 한다.
     /// </summary>
     static void InitTables()
     {

@@ -24,7 +24,7 @@ public class SkillStates : MonoBehaviour
 
 	public void Init()
 	{
-		// The starting table and the chain are only added while the saved table is empty, so
+		// The starting table and the chain are each only added while they are empty, so
 		// existing levels are kept and a second Init does not hit duplicate keys.
 		if(AppData.dicSkillState.Count == 0)
 		{
@@ -56,6 +56,10 @@ public class SkillStates : MonoBehaviour
 			AppData.dicSkillState.Add((ObscuredString)"WindCutter", (ObscuredInt)0);
 			AppData.dicSkillState.Add((ObscuredString)"Accelerate", (ObscuredInt)0);
 			AppData.dicSkillState.Add((ObscuredString)"Tornado", (ObscuredInt)0);
+		}
+
+		if(dicPrevNext.Count == 0)
+		{
 
 			// Each line runs through six skills in upgrade order, and every entry's previous and
 			// next must agree with its neighbours, e.g. FireBall follows FireBolt and leads to
