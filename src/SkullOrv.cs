@@ -17,9 +17,19 @@ public class SkullOrv : MonsterBulletBaseCtrl
 
         if (collision.CompareTag("Wall") || collision.CompareTag("Stone"))
         {
-            // Walls and stones only free the orb once it is within 0.2 units of their pivot, not
-            // on first overlap.
-            if (Vector2.Distance(transform.position, collision.transform.position) <= 0.2f)
+            // Walls and stones free the orb once its centre is inside them, not on first overlap.
+            if (collision.OverlapPoint(transform.position))
+            {
+                ActionBeforeDispose();
+            }
+        }
+    }
+
+    private void OnTriggerStay2D(Collider2D collision)
+    {
+        if (collision.CompareTag("Wall") || collision.CompareTag("Stone"))
+        {
+            if (collision.OverlapPoint(transform.position))
             {
                 ActionBeforeDispose();
             }
