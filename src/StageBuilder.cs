@@ -395,7 +395,7 @@ public class StageBuilder : MonoBehaviour
 				Type _type = Type.GetType(waves[_idx].liTypes[i]);
 				tObj.transform.position = waves[_idx].liPos[i];
 				tObj.GetComponent<MonsterBase>().info.nState = -1;
-				tObj.GetComponent<MonsterBase>().LoadData = waves[_idx].liDatas[i];
+				tObj.GetComponent<MonsterBase>().LoadData = JsonUtility.FromJson<MonsterBase.InfoFromEditor>(JsonUtility.ToJson(waves[_idx].liDatas[i]));
                 float myHp = tObj.GetComponent<MonsterBase>().LoadData.fMaxHP;
                 int energy = tObj.GetComponent<MonsterBase>().LoadData.nHaveCoin;
                 if (AppData.nCurrentStageNum <= 10)
@@ -408,8 +408,8 @@ public class StageBuilder : MonoBehaviour
                 // Coins are cut to 80% and truncated. Example: 7 coins become (int)5.6 = 5.
                 tObj.GetComponent<MonsterBase>().LoadData.nHaveCoin = (int)(energy * (0.8f));
                 tObj.GetComponent<MonsterBase>().LoadData.fMaxHP = myHp * 1.5f;
-				// LoadData is the same object held in waves[_idx].liDatas, so these changes also
-				// land in the wave data.
+				// LoadData is a copy of the entry in waves[_idx].liDatas, so these changes stay
+				// out of the wave data.
 				tObj.GetComponent<MonsterBase>().LoadData.bDirty = true;//怪物屬性會被調整 為必須強制調整否則無效
                 tObj.GetComponent<MonsterBase>().vInitPos = waves[_idx].liPos[i];
                 // Init is found by reflection on the exact type named in the stage data. If that
@@ -502,7 +502,7 @@ public class StageBuilder : MonoBehaviour
 			Type _type = Type.GetType(waves[nMaxWaveCount - 1].liTypes[i]);
 			tObj.transform.position = waves[nMaxWaveCount - 1].liPos[i];
 			tObj.GetComponent<MonsterBase>().info.nState = -1;
-			tObj.GetComponent<MonsterBase>().LoadData = waves[nMaxWaveCount - 1].liDatas[i];
+			tObj.GetComponent<MonsterBase>().LoadData = JsonUtility.FromJson<MonsterBase.InfoFromEditor>(JsonUtility.ToJson(waves[nMaxWaveCount - 1].liDatas[i]));
 			float myHp = tObj.GetComponent<MonsterBase>().LoadData.fMaxHP;
 			// Boss HP skips the early-stage halving that normal waves get, so it is always 1.5x
 			// the saved value.
