@@ -65,14 +65,14 @@ public class StoneGolemCtrl : MonsterBase
     }
 
     /// <summary>
-    /// Each frame while detected, aborts the running pattern and randomly starts firing (only while
-    /// running) or fleeing (only if not already fleeing).
+    /// Each frame while detected and not firing or fleeing, aborts the running pattern and randomly
+    /// starts firing (only while running) or fleeing (only if not already fleeing).
     /// </summary>
     IEnumerator CheckArcState()
     {
         while (true)
         {
-            if (info.bDetected)
+            if (info.bDetected && info.nState != (int)MonsterState.ATTACK && false == info.bRunAway)
             {
                 if (null != procCurrPattern)
                 {
