@@ -49,14 +49,14 @@ public class TrollMgc2Ctrl : MonsterBase
     }
 
     /// <summary>
-    /// While detected, each frame stops the current pattern and randomly picks firing or fleeing,
-    /// so patterns can be replaced every frame.
+    /// While detected and not fleeing or attacking, each frame stops the current pattern and
+    /// randomly picks firing or fleeing.
     /// </summary>
     IEnumerator CheckMcgState()
     {
         while (true)
         {
-            if (info.bDetected)
+            if (info.bDetected && false == info.bRunAway && info.nState != (int)MonsterState.ATTACK)
             {
                 if (null != procCurrPattern)
                 {
