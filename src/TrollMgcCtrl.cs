@@ -52,7 +52,7 @@ public class TrollMgcCtrl : MonsterBase
     {
         while (true)
         {
-            if (info.bDetected)
+            if (info.bDetected && false == info.bRunAway && info.nState != (int)MonsterState.ATTACK)
             {
                 if (null != procCurrPattern)
                 {
