@@ -48,6 +48,7 @@ public class WorldBossSceneCtrl : MonoBehaviour
     Coroutine procHit;
     Coroutine procDie;
     Coroutine procEmergency;
+    bool bResultShown;
 
     public ObjectPool Monsters = new ObjectPool();
     public ObjectPool Coins = new ObjectPool();
@@ -246,7 +247,7 @@ public class WorldBossSceneCtrl : MonoBehaviour
                 barH.transform.localScale = hpratio;
                 // At or below 30% HP the looping alarm replaces any running hit flash, since both
                 // tween imgHit. The procEmergency check keeps it from starting twice.
-                if (hpratio.x <= 0.3f && procEmergency == null)
+                if (hpratio.x > 0.0f && hpratio.x <= 0.3f && procEmergency == null)
                 {
                     if (procHit != null)
                     {
@@ -259,6 +260,11 @@ public class WorldBossSceneCtrl : MonoBehaviour
                     if (procEmergency != null)
                     {
                         StopCoroutine(procEmergency);
+                        procEmergency = null;
+                        SoundManager.Instance.Loop("sfx_character_heartbeat_01",false);
+                        SoundManager.Instance.Stop("sfx_character_heartbeat_01");
+                        imgHit.GetComponent<UITweenColor>().enabled = false;
+                        imgHit.color = new Color(1, 0, 0, 0);
                     }
                 }
 
@@ -296,6 +302,11 @@ public class WorldBossSceneCtrl : MonoBehaviour
 
     void Clear()
     {
+        if (bResultShown)
+        {
+            return;
+        }
+        bResultShown = true;
         CamReset();
         SoundManager.Instance.Play("sfx_stage_clear_01");
         AppData.nStatusPoint += HiddenStatus.Instance.Reflesh();
@@ -306,6 +317,11 @@ public class WorldBossSceneCtrl : MonoBehaviour
 
     void Failed()
     {
+        if (bResultShown)
+        {
+            return;
+        }
+        bResultShown = true;
         CamReset();
         SoundManager.Instance.Play("sfx_stage_fail_01");
         AppData.nStatusPoint += HiddenStatus.Instance.Reflesh();
