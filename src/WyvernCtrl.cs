@@ -40,14 +40,14 @@ public class WyvernCtrl : MonsterBase
     }
 
     /// <summary>
-    /// While the player is detected, any running pattern is stopped every frame; a new Fire starts
-    /// only when nState is 1.
+    /// While the player is detected and nState is 1, any running pattern is stopped and a new Fire
+    /// starts.
     /// </summary>
     IEnumerator CheckWrrState()
     {
         while (true)
         {
-            if (info.bDetected)
+            if (info.bDetected && info.nState == 1)
             {
                 if (procCurrPattern != null)
                 {
