@@ -98,7 +98,7 @@ public class BalrogCtrl : MonsterBase
                     string kor = split[0].Substring(1, split[0].Length - 1);
                     // float.Parse throws on a missing ':' or ')', or on a bad number, which stops
                     // the whole sequence build.
-                    float during = float.Parse(split[1].Substring(0, split[1].IndexOf(')')));
+                    float during = float.Parse(split[1].Substring(0, split[1].IndexOf(')')), System.Globalization.CultureInfo.InvariantCulture);
                     // An unknown name still takes its slot as NonePattern, so sequence timing
                     // keeps the same length.
                     if (dicKorPatterns.ContainsKey(kor)) {

@@ -108,7 +108,7 @@ public class BlackDragonCtrl : MonsterBase
                 {
                     string[] co = ltemp[j].Split(':');
                     var p1 = co[0].Substring(1, co[0].Length - 1);
-                    float p2 = float.Parse(co[1].Substring(0, co[1].IndexOf(')')));
+                    float p2 = float.Parse(co[1].Substring(0, co[1].IndexOf(')')), System.Globalization.CultureInfo.InvariantCulture);
 
                     if (dicKorPatterns.ContainsKey(p1))
                         Promoter.Add(new KeyValuePair<MonsterPattern, ObscuredFloat>(dicKorPatterns[p1], p2));

@@ -78,7 +78,7 @@ public class BossTreeCtrl : MonsterBase
 					// 타입 -
 					string key0 = ps[0].Substring(1, ps[0].Length - 1);
 					// 확률 뒤에붙은타입 -)
-					float val0 = float.Parse(ps[1].Substring(0, ps[1].IndexOf(')')));
+					float val0 = float.Parse(ps[1].Substring(0, ps[1].IndexOf(')')), System.Globalization.CultureInfo.InvariantCulture);
 					// An unknown pattern name keeps its slot and weight but runs NonePattern, so
 					// the sequence length never shrinks.
 					if (dicKorPatterns.ContainsKey(key0))

@@ -90,7 +90,7 @@ public class GoblinRoadCtrl : MonsterBase
                     string patternName = splits[0].Substring( 1, splits[0].Length - 1 );
                     // Takes the text up to ')' as the duration, so "3.5)" gives 3.5; a missing ':'
                     // or ')' throws here instead of being skipped.
-                    float during = float.Parse( splits[1].Substring( 0, splits[1].IndexOf( ')' ) ) );
+                    float during = float.Parse( splits[1].Substring( 0, splits[1].IndexOf( ')' ) ), System.Globalization.CultureInfo.InvariantCulture );
 
                     if( dicKorPatterns.ContainsKey( patternName ) )
                     {

@@ -122,7 +122,7 @@ public class GrimReaperCtrl : MonsterBase
                     string strName = strTmp[0].Substring(1, strTmp[0].Length - 1);
                     // Parses up to the closing ')' as the pattern length, e.g. "(링:4.5)" gives
                     // 4.5. A missing ':' or ')' throws here.
-                    float fTime = float.Parse(strTmp[1].Substring(0, strTmp[1].IndexOf(')')));
+                    float fTime = float.Parse(strTmp[1].Substring(0, strTmp[1].IndexOf(')')), System.Globalization.CultureInfo.InvariantCulture);
 
                     // Names not in the table still keep their time slot, but run NonePattern.
                     if (dicKorPatterns.ContainsKey(strName))

@@ -4137,7 +4137,7 @@ public class ServerlessManager : MonoBehaviour {
                 string[] _s = strStatusState[i].Split(':');
 
                 string strName = _s[0];
-                float fValue = float.Parse(_s[1]);
+                float fValue = float.Parse(_s[1], System.Globalization.CultureInfo.InvariantCulture);
 
                 if (HiddenStatus.Instance.dicStatus.ContainsKey(strName))
                 {
