@@ -61,8 +61,8 @@ public class OrcMgc2Ctrl : MonsterBase
         {
             // Each frame spent detected restarts a coin flip between Fire, allowed only while
             // walking, and RunAway, allowed only if not already running away. A throw (state 2)
-            // is let finish its 1 s wind-up.
-            if (info.bDetected && info.nState != 2)
+            // is let finish its 1 s wind-up, and a flee its run.
+            if (info.bDetected && info.nState != 2 && !info.bRunAway)
             {
                 if (procCurrPattern != null)
                 {

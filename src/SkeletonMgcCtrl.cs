@@ -41,8 +41,9 @@ public class SkeletonMgcCtrl : MonsterBase
 	{
 		while (true)
 		{
-			// A Fire under way (state 2) is left to finish: it winds up 1 s before it casts.
-			if ((bool)base.info.bDetected && (int)base.info.nState != 2)
+			// A Fire under way (state 2) is left to finish: it winds up 1 s before it casts. A flee
+			// is left to finish too.
+			if ((bool)base.info.bDetected && (int)base.info.nState != 2 && !base.info.bRunAway)
 			{
 				if (procCurrPattern != null)
 				{
