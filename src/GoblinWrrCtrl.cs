@@ -37,14 +37,16 @@ public class GoblinWrrCtrl : MonsterBase {
 
 
     IEnumerator CheckWrrState() {
+        bool _wasDetected = false;
         while (true) {
 
             // With no target, bDetected is left as it was.
             if (null != Target) { info.bDetected = Vector2.Distance(Target.transform.position, transform.position) <= info.fDetectRange; }
 
-            // While detected, nState stays 2 and the cut sound replays every frame.
-            if ((bool)info.bDetected) { info.nState = 2; SoundManager.Instance.Play("sfx_mon_cut_01"); } // 공격
+            // While detected, nState stays 2; the cut sound plays once when detection begins.
+            if ((bool)info.bDetected) { info.nState = 2; if (!_wasDetected) { SoundManager.Instance.Play("sfx_mon_cut_01"); } } // 공격
             else { info.nState = 0; }
+            _wasDetected = (bool)info.bDetected;
 
             GetComponent<Animator>().SetBool("att", (bool)info.bDetected ? true : false);
             yield return null;

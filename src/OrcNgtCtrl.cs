@@ -38,6 +38,7 @@ public class OrcNgtCtrl : MonsterBase
     /// </summary>
     IEnumerator CheckNgtState()
     {
+        bool _wasDetected = false;
         while (true)
         {
             if (Target != null)
@@ -45,12 +46,13 @@ public class OrcNgtCtrl : MonsterBase
             if (info.bDetected)
             {
                 info.nState = millti_MonsterState._State.Attack;
-                // The sound is requested on every frame the target stays in range, not once per
-                // attack.
-                SoundManager.Instance.Play("sfx_mon_cut_01");
+                // The sound plays once when the target comes into range, not on every frame.
+                if (!_wasDetected)
+                    SoundManager.Instance.Play("sfx_mon_cut_01");
             }
             else
                 info.nState = millti_MonsterState._State.Idle;
+            _wasDetected = info.bDetected;
             GetComponent<Animator>().SetBool("att", info.bDetected);
             yield return null;
         }

@@ -44,6 +44,7 @@ public class RedOrcWrrCtrl : MonsterBase
 
     private IEnumerator CheckWrrState()
     {
+        bool _wasDetected = false;
         while (true)
         {
             if (Target != null)
@@ -56,14 +57,16 @@ public class RedOrcWrrCtrl : MonsterBase
 
             if (info.bDetected)
             {
-                // Plays the scratch sound every frame while detected.
+                // Plays the scratch sound once when the target comes into range.
                 info.nState = 2;
-                SoundManager.Instance.Play("sfx_mon_scratch_01");
+                if (!_wasDetected)
+                    SoundManager.Instance.Play("sfx_mon_scratch_01");
             }
             else
             {
                 info.nState = 0;
             }
+            _wasDetected = info.bDetected;
 
             // The animation follows detection only when no pattern controls it.
             if (procCurrPattern == null)
