@@ -109,6 +109,26 @@ public class CombatTests
         Assert.DoesNotContain("[exception]", log.ToString());
     }
 
+    // FireWall's burning patches are pooled: a wall cast on reused patches still burns.
+    [Fact]
+    public void FireWallBurnsOnReusedPatches()
+    {
+        var p = CombatRig.Start(10, "FireWall");
+        var mob = CombatRig.Mob<GoblinWrrCtrl>(1.5f);
+        mob.info.fHP = 100000f;
+        mob.info.fDefaultModeSpeed = mob.info.fRunSpeed = 0f;
+        float first = 0f;
+        for (int cast = 0; cast < 6; cast++)
+        {
+            p.info.nMP = p.info.nMaxMP;
+            float hp = mob.info.fHP;
+            CombatRig.Main.CoolDown(0);
+            CombatRig.Wait(Mathf.Max(6f, p.Skills[0].fCoolTime + 0.1f));
+            if (cast == 0) first = hp - mob.info.fHP;
+            Assert.True(hp - mob.info.fHP > first / 2, "cast " + cast + " burnt " + (hp - mob.info.fHP) + " of " + first);
+        }
+    }
+
     [Fact]
     public void SkillRules()
     {
@@ -152,12 +172,55 @@ public class CombatTests
         Assert.Equal(hp - 1f, (float)p.info.fHP);     // the blade reached the player
     }
 
+    // Monsters that roll Fire or RunAway each frame while they see the player: a started pattern runs to its end, so a
+    // flee ends and shots come at the pattern's pace, not every few frames.
+    [Fact]
+    public void MonsterPatternsFinishWhileDetected()
+    {
+        foreach (var type in new[] { "GoblinMgc", "GoblinMgc2", "OrcArc", "OrcMgc", "MermanMgc", "SkeletonArc", "TrollMgc", "Harpy", "Ogre", "Beholder", "FireSpirit2", "LizardSpr" })
+        {
+            var p = CombatRig.Start();
+            p.info.fMaxHP = p.info.fHP = 100000f;
+            UnityEngine.Random.InitState(1);           // the rolls between Fire and RunAway
+            var mob = CombatRig.Spawn(Resources.Load<GameObject>("Prefabs/Monsters/" + type), new Vector2(1.5f, 0f), null);
+            int attacks = 0, prev = mob.info.nState, fleesEnded = 0;
+            bool fled = false;
+            for (float t = 0f; t < 10f; t += 0.05f)
+            {
+                mob.info.bDetected = true;
+                CombatRig.Wait(0.05f);
+                if (mob.info.nState == 2 && prev != 2) attacks++;
+                if (fled && !mob.info.bRunAway) fleesEnded++;
+                prev = mob.info.nState;
+                fled = mob.info.bRunAway;
+            }
+            Assert.True(fleesEnded >= 1, type + " stays in its flee");
+            Assert.InRange(attacks, 1, 12);
+        }
+    }
+
+    // The skeleton warrior's three skull orbs end at the arena's walls, so it keeps throwing.
+    [Fact]
+    public void SkullOrbsEndAtTheWalls()
+    {
+        var p = CombatRig.Start();
+        p.info.fMaxHP = p.info.fHP = 100000f;
+        p.transform.position = new Vector3(6f, 7f, 0f);
+        var mob = CombatRig.Mob<SkeletonWrrCtrl>(6f, 4f);
+        CombatRig.Wait(20f);
+        Assert.True(mob.orvs.GetUsingCount() < mob.orvs.Count);
+    }
+
     [Fact]
     public void C4_Bosses()
     {
         var p = CombatRig.Start();
         var data = Resources.Load<GameObject>("Prefabs/instage/StageMonsterData/stage_in_mob_10").GetComponent<StageData>().liWaves[5].liDataInWave[0];
-        var boss = CombatRig.Mob<GoblinRoadCtrl>(0f, 4f, data);   // stage 10's boss with its shipped sequence
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");   // a comma locale reads the data's "2.5" as 2.5
+        GoblinRoadCtrl boss;
+        try { boss = CombatRig.Mob<GoblinRoadCtrl>(0f, 4f, data); }   // stage 10's boss with its shipped sequence
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
         Assert.Equal(20f, (float)boss.info.fHP);
         var seq = boss.info.liSeq.Single();
         Assert.Equal(new float[] { 2.5f, 2f }, seq.Select(kv => (float)kv.Value));

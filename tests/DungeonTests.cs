@@ -104,6 +104,9 @@ public class DungeonTests
         Assert.Equal(1, WorldBossResultMsgPopup.instance.Result);
         Assert.True(AppData.nStatusPoint > points);
         Assert.True(WorldBossResultMsgPopup.instance.ResultBoard.activeSelf);
+        Object.FindObjectOfType<PlayerCtrl>().info.fHP = 0f;   // a death after the win shows no second result
+        run.Do("wait 0.5");
+        Assert.Equal(1, WorldBossResultMsgPopup.instance.Result);
         run.Do("click WorldBossResultMsgPopup.GoMain");
         run.WaitFor("roby");
     }
