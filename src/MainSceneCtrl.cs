@@ -633,13 +633,10 @@ public class MainSceneCtrl : MonoBehaviour
 
     private void StopEmergency()
     {
-        if (procEmergency != null)
-        {
-            StopCoroutine(procEmergency);
-            procEmergency = null;
-            SoundManager.Instance.Loop("sfx_character_heartbeat_01", false);
-            SoundManager.Instance.Stop("sfx_character_heartbeat_01");
-        }
+        StopCoroutine(procEmergency);
+        procEmergency = null;
+        SoundManager.Instance.Loop("sfx_character_heartbeat_01", false);
+        SoundManager.Instance.Stop("sfx_character_heartbeat_01");
     }
 
     IEnumerator YouInTrap(float _during, System.Func<bool> _func)
