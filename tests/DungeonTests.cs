@@ -74,9 +74,13 @@ public class DungeonTests
         run.Do("set PlayerCtrl.info.nMP 10");
         run.Do("click DayDungeonSceneCtrl.CoolDown 0");         // a skill used: no "gold goblins without skills" here
         Assert.False(Object.FindObjectOfType<DayDungeonSceneCtrl>().bDontSkill);
-        Object.FindObjectOfType<DayDungeonSceneCtrl>().Player.GetComponent<PlayerCtrl>().info.fHP = 0;
+        var player = Object.FindObjectOfType<DayDungeonSceneCtrl>().Player.GetComponent<PlayerCtrl>();
+        player.info.fHP = player.info.fMaxHP * 0.2f;            // the low-HP heartbeat starts, and stops with the death
+        run.Do("wait 0.2");
+        player.info.fHP = 0;
         run.Do("wait 2");
         Assert.True(DayDFailMsgPopup.instance.bEnable);
+        Assert.False(System.Array.Find(SoundManager.Instance.GetComponents<AudioSource>(), s => s.clip.name == "sfx_character_heartbeat_01").isPlaying);
         Assert.Equal(1, ArchiveDatas.dicArchiveParams["deathfromgoldgoblin"]);
         run.Do("click DayDFailMsgPopup.GoMain");
         run.WaitFor("roby");
