@@ -248,11 +248,31 @@ public class PetDB : MonoBehaviour
 
     public static Dictionary<string, string> dicNexts = new Dictionary<string, string>();
 
+    // The only types that the stored pet data may name.
+    static readonly SaveDataBinder binder = new SaveDataBinder(typeof(PetDatas), typeof(PetDatas.PetData), typeof(SortedList<string, PetDatas.PetData>), Comparer<string>.Default.GetType());
+
     [System.Serializable]
     [System.Xml.Serialization.XmlRoot("PetDatas")]
     public class PetDatas
     {
+        [System.Xml.Serialization.XmlIgnore]
         public SortedList<string, PetData> liPets = new SortedList<string, PetData>();
+
+        /// <summary>
+        /// XmlSerializer can't write a SortedList, so the XML file holds liPets as name and data pairs.
+        /// </summary>
+        [System.Xml.Serialization.XmlArray("liPets")]
+        public PetEntry[] xmlPets
+        {
+            get { return liPets.Select(pet => new PetEntry { strName = pet.Key, data = pet.Value }).ToArray(); }
+            set { liPets = new SortedList<string, PetData>(value.ToDictionary(pet => pet.strName, pet => pet.data)); }
+        }
+
+        public class PetEntry
+        {
+            public string strName;
+            public PetData data;
+        }
 
         [System.Serializable]
         public class PetData
@@ -399,6 +419,7 @@ public class PetDB : MonoBehaviour
         if (!string.IsNullOrEmpty(str))
         {
             var bin = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            bin.Binder = binder;
 
             var fs = new System.IO.MemoryStream(Convert.FromBase64String(str));
 
@@ -416,6 +437,7 @@ public class PetDB : MonoBehaviour
             return;
 
         var bin = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+        bin.Binder = binder;
 
         var fs = new System.IO.FileStream(filePath, System.IO.FileMode.Open);
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using System.IO;
@@ -10,6 +11,9 @@ using System.Runtime.Serialization.Formatters.Binary;
 public class PostBox : MonoBehaviour
 {
     public static PostDatas datas = new PostDatas();
+
+    // The only types that the stored mail may name.
+    static readonly SaveDataBinder binder = new SaveDataBinder(typeof(PostDatas), typeof(PostDatas.PostData), typeof(SortedList<string, PostDatas.PostData>), Comparer<string>.Default.GetType());
 
     private void Start()
     {
@@ -124,6 +128,7 @@ public class PostBox : MonoBehaviour
         if (!string.IsNullOrEmpty(mydatas))
         {
             BinaryFormatter formatter = new BinaryFormatter();
+            formatter.Binder = binder;
             MemoryStream stream = new MemoryStream(Convert.FromBase64String(mydatas));
             datas = formatter.Deserialize(stream) as PostDatas;
 
@@ -140,6 +145,7 @@ public class PostBox : MonoBehaviour
             return;
 
         BinaryFormatter formatter = new BinaryFormatter();
+        formatter.Binder = binder;
         FileStream stream = new FileStream(string.Format("{0}/{1}", Application.persistentDataPath, strFile_bin), FileMode.Open);
         datas = formatter.Deserialize(stream) as PostDatas;
         stream.Close();
@@ -186,6 +192,23 @@ public class PostBox : MonoBehaviour
             }
         }
 
+        [XmlIgnore]
         public SortedList<string, PostData> liPosts = new SortedList<string, PostData>();
+
+        /// <summary>
+        /// XmlSerializer can't write a SortedList, so the XML file holds liPosts as key and mail pairs.
+        /// </summary>
+        [XmlArray("liPosts")]
+        public PostEntry[] xmlPosts
+        {
+            get { return liPosts.Select(post => new PostEntry { strKey = post.Key, data = post.Value }).ToArray(); }
+            set { liPosts = new SortedList<string, PostData>(value.ToDictionary(post => post.strKey, post => post.data)); }
+        }
+
+        public class PostEntry
+        {
+            public string strKey;
+            public PostData data;
+        }
     }
 }

@@ -117,6 +117,8 @@ public class SystemTests
         AppData.GetPetInfo("FireDragonLv1Pet").nStep = 4;
         AppData.Save();
         GameObject.Find("postbox").GetComponent<PostBox>().Save_Bin();
+        GameObject.Find("PetDB").GetComponent<PetDB>().Save_XML();
+        GameObject.Find("postbox").GetComponent<PostBox>().Save_XML();
         first.Do("quit");
 
         var later = new GameRun(first.DataDir).Start();
@@ -129,6 +131,13 @@ public class SystemTests
         Assert.Equal(4, AppData.GetPetInfo("FireDragonLv1Pet").nStep);
         // The music setting read after the sound manager started still holds.
         Assert.Equal(0f, SoundManager.Instance.GetVolume("bgm_title_01"));
+        // The XML copies hold the same pets and mail.
+        AppData.GetPetInfo("FireDragonLv1Pet").nStep = 1;
+        AppData.liPosts.Clear();
+        GameObject.Find("PetDB").GetComponent<PetDB>().Load_XML();
+        GameObject.Find("postbox").GetComponent<PostBox>().Load_XML();
+        Assert.Equal(4, AppData.GetPetInfo("FireDragonLv1Pet").nStep);
+        Assert.Contains(AppData.liPosts.Values, p => p.strBody == "hello" && p.present == "9001+500/");
     }
 
     [Fact]
