@@ -1759,10 +1759,10 @@ public class CollectionPopup : Popup
                             SoundManager.Instance.Play("sfx_reward&achieve_01");
                             ItemData next_data = AppData.GetItemData(current_cell.nCode + 1);
                             AppData.SetItemState(petdata.strNext, 1);
-                            // Converts the first inventory entry with this product id in place.
-                            // Its nIdx is unchanged, so the equipped index stays valid.
-                            ItemStates.liInven.Find(cell => cell.nID == pet_data.nProductID).nID = next_data.nProductID;
-                            if (AppData.nPet == current_cell.nCode)
+                            // Converts the selected inventory entry in place. Its nIdx is
+                            // unchanged, so the equipped index stays valid.
+                            current_cell.Cell.nID = next_data.nProductID;
+                            if (AppData.nPet == current_cell.nCode && AppData.nPet_Idx == current_cell.Cell.nIdx)
                             {
                                 AppData.nPet = next_data.nProductID;
                             }

@@ -462,15 +462,17 @@ public class GaChaPopup : MonoBehaviour
     }
 
     /// <summary>
-    /// Grows the inventory only if one more step still fits under nMaxInventoryCapacity. The redraw
-    /// then runs at once through AfterResize. If the inventory is already at its limit, only the
-    /// caution message is shown and bAfterResize stays false, so nothing is drawn.
+    /// Grows the inventory only if one more step still fits under nMaxInventoryCapacity. Once the
+    /// bag has grown, the redraw runs at once through AfterResize. If the inventory is already at
+    /// its limit, only the caution message is shown and bAfterResize stays false, so nothing is
+    /// drawn.
     /// </summary>
     public void AddInven()
     {
         if(AppData.nInventoryCapacity + AppData.nOnceAddSizeInventoryCapacity <= AppData.nMaxInventoryCapacity)
         {
             bAfterResize = true;
+            int nPrevCapacity = (int)AppData.nInventoryCapacity;
 
             if (!CollectionPopup.instance.isActiveAndEnabled)
             {
@@ -479,6 +481,8 @@ public class GaChaPopup : MonoBehaviour
 
             CollectionPopup.instance.OnBtnAddInventory();
             CollectionPopup.instance.OnBtnClose();
+            // Without the rubies for it the bag stays as it was, and nothing is redrawn.
+            bAfterResize = AppData.nInventoryCapacity > nPrevCapacity;
         }
         else
         {
@@ -497,8 +501,16 @@ public class GaChaPopup : MonoBehaviour
 
     public void AfterResize()
     {
-        if(bAfterResize)
+        // The redraw is paid here, as ReGacha pays it when the bag has room. The rubies spent on
+        // the bag may leave too little for it, and then nothing is drawn.
+        int recost = (int)((float)nCost * 0.75f);
+        if(bAfterResize && (normOrPrim == 0 ? (int)AppData.nCoin : (int)AppData.nRuby) >= recost)
         {
+            if (normOrPrim == 0)
+                AppData.nCoin = AppData.nCoin - recost;
+            else
+                AppData.nRuby = AppData.nRuby - recost;
+
             if (nCount == 1)
             {
                 ReGacha1();

@@ -240,6 +240,10 @@ public class ShopTests
         AppData.nRevolutionStone = 200;
         Draw(run, 3, 1);
         run.Do("click ShopPopup.Close");
+        run.Do("click AppData.SendPost_LocalToLocal Pet " + (int)ItemData.nPetID + "+1/");   // a second copy, sent by mail
+        run.Do("click RobySceneCtrl.OnPostBox");
+        PostBoxPopup.instance.contents.GetComponentsInChildren<PostContent>().Single(r => r.post.strBody == "Pet").CheckThis();
+        run.Do("click PostBoxPopup.Close");
         run.Do("click RobySceneCtrl.OnBtnCollection");
         Cell(ItemData.nPetID).OnBtnSelect();
         run.Do("click CollectionPopup.OnBtnPetLevelUp");
@@ -250,11 +254,13 @@ public class ShopTests
         Assert.Equal(179, (int)AppData.nRevolutionStone);
         AppData.GetPetInfo("FireDragonLv1Pet").nStep = 10;
         CollectionPopup.instance.fRevolutionPercents[1] = 1f;
+        Object.FindObjectsOfType<CollectionContent>().First(c => c.Cell == ItemStates.liInven[1]).OnBtnSelect();
         run.Do("click CollectionPopup.OnBtnRevolution");
         run.Do("click CollectionPopup.Evolution");
         Assert.Equal(129, (int)AppData.nRevolutionStone);
         Assert.Equal(1, AppData.GetItemState("FireDragonLv2Pet"));
-        Assert.Contains(ItemStates.liInven, c => c.nID == ItemData.nPetID + 1);
+        // The selected copy evolves.
+        Assert.Equal(new[] { ItemData.nPetID, ItemData.nPetID + 1 }, ItemStates.liInven.Select(c => c.nID));
     }
 
     [Fact]
@@ -276,6 +282,31 @@ public class ShopTests
         Assert.Equal(Caution("disc_FullBagpack"), SecMessagePopup.instance.txtBody.text);
         Assert.Single(ItemStates.liInven);
         Assert.Equal(49000, (int)AppData.nCoin);
+        // A redraw refused by a full bag is paid once the bag is enlarged for it.
+        AppData.nInventoryCapacity = 2;
+        AppData.nRuby = 100;
+        run.Do("click ShopContent.OnBtnBuy");
+        run.Do("click GachaMessagePopup.OnBtnOk");
+        run.Do("wait 3.5");
+        int coin = AppData.nCoin;
+        run.Do("click GaChaPopup.ReGacha");
+        run.Do("click SecMessagePopup.OnBtnOk");
+        run.Do("click GaChaPopup.AddInven");
+        Assert.Equal(coin - 750, (int)AppData.nCoin);
+        Assert.Equal(0, (int)AppData.nRuby);
+        run.Do("wait 3.5");
+        Assert.Equal(3, ItemStates.liInven.Count);
+        // Without the rubies the bag can't grow, and nothing is redrawn.
+        AppData.nInventoryCapacity = 3;
+        coin = AppData.nCoin;
+        run.Do("click GaChaPopup.ReGacha");
+        run.Do("click SecMessagePopup.OnBtnOk");
+        run.Do("click GaChaPopup.AddInven");
+        Assert.Equal(coin, (int)AppData.nCoin);
+        run.Do("wait 3.5");
+        Assert.Equal(3, ItemStates.liInven.Count);
+        run.Do("click MessagePopup.OnBtnOk");
+        run.Do("click GaChaPopup.Ok");
         // An item at the upgrade cap is refused.
         run.Do("click ShopPopup.Close");
         run.Do("click RobySceneCtrl.OnBtnCollection");
