@@ -152,8 +152,8 @@ public class PostContent : MonoBehaviour
             int nCells = 0;
             foreach (var spld in liIdCounts)
             {
-                if (spld.Length > 1 && int.TryParse(spld[0], out int _id) && _id < ItemData.nCoinID && int.TryParse(spld[1], out int _cnt))
-                    nCells += _cnt;
+                if (spld.Length > 1 && int.TryParse(spld[0], out int _id) && _id < ItemData.nCoinID)
+                    nCells++;
             }
             if (nCells > 0 && ItemStates.Instance.GetDivCell_InventoryList(ItemStates.liInven).Count + nCells > AppData.nInventoryCapacity)
             {
@@ -295,9 +295,8 @@ public class PostContent : MonoBehaviour
 
     private void NormalPost(int _id, int _count)
     {
-        // Checks capacity against the reward count, so one grant of 5 needs 5 free cells even when
-        // the amount would stack onto an existing cell.
-        if (ItemStates.Instance.GetDivCell_InventoryList(ItemStates.liInven).Count + _count > AppData.nInventoryCapacity)
+        // A grant takes at most one cell, whatever its count, so one free cell is needed.
+        if (ItemStates.Instance.GetDivCell_InventoryList(ItemStates.liInven).Count + 1 > AppData.nInventoryCapacity)
         {
             MessagePopup.instance.ShowMsg(LocalizedDiscription.GetDiscript("disc_Inventory_Caution"));
             return;

@@ -136,6 +136,15 @@ public class LobbyTests
         sword.CheckThis();
         Assert.True(sword.post.bRecv);
         Assert.Contains(ItemStates.liInven, c => c.nID == 1);
+        // Three swords take one cell, so one free cell is room enough.
+        run.Do("click AppData.SendPost_LocalToLocal Swords 1+3/");
+        run.Do("click PostBox.Save_Bin");
+        PostBoxPopup.instance.Reflesh();
+        AppData.nInventoryCapacity = ItemStates.Instance.GetDivCell_InventoryList(ItemStates.liInven).Count + 1;
+        var swords = PostBoxPopup.instance.contents.GetComponentsInChildren<PostContent>().Single(r => r.post.strBody == "Swords");
+        swords.CheckThis();
+        Assert.True(swords.post.bRecv);
+        Assert.Contains(ItemStates.liInven, c => c.nID == 1 && c.nCount == 3);
     }
 
     [Fact]
