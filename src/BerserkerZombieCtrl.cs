@@ -168,6 +168,7 @@ public class BerserkerZombieCtrl : MonsterBase
             yield return new WaitForSeconds(0.03f);
 
             info.nState = MOVINGSTATE;
+            hook.GetComponent<CircleCollider2D>().enabled = false;
 
             SoundManager.Instance.Play("sfx_mon_attack_chain_01");
             yield return new WaitForSeconds(0.57f);

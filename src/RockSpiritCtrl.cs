@@ -51,8 +51,9 @@ public class RockSpiritCtrl : MonsterBase
             List<GameObject> disposeCheck =
                 liCircle.FindAll(delegate(GameObject obj) { return obj == null; });
 
-            // A new ring is built only when every slot is empty.
-            if (disposeCheck.Count == liCircle.Count)
+            // A new ring is built only when every slot is empty and every launched stone is back
+            // in the pool, so a single build fills all 8 slots.
+            if (disposeCheck.Count == liCircle.Count && Bullets.GetUsingCount() == 0)
             {
                 StartCoroutine(CreateCircle());
             }

@@ -6,6 +6,8 @@ using DG.Tweening;
 
 public class SkeletonMgcCtrl : MonsterBase
 {
+	private Coroutine procBulletMove;
+
 	public override void Init()
 	{
 		base.info.fDefaultModeSpeed = (ObscuredFloat)0.85f;
@@ -171,8 +173,12 @@ public class SkeletonMgcCtrl : MonsterBase
 			}
 		}
 		// BulletMove is not stored in procCurrPattern, so stopping the pattern does not stop the
-		// formation.
-		StartCoroutine(BulletMove(ori, starDir, center, array));
+		// formation. The last formation's move is stopped, since the new one reuses its slots.
+		if (procBulletMove != null)
+		{
+			StopCoroutine(procBulletMove);
+		}
+		procBulletMove = StartCoroutine(BulletMove(ori, starDir, center, array));
 		// The pattern keeps state 2 for _during seconds while the formation is in flight.
 		yield return new WaitForSeconds(_during);
 		base.info.nState = 0;

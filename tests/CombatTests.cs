@@ -199,6 +199,42 @@ public class CombatTests
         }
     }
 
+    // The berserker's hook hits only in its short window: a missed throw leaves no live hook behind.
+    [Fact]
+    public void BerserkerHookHitsOnlyInItsWindow()
+    {
+        var p = CombatRig.Start();
+        p.transform.position = new Vector3(-4f, 0f, 0f);
+        var mob = CombatRig.Mob<BerserkerZombieCtrl>(2f, 0f);
+        for (int i = 0; i < 150 && mob.info.nState != 2; i++)      // 2: the hook's window
+        {
+            mob.info.bDetected = true;
+            CombatRig.Wait(1f / 30f);
+        }
+        Assert.Equal(2, (int)mob.info.nState);
+        mob.info.bDetected = false;
+        CombatRig.Wait(0.1f);
+        float hp = p.info.fHP;
+        p.transform.position = mob.transform.Find("Weapon").position;
+        CombatRig.Wait(0.1f);
+        Assert.Equal(hp, (float)p.info.fHP);
+    }
+
+    // The rock spirit rebuilds one ring after a launch: every stone in play circles it.
+    [Fact]
+    public void RockSpiritRebuildsItsRing()
+    {
+        var p = CombatRig.Start();
+        p.info.fMaxHP = p.info.fHP = 100000f;
+        var mob = CombatRig.Mob<RockSpiritCtrl>(4f, 0f);
+        CombatRig.Wait(3f);
+        mob.info.nState = 4;                           // a hit launches the ring
+        CombatRig.Wait(12f);
+        var stones = Enumerable.Range(0, mob.Bullets.Count).Select(i => mob.Bullets.Get(i)).Where(b => b.activeSelf).ToList();
+        Assert.Equal(8, stones.Count);
+        Assert.All(stones, b => Assert.InRange(Vector2.Distance(b.transform.position, mob.transform.position), 0.5f, 1.5f));
+    }
+
     // The skeleton warrior's three skull orbs end at the arena's walls, so it keeps throwing.
     [Fact]
     public void SkullOrbsEndAtTheWalls()
