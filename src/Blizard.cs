@@ -31,7 +31,7 @@ public class Blizard : SkillBaseCtrl
         if (ChildPool == null)
         {
             ChildPool = new ObjectPool();
-            ChildPool.Init(15, Resources.Load<GameObject>("Prefabs/Skills/Water/"));
+            ChildPool.Init(15, Resources.Load<GameObject>("Prefabs/Skills/Water/BlizardChild"));
         }
 
         // Delays between 0 and 0.1 seconds, so the fifteen shots come out over at most about 1.5

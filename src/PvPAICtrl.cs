@@ -76,6 +76,7 @@ public class PvPAICtrl : MonoBehaviour {
 
     private WaitForSeconds AttackWait;
     private Coroutine procCurrPattern;
+    private Coroutine procAttackPattern;
 
     // Use this for initialization
     void Start () {
@@ -380,6 +381,14 @@ public class PvPAICtrl : MonoBehaviour {
         }
     }
 
+    /* Only one attack pattern runs at a time: a new one stops the last */
+    private void StartAttackPattern(IEnumerator _pattern) {
+        if (procAttackPattern != null) {
+            StopCoroutine(procAttackPattern);
+        }
+        procAttackPattern = StartCoroutine(_pattern);
+    }
+
     private IEnumerator MPCharge()
     {
         while (true)
@@ -416,7 +425,7 @@ public class PvPAICtrl : MonoBehaviour {
                     StopCoroutine(procCurrPattern);
                 }
                 // This replaces the stopped movement pattern; the attack coroutine below runs
-                // beside it and leaves procCurrPattern alone.
+                // beside it through procAttackPattern.
                 procCurrPattern = StartCoroutine(RndSpiralRunAway(Random.Range(3.0f, 7.0f)));
             }
             else {
@@ -429,9 +438,9 @@ public class PvPAICtrl : MonoBehaviour {
             float fN = 0.1f + (float)nStrategicStep / 10f;
             float fRnd = Random.value;
             if (0.0f <= fRnd && fRnd < fN) {
-                StartCoroutine(NormalAttack(fAttackRatio));
+                StartAttackPattern(NormalAttack(fAttackRatio));
             } else {
-                StartCoroutine(SkillUsing(fAttackRatio));
+                StartAttackPattern(SkillUsing(fAttackRatio));
             }
         }
     }
@@ -466,9 +475,9 @@ public class PvPAICtrl : MonoBehaviour {
             float fN = 0.1f + (float)nStrategicStep / 10f;
             float fRnd = Random.value;
             if (0.0f <= fRnd && fRnd < fN) {
-                StartCoroutine(SkillUsing(fAttackRatio));
+                StartAttackPattern(SkillUsing(fAttackRatio));
             } else {
-                StartCoroutine(NormalAttack(fAttackRatio));
+                StartAttackPattern(NormalAttack(fAttackRatio));
             }
         }
     }
@@ -490,8 +499,8 @@ public class PvPAICtrl : MonoBehaviour {
         fHiwLevelSkillUsingRatio = 1.0f - fLowLevelSkillUsingRatio;
 
         // The order of the two checks decides which of them gets the final say on fAttackRatio,
-        // tracking and bSkillUsing: the later call overwrites them. Steps outside 1-10 change
-        // nothing here.
+        // tracking, bSkillUsing and the attack pattern: the later call overwrites them. Steps
+        // outside 1-10 change nothing here.
         if (1 <= nStrategicStep && nStrategicStep <= 5) {
             if (Target != null) {
                 float div = Mathf.Max(0.1f, (float)nPositivenessStep / 10f);

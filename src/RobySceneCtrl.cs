@@ -1131,7 +1131,7 @@ public class RobySceneCtrl : MonoBehaviour
     {
         TimeSpan timespan = GameTime.Now - AppData.DontView_Day;
         // A MinValue date means the "don't show" choice was never set, so the popup opens.
-        if (AppData.DontView_Day.Equals(DateTime.MinValue) || timespan.Hours >= 24)
+        if (AppData.DontView_Day.Equals(DateTime.MinValue) || timespan.TotalHours >= 24)
         {
             AppData.DontView_Day = DateTime.MinValue;
             OpenEventPopup.instance.Show();
@@ -1144,7 +1144,7 @@ public class RobySceneCtrl : MonoBehaviour
     public void AutoBugReportEventShow()
     {
         TimeSpan timespan = GameTime.Now - AppData.DontBugReportView_Day;
-        if (AppData.DontBugReportView_Day.Equals(DateTime.MinValue) || timespan.Hours >= 24)
+        if (AppData.DontBugReportView_Day.Equals(DateTime.MinValue) || timespan.TotalHours >= 24)
         {
             AppData.DontBugReportView_Day = DateTime.MinValue;
             BugReportPopup.instance.Show();

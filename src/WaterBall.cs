@@ -21,7 +21,7 @@ public class WaterBall : SkillBaseCtrl
         if (ChildPool == null)
         {
             ChildPool = new ObjectPool();
-            ChildPool.Init(3, Resources.Load<GameObject>("Prefabs/Skills/Water/"));
+            ChildPool.Init(3, Resources.Load<GameObject>("Prefabs/Skills/Water/WaterBallChild"));
 
 
         }
