@@ -471,7 +471,6 @@ public class GaChaPopup : MonoBehaviour
     {
         if(AppData.nInventoryCapacity + AppData.nOnceAddSizeInventoryCapacity <= AppData.nMaxInventoryCapacity)
         {
-            bAfterResize = true;
             int nPrevCapacity = (int)AppData.nInventoryCapacity;
 
             if (!CollectionPopup.instance.isActiveAndEnabled)
